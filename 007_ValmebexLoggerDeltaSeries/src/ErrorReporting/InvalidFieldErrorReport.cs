@@ -1,0 +1,20 @@
+namespace Valmebex.Logger.DeltaSeries.ErrorReporting
+{
+    public class InvalidFieldErrorReport : EventReport
+    {
+        public string PropertyName { get; private set; }
+        public string Reason { get; private set; }
+
+        public InvalidFieldErrorReport()
+        {
+        }
+
+        /// <summary>
+        /// The report text is Reason as stored, with no formatting or fallback for null.
+        /// </summary>
+        protected override string GenerateReportString()
+        {
+            return Reason;
+        }
+    }
+}
