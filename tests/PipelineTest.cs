@@ -1,0 +1,2 @@
+using Xunit;
+namespace MicroPhocus.Tests { public class PipelineTest { [Fact] public void Runs() { Assert.True(true); } } }
