@@ -28,7 +28,7 @@ namespace Valmebex.UILibrary.Wpf
         public static Dialog ShowDialogAsync(this UIElement target, Dialog dialog)
         {
             DialogHost host = GetDialogHost(target);
-            return (host).ShowDialogAsync(dialog);
+            return (host).ShowAsync(dialog);
         }
         
         public static DialogResult ShowDialog(this UIElement target, Dialog dialog)

@@ -210,7 +210,7 @@ namespace Valmebex.UILibrary.Wpf
         int _MaxHour = 0, _MaxMinute = 0, _MaxSecond = 0;
 
         public int MaxHour { get { return _MaxHour; } set { _MaxHour = value; OnPropertyChanged("MaxHour"); } }
-        public int MaxMinute { get { return _MaxMinute; } set { _MaxMinute = value; OnPropertyChanged("MaxMaxute"); } }
+        public int MaxMinute { get { return _MaxMinute; } set { _MaxMinute = value; OnPropertyChanged("MaxMinute"); } }
         public int MaxSecond { get { return _MaxSecond; } set { _MaxSecond = value; OnPropertyChanged("MaxSecond"); } }
 
         public int MinHour { get { return _MinHour; } set { _MinHour = value; OnPropertyChanged("MinHour"); } }
@@ -224,7 +224,7 @@ namespace Valmebex.UILibrary.Wpf
 
         #region INotifyPropertyChanged Implementation
         public event PropertyChangedEventHandler PropertyChanged;
-        private void OnPropertyChanged(string propertyName) { }
+        private void OnPropertyChanged(string propertyName) { PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName)); }
         #endregion
 
         #region Construction Methods

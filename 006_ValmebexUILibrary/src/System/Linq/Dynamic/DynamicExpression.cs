@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq.Dynamic.Core;
+using System.Linq.Dynamic.Core.CustomTypeProviders;
+using System.Linq.Expressions;
+using System.Reflection;
+using System.Windows.Markup;
+
+namespace System.Linq.Dynamic
+{
+    /// <summary>
+    /// Parses the body of a LambdaExtension lambda (for example "a+2") into a LambdaExpression,
+    /// handing on to System.Linq.Dynamic.Core. Type names the parser does not know are asked of
+    /// the XAML type resolver, so a XAML prefix such as "sys:Math" can be named.
+    /// </summary>
+    public static class DynamicExpression
+    {
+        public static LambdaExpression ParseLambda(IXamlTypeResolver typeResolver, ParameterExpression[] parameters,
+            Type resultType, string expression, params object[] values)
+        {
+            ParsingConfig p_Config = new ParsingConfig();
+            p_Config.CustomTypeProvider = new XamlTypeProvider(p_Config, typeResolver);
+            return DynamicExpressionParser.ParseLambda(p_Config, parameters, resultType, expression, values);
+        }
+
+        private class XamlTypeProvider : IDynamicLinqCustomTypeProvider
+        {
+            private readonly DefaultDynamicLinqCustomTypeProvider m_Default;
+            private readonly IXamlTypeResolver m_TypeResolver;
+
+            public XamlTypeProvider(ParsingConfig config, IXamlTypeResolver typeResolver)
+            {
+                m_Default = new DefaultDynamicLinqCustomTypeProvider(config, true);
+                m_TypeResolver = typeResolver;
+            }
+
+            public HashSet<Type> GetCustomTypes() { return m_Default.GetCustomTypes(); }
+
+            public Dictionary<Type, List<MethodInfo>> GetExtensionMethods() { return m_Default.GetExtensionMethods(); }
+
+            public Type ResolveType(string typeName)
+            {
+                return m_Default.ResolveType(typeName) ?? ResolveXamlType(typeName);
+            }
+
+            public Type ResolveTypeBySimpleName(string simpleTypeName)
+            {
+                return m_Default.ResolveTypeBySimpleName(simpleTypeName) ?? ResolveXamlType(simpleTypeName);
+            }
+
+            /// <summary>
+            /// The resolver throws for a name it cannot place; that counts as unknown.
+            /// </summary>
+            private Type ResolveXamlType(string typeName)
+            {
+                if (m_TypeResolver == null) return null;
+                try
+                {
+                    return m_TypeResolver.Resolve(typeName);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+            }
+        }
+    }
+}
