@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace UILibraryExample
+{
+    public partial class App : Application
+    {
+    }
+}
