@@ -1,2 +1,0 @@
-using Xunit;
-namespace MicroPhocus.Tests { public class PipelineTest { [Fact] public void Runs() { Assert.True(true); } } }
