@@ -1,6 +1,6 @@
 using Valmebex.MicroPhocus.MicroPhocusDatabase.Properties;
 using System.Collections.Generic;
-using System.Data.Spatial;
+using System.Data.Entity.Spatial;
 
 namespace Valmebex.MicroPhocus.MicroPhocusDatabase
 {
