@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Threading;
+using NewFileEvent = DalleRex.CommonLib.NewFileEventPoll;
 
 namespace DalleRex.CommonLib
 {

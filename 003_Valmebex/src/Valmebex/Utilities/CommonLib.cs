@@ -572,7 +572,7 @@ namespace Valmebex.Utilities
 			this.m_lblFileName = new System.Windows.Forms.Label();
 			this.m_objProgressBar = new System.Windows.Forms.ProgressBar();
 			this.m_btnCancel = new System.Windows.Forms.Button();
-			this.m_animation = new Valmebex.GDI.AnimationCtrl();
+			this.m_animation = new Valmebex.Utilities.AnimationCtrl();
 			this.tableLayoutPanel1 = new System.Windows.Forms.TableLayoutPanel();
 			this.flowLayoutPanel1 = new System.Windows.Forms.FlowLayoutPanel();
 			this.tableLayoutPanel1.SuspendLayout();
@@ -604,7 +604,7 @@ namespace Valmebex.Utilities
 			// 
 			// m_animation
 			// 
-			this.m_animation.AVIAnimationStyle = Valmebex.GDI.AnimationCtrl.AnimationStyle.ExternalFile;
+			this.m_animation.AVIAnimationStyle = Valmebex.Utilities.AnimationCtrl.AnimationStyle.ExternalFile;
 			resources.ApplyResources(this.m_animation, "m_animation");
 			this.m_animation.FileName = "";
 			this.m_animation.Name = "m_animation";
