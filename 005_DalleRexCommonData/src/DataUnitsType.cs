@@ -161,7 +161,7 @@ namespace DalleRex.CommonData
             // back to 100.
             lst.Add(new UnitGroup(DataUnitsEnum.DegreesCentigrade, LoggingFunctionEnum.Temperature,
                 new UnitPair(DataUnitsEnum.DegreesFarenheit, p => p * 9.0m / 5.0m + 32.0m, p => (p - 32.0m) * 5.0m / 9.0m),
-                new UnitPair(DataUnitsEnum.DegreesKelvin, p => p + 274.16m, p => p - 274.16m)));
+                new UnitPair(DataUnitsEnum.DegreesKelvin, p => p + 273.15m, p => p - 273.15m)));
             // 1 kWh = 1000 Wh = 1000 W × 3600 s = 3,600,000 J.
             lst.Add(new UnitGroup(DataUnitsEnum.KilowattHour, LoggingFunctionEnum.Energy, new UnitPair[] {
                 new UnitPair(DataUnitsEnum.WattHour, 1000),

@@ -174,7 +174,8 @@ namespace DalleRex.CommonData
 		RainGauge,
 		Pump,		
 		Overflow,
-		Unknown		
+		Unknown,
+		All
 	}
 			
 	/// <summary>
@@ -252,15 +253,6 @@ namespace DalleRex.CommonData
 				m_Channel = value;
 			}
 		}
-	}
-
-	public enum DataLoggingEventState
-	{
-		BufferFull,
-		BufferOverwrite,
-		AlternateLoggingActivated,
-		AlternateLoggingDeactivated,
-		HostPointersInvalid
 	}
 
 	public class DataLoggingEventEntry : EventEntry
@@ -395,11 +387,6 @@ namespace DalleRex.CommonData
 		}
 	}
 
-	public enum ChangeOfStateEventState
-	{
-		ZeroLowLevel,
-		OneHighLevel
-	}
 	public class ChangeOfStateEventEntry : ChannelEventEntry
 	{	
 		/// <summary>

@@ -12,7 +12,7 @@ namespace DalleRex.CommonData
         public Dictionary<DataUnitsEnum, UnitPair> Units { get; private set; }
         UnitGroup m_Parent = null;
 
-        internal UnitGroup(DataUnitsEnum baseUnit, LoggingFunctionEnum dataType, IEnumerable<UnitPair>unitsPairs)
+        internal UnitGroup(DataUnitsEnum baseUnit, LoggingFunctionEnum dataType, params UnitPair[] unitsPairs)
         {
             BaseUnit = baseUnit;
             DataType = dataType;

@@ -11,6 +11,7 @@ namespace DalleRex.CommonLib
             DalleRex,
             DalleRexNet,
             DalleRexSMS,
+            Viewer,
         }
 
         private static SystemSettings m_Instance = new SystemSettings();

@@ -1,0 +1,9 @@
+namespace DalleRex.CommonData
+{
+    /// <summary>
+    /// Marks response data that is saved to file.
+    /// </summary>
+    public interface ISaveableData
+    {
+    }
+}

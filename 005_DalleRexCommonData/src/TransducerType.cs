@@ -1,0 +1,10 @@
+namespace DalleRex.CommonData
+{
+    /// <summary>
+    /// Transducer a multi-transducer response came from.
+    /// </summary>
+    public enum TransducerType
+    {
+        Unknown
+    }
+}
