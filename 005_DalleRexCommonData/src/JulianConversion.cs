@@ -142,8 +142,8 @@ namespace DalleRex.CommonData
       int i;
       //format = "00/00/0000 00:00:00";
       int intDay = System.Convert.ToInt32(a_strDataTime.Substring(0, 2));
-      int intMonth = System.Convert.ToInt32(a_strDataTime.Substring(4, 2));
-      int intYear = System.Convert.ToInt32(a_strDataTime.Substring(7, 2));
+      int intMonth = System.Convert.ToInt32(a_strDataTime.Substring(3, 2));
+      int intYear = System.Convert.ToInt32(a_strDataTime.Substring(6, 2));
 
       if (intYear < 1900)
         if (intYear < 76)

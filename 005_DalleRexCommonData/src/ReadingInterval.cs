@@ -100,9 +100,9 @@ namespace DalleRex.CommonData
                     if (nValue >= 0)
                     {
                         // Second
-                        if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srSecond")) >= 0) ||
-                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srSecondAbr")) >= 0) ||
-                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srSecondPlural")) >= 0))
+                        if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srSecond").ToUpper()) >= 0) ||
+                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srSecondAbr").ToUpper()) >= 0) ||
+                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srSecondPlural").ToUpper()) >= 0))
                         {
                             // The cast does not check that the number is a defined member; an
                             // undefined value is returned as is, and 0 is returned as 0.
@@ -110,38 +110,38 @@ namespace DalleRex.CommonData
                         }
 
                         // Minute
-                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMinute")) >= 0) ||
-                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMinuteAbr")) >= 0) ||
-                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMinutePlural")) >= 0))
+                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMinute").ToUpper()) >= 0) ||
+                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMinuteAbr").ToUpper()) >= 0) ||
+                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMinutePlural").ToUpper()) >= 0))
                         {
                             eValue = (ReadingIntervalEnum)(int)System.TimeSpan.FromMinutes(nValue).TotalSeconds;
                         }
 
                         // Hour
-                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srHour")) >= 0) ||
-                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srHourPlural")) >= 0))
+                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srHour").ToUpper()) >= 0) ||
+                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srHourPlural").ToUpper()) >= 0))
                         {
                             eValue = (ReadingIntervalEnum)(int)System.TimeSpan.FromHours(nValue).TotalSeconds;
                         }
 
                         // Day
-                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srDay")) >= 0) ||
-                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srDayPlural")) >= 0))
+                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srDay").ToUpper()) >= 0) ||
+                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srDayPlural").ToUpper()) >= 0))
                         {
                             eValue = (ReadingIntervalEnum)(int)System.TimeSpan.FromDays(nValue).TotalSeconds;
                         }
 
                         // Week
-                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srWeek")) >= 0) ||
-                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srWeekPlural")) >= 0))
+                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srWeek").ToUpper()) >= 0) ||
+                            (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srWeekPlural").ToUpper()) >= 0))
                         {
                             // A week is 7 days. Example: "2 WEEKS" gives 1,209,600 seconds.
                             eValue = (ReadingIntervalEnum)(int)System.TimeSpan.FromDays(nValue * 7).TotalSeconds;
                         }
 
                         //Month
-                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMonth")) >= 0) ||
-                              (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMonthPlural")) >= 0))
+                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMonth").ToUpper()) >= 0) ||
+                              (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srMonthPlural").ToUpper()) >= 0))
                         {
                             // A month is taken as exactly 28 days, e.g. "1 MONTH" gives 2,419,200
                             // seconds.
@@ -149,8 +149,8 @@ namespace DalleRex.CommonData
                         }
 
                         //Year
-                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srYear")) >= 0) ||
-                              (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srYearPlural")) >= 0))
+                        else if ((theWords[1].IndexOf(objCommonDataResourceManager.GetString("srYear").ToUpper()) >= 0) ||
+                              (theWords[1].IndexOf(objCommonDataResourceManager.GetString("srYearPlural").ToUpper()) >= 0))
                         {
                             // A year is 365 days. Large counts overflow the int cast.
                             eValue = (ReadingIntervalEnum)(int)System.TimeSpan.FromDays(nValue * 365).TotalSeconds;

@@ -335,7 +335,7 @@ namespace DalleRex.CommonLib
             // The current counter is placed on today's date so that adding or removing one second
             // carries across minutes and hours. The time wraps within one day: 23:59:59 plus a
             // second shows 00:00:00.
-            tmLast = new DateTime(tmLast.Year, tmLast.Month, tmLast.Day, m_Hour, m_Min, m_Sec, m_Min);
+            tmLast = new DateTime(tmLast.Year, tmLast.Month, tmLast.Day, m_Hour, m_Min, m_Sec, 0);
 
             switch (this.ClockType)
             {
