@@ -22,29 +22,32 @@ namespace System.Linq.Dynamic
             return DynamicExpressionParser.ParseLambda(p_Config, parameters, resultType, expression, values);
         }
 
+        /// <summary>
+        /// Knows the parser's own types and what the XAML resolver names; it scans no loaded
+        /// assembly, since touching every type of every assembly has side effects (under Mono it
+        /// leaves ConfigurationManager unable to read the application's configuration).
+        /// </summary>
         private class XamlTypeProvider : IDynamicLinqCustomTypeProvider
         {
-            private readonly DefaultDynamicLinqCustomTypeProvider m_Default;
             private readonly IXamlTypeResolver m_TypeResolver;
 
             public XamlTypeProvider(ParsingConfig config, IXamlTypeResolver typeResolver)
             {
-                m_Default = new DefaultDynamicLinqCustomTypeProvider(config, true);
                 m_TypeResolver = typeResolver;
             }
 
-            public HashSet<Type> GetCustomTypes() { return m_Default.GetCustomTypes(); }
+            public HashSet<Type> GetCustomTypes() { return new HashSet<Type>(); }
 
-            public Dictionary<Type, List<MethodInfo>> GetExtensionMethods() { return m_Default.GetExtensionMethods(); }
+            public Dictionary<Type, List<MethodInfo>> GetExtensionMethods() { return new Dictionary<Type, List<MethodInfo>>(); }
 
             public Type ResolveType(string typeName)
             {
-                return m_Default.ResolveType(typeName) ?? ResolveXamlType(typeName);
+                return Type.GetType(typeName) ?? ResolveXamlType(typeName);
             }
 
             public Type ResolveTypeBySimpleName(string simpleTypeName)
             {
-                return m_Default.ResolveTypeBySimpleName(simpleTypeName) ?? ResolveXamlType(simpleTypeName);
+                return ResolveXamlType(simpleTypeName);
             }
 
             /// <summary>
