@@ -803,6 +803,18 @@ namespace Valmebex.MicroPhocus.Properties {
             }
         }
         
+        public static string sEnableLoggerPlacement {
+            get {
+                return ResourceManager.GetString("sEnableLoggerPlacement", resourceCulture);
+            }
+        }
+        
+        public static string sEnableLoggerSelection {
+            get {
+                return ResourceManager.GetString("sEnableLoggerSelection", resourceCulture);
+            }
+        }
+        
         public static string sEnableModemReports {
             get {
                 return ResourceManager.GetString("sEnableModemReports", resourceCulture);
@@ -1313,6 +1325,18 @@ namespace Valmebex.MicroPhocus.Properties {
             }
         }
         
+        public static string sLoggerGroup {
+            get {
+                return ResourceManager.GetString("sLoggerGroup", resourceCulture);
+            }
+        }
+        
+        public static string sLoggerGroupFilter {
+            get {
+                return ResourceManager.GetString("sLoggerGroupFilter", resourceCulture);
+            }
+        }
+        
         public static string sLoggerInvalid {
             get {
                 return ResourceManager.GetString("sLoggerInvalid", resourceCulture);
@@ -1382,6 +1406,12 @@ namespace Valmebex.MicroPhocus.Properties {
         public static string sMapAudio {
             get {
                 return ResourceManager.GetString("sMapAudio", resourceCulture);
+            }
+        }
+        
+        public static string sMapBackground {
+            get {
+                return ResourceManager.GetString("sMapBackground", resourceCulture);
             }
         }
         
@@ -2240,6 +2270,12 @@ namespace Valmebex.MicroPhocus.Properties {
         public static string sSerial {
             get {
                 return ResourceManager.GetString("sSerial", resourceCulture);
+            }
+        }
+        
+        public static string sSerialFilter {
+            get {
+                return ResourceManager.GetString("sSerialFilter", resourceCulture);
             }
         }
         
