@@ -1,5 +1,5 @@
 // Stand-in for GMap.NET.WindowsPresentation's GMapControl (not served). No map tiles are
-// downloaded or drawn: the control is a plain canvas that places its markers' shapes with the
+// downloaded or drawn: the control holds a plain canvas that places its markers' shapes with the
 // Web Mercator projection around Position at Zoom, converts screen points back to positions and
 // raises the position and map type events.
 using System;
@@ -27,11 +27,12 @@ namespace GMap.NET.WindowsPresentation
     /// <summary>
     /// The map control.
     /// </summary>
-    public class GMapControl : Canvas
+    public class GMapControl : ContentControl
     {
         private const double TILE_SIZE = 256;
         private const double MAX_LATITUDE = 85.05112878;
 
+        private readonly Canvas m_Canvas = new Canvas { Background = Brushes.Gainsboro };
         private PointLatLng m_Position;
         private GMapProvider m_MapProvider = GMapProviders.BingMap;
 
@@ -43,7 +44,7 @@ namespace GMap.NET.WindowsPresentation
             MinZoom = 2;
             MaxZoom = 17;
             ClipToBounds = true;
-            Background = Brushes.Gainsboro;
+            Content = m_Canvas;
             Markers = new ObservableCollection<GMapMarker>();
             Markers.CollectionChanged += Markers_CollectionChanged;
             SizeChanged += (s, e) => ReloadMap();
@@ -143,19 +144,19 @@ namespace GMap.NET.WindowsPresentation
             }
             Point centre = ToPixel(m_Position);
             Point p = ToPixel(marker.Position);
-            SetLeft(marker.Shape, p.X - centre.X + ActualWidth / 2 + marker.Offset.X);
-            SetTop(marker.Shape, p.Y - centre.Y + ActualHeight / 2 + marker.Offset.Y);
+            Canvas.SetLeft(marker.Shape, p.X - centre.X + ActualWidth / 2 + marker.Offset.X);
+            Canvas.SetTop(marker.Shape, p.Y - centre.Y + ActualHeight / 2 + marker.Offset.Y);
         }
 
         internal void ReplaceShape(GMapMarker marker, UIElement old)
         {
             if (old != null)
             {
-                Children.Remove(old);
+                m_Canvas.Children.Remove(old);
             }
             if (marker.Shape != null)
             {
-                Children.Add(marker.Shape);
+                m_Canvas.Children.Add(marker.Shape);
                 PlaceMarker(marker);
             }
         }
@@ -164,7 +165,7 @@ namespace GMap.NET.WindowsPresentation
         {
             if (e.Action == NotifyCollectionChangedAction.Reset)
             {
-                Children.Clear();
+                m_Canvas.Children.Clear();
             }
             if (e.OldItems != null)
             {
@@ -173,7 +174,7 @@ namespace GMap.NET.WindowsPresentation
                     marker.Map = null;
                     if (marker.Shape != null)
                     {
-                        Children.Remove(marker.Shape);
+                        m_Canvas.Children.Remove(marker.Shape);
                     }
                 }
             }
