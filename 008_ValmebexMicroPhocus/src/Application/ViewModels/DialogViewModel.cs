@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Valmebex.MicroPhocus.Application.EventArgs;
 using Valmebex.MVVM;
 using Valmebex.MVVM.Messaging;
 
