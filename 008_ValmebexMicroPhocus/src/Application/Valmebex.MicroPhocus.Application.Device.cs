@@ -1584,9 +1584,8 @@ namespace Valmebex.MicroPhocus.Application
            {
                locker.EnterWriteLock();
 
-               // The first module in the set is removed. The event's serial is not used to pick
-               // it.
-               var deviceToRemove = m_ConnectedDevices.FirstOrDefault();
+               // The module with the event's serial is removed.
+               var deviceToRemove = m_ConnectedDevices.FirstOrDefault(d => d.DeviceSerial == e.DeviceSerial);
 
                RemoveDevice(deviceToRemove);
 

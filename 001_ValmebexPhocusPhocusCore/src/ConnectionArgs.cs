@@ -1,0 +1,17 @@
+using System;
+
+namespace Valmebex.Phocus.PhocusCore
+{
+    /// <summary>
+    /// A module that was connected or disconnected.
+    /// </summary>
+    public class ConnectionArgs : EventArgs
+    {
+        public ConnectionArgs(PhocusDevice device)
+        {
+            Device = device;
+        }
+
+        public PhocusDevice Device { get; private set; }
+    }
+}
