@@ -131,7 +131,7 @@ namespace Valmebex.Phocus.PhocusCore.Fields
         {
             // Runs only after the base class has stored the value and raised its untyped
             // ValueChanged event, so typed handlers see the new value.
-            ValueChangedEventsArgs<T> e = new ValueChangedEventsArgs<T>(this,  oldValue, newValue, isParsing);
+            ValueChangedEventsArgs<T> e = new ValueChangedEventsArgs<T>(this, newValue, oldValue, isParsing);
 
             if (ValueChanged != null)
             {
@@ -148,7 +148,7 @@ namespace Valmebex.Phocus.PhocusCore.Fields
         /// <returns>True if can continue with the set operation</returns>
         protected override bool OnValueChanging(object newValue, object oldValue, bool isParsing)
         {
-            ValueChangingEventsArgs<T> e = new ValueChangingEventsArgs<T>(this, oldValue, newValue, isParsing);
+            ValueChangingEventsArgs<T> e = new ValueChangingEventsArgs<T>(this, newValue, oldValue, isParsing);
 
             if (ValueChanging != null)
             {
