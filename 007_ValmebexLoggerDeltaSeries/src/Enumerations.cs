@@ -98,7 +98,11 @@ namespace Valmebex.Logger.DeltaSeries
         ForwardAReverseB,
         BothAReverseB,
         PulsesADirectionB,
-        PulsesAInverseB
+        PulsesAInverseB,
+        /// <summary>
+        /// Last: every sensor type up to it leaves input A free for events, those below it input B.
+        /// </summary>
+        Simple
     }
 
     /// <summary>
@@ -170,7 +174,11 @@ namespace Valmebex.Logger.DeltaSeries
     {
         FixedWidth = 0,
         Profile = 1,
-        Envelope = 2
+        Envelope = 2,
+        FixedWidthWithClosedCurve = 3,
+        FixedWidthWithOpenCurve = 4,
+        Static = 5,
+        Dynamic = 6
     }
 
     public enum RateLoggingEnum
@@ -296,4 +304,60 @@ namespace Valmebex.Logger.DeltaSeries
     }
 
     #endregion
+
+    /// <summary>
+    /// Logging and sampling intervals the logger knows, in rising order of duration;
+    /// TimeIntervalClass.ToTimeSpan gives each one's length.
+    /// </summary>
+    public enum TimeInterval
+    {
+        OFF = 0,
+        FIVE_MS, TEN_MS, TWENTY_MS, FIFTY_MS, ONE_HUNDRED_MS, TWO_HUNDRED_MS, FIVE_HUNDRED_MS,
+        ONE_SEC, TWO_SEC, THREE_SEC, FIVE_SEC, TEN_SEC, FIFTEEN_SEC, TWENTY_SEC, THIRTY_SEC,
+        ONE_MIN, TWO_MIN, THREE_MIN, FIVE_MIN, TEN_MIN, FIFTEEN_MIN, TWENTY_MIN, THIRTY_MIN,
+        ONE_HOUR, TWO_HOUR, THREE_HOUR, FOUR_HOUR, SIX_HOUR, EIGHT_HOUR, TWELVE_HOUR, TWENTYFOUR_HOUR
+    }
+
+    /// <summary>
+    /// Kinds of alarm profile, each with its own command prefix (AP, AEH, AEL).
+    /// </summary>
+    public enum ProfileType
+    {
+        AlarmProfile = 0,
+        HighEnvelopeProfile,
+        LowEnvelopeProfile
+    }
+
+    /// <summary>
+    /// State of a signal strength test; each is sent as one character.
+    /// </summary>
+    public enum SignalStatus
+    {
+        Waiting = 'W',
+        Running = 'R',
+        Finished = 'F',
+        Aborted = 'A'
+    }
+
+    /// <summary>
+    /// Wiring option of a logger, sent as one character (the enum value is that character).
+    /// </summary>
+    public enum WiringOptions
+    {
+    }
+
+    /// <summary>
+    /// Logger family a firmware package is for.
+    /// </summary>
+    public enum LoggerFirmwareType
+    {
+    }
+
+    /// <summary>
+    /// A command read from or written to a file on the logger's file system.
+    /// </summary>
+    public interface IFileSystemCommand
+    {
+        string FilePath { get; }
+    }
 }

@@ -94,7 +94,7 @@ namespace Valmebex.Logger.DeltaSeries
         static LoggerType()
         {
             string uAppPath = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData),
-                Assembly.GetEntryAssembly().GetName().Name);
+                (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name);
         }
 
         static void LoadTypes()

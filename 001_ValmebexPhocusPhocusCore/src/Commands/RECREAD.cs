@@ -84,9 +84,9 @@ namespace Valmebex.Phocus.PhocusCore.Commands
         /// </summary>
         private static Regex DigitsRegex = new Regex(@"\d+");
         /// <summary>
-        /// Only decimal digits follow the 0x prefix, so a value such as "0x1A" matches as "0x1".
+        /// Hex digits follow the 0x prefix, so a value such as "0x1A" matches whole.
         /// </summary>
-        private static Regex HexRegex = new Regex(@"0[Xx]\d+");
+        private static Regex HexRegex = new Regex(@"0[Xx][0-9A-Fa-f]+");
 
         #endregion
 

@@ -74,7 +74,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             if (this.ProfileValueChanged != null)
             {
                 this.ProfileValueChanged(this, new ProfileValueChangedEventArgs(
-                     this.Fields.IndexOf(sender as FieldNullableFloat), Convert.ToDouble((object)e.NewValue)));
+                     this.Fields.IndexOf(sender as FieldNullableFloat21), Convert.ToDouble((object)e.NewValue)));
             }
         }
 

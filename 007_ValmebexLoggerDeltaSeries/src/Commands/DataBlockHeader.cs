@@ -29,6 +29,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             Fields.Add(new FieldString()); // North/South
             Fields.Add(new FieldFloat()); // Longitude dddmm.mmmm
             Fields.Add(new FieldString()); // East/West
+            Fields.Add(new FieldInt32()); // GPS fix quality
 
 		}
 

@@ -221,7 +221,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 			return false;
 		}
 
-        protected override bool OnParse(string strCommand, out Valmebex.Logger.DeltaSeries.ErrorReporting.CommandFormatErrorReport error)
+        protected override bool OnParse(string strCommand, out CommandFormatErrorReport error)
         {
             // Parsing is left entirely to the base class.
             return base.OnParse(strCommand, out error);

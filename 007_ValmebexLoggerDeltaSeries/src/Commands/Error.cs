@@ -58,7 +58,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         {
             var validStringParse = base.OnParse(strCommand, out error);
 
-            if( ErrorPrefix == null ) 
+            if( ErrorPrefix.Value == null ) 
                 ErrorPrefix.Value = "";
 
             if( validStringParse )

@@ -14,6 +14,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             : base("FWR", strSendPrefix, strReceivePrefix)
         {
             Fields.Add(new FieldString(strFilePath));
+            Fields.Add(new FieldString());
             FilePath.Priority = FieldPriority.Always;
         }
 

@@ -18,26 +18,26 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
         public DateTime LoggingStartTime
         {
-            get { return (Fields[0] as FieldDateTime).Value; }
-            set { (Fields[0] as FieldDateTime).Value = value; }
+            get { return (Fields[1] as FieldDateTime).Value; }
+            set { (Fields[1] as FieldDateTime).Value = value; }
         }
 
         public DateTime LoggingEndData
         {
-            get { return (Fields[0] as FieldDateTime).Value; }
-            set { (Fields[0] as FieldDateTime).Value = value; }
+            get { return (Fields[2] as FieldDateTime).Value; }
+            set { (Fields[2] as FieldDateTime).Value = value; }
         }
 
         public DateTime LoggingEndTime
         {
-            get { return (Fields[0] as FieldDateTime).Value; }
-            set { (Fields[0] as FieldDateTime).Value = value; }
+            get { return (Fields[3] as FieldDateTime).Value; }
+            set { (Fields[3] as FieldDateTime).Value = value; }
         }
 
         public Int32 MinBytesBeforePurge
         {
-            get { return (Fields[0] as FieldInt32).Value; }
-            set { (Fields[0] as FieldInt32).Value = value; }
+            get { return (Fields[4] as FieldInt32).Value; }
+            set { (Fields[4] as FieldInt32).Value = value; }
         }
 
         public Log(string strCommandPrefix, string strSendPrefix, string strReceivePrefix) : base(strCommandPrefix, strSendPrefix, strReceivePrefix)

@@ -16,5 +16,10 @@ namespace Valmebex.Logger.DeltaSeries.ErrorReporting
         {
             return Reason;
         }
+
+        protected override string GetCategoryName()
+        {
+            return Resources.String_ErrorType_InvalidParameter;
+        }
     }
 }

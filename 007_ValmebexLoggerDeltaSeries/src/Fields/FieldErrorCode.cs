@@ -48,9 +48,8 @@ namespace Valmebex.Logger.DeltaSeries.Fields
 
             if (int.TryParse(strField, out eVal))
             {
-                // The upper check uses the member count, so a value equal to the count passes.
-                // Codes are assumed to be numbered from 0 with no gaps.
-                if (eVal < 0 || eVal > Enum.GetValues(typeof(ErrorCode)).Length)
+                // Only defined codes pass; ERR_INTERNAL is 255, past the sequential codes.
+                if (eVal < 0 || !Enum.IsDefined(typeof(ErrorCode), eVal))
                 {
                     return ret; 
                 }
