@@ -25,6 +25,9 @@ namespace Valmebex.Phocus.PhocusComms
 
         public const int DF_PAGE_SIZE = 264;
         public const int DEFAULT_TIMEOUT_MS = 2000;
+        /// <summary>USB vendor and product IDs of the comms module.</summary>
+        public const UInt32 COMMS_VID = 0x16C0;
+        public const UInt32 COMMS_PID = 0x0433;
 
         private string com_port_name = string.Empty;
         private string com_port_serial = string.Empty;
@@ -72,8 +75,16 @@ namespace Valmebex.Phocus.PhocusComms
         }
 
         /// <summary>
+        /// For a comms module found by its port and serial; the IDs are the comms module's own.
+        /// </summary>
+        public CommsModule(String port, String serial)
+            : this(new DeviceEventArgs { DeviceCommsPort = port, DeviceSerial = serial, DeviceVID = COMMS_VID.ToString("X4"), DevicePID = COMMS_PID.ToString("X4"), DeviceVIDValue = COMMS_VID, DevicePIDValue = COMMS_PID })
+        {
+        }
+
+        /// <summary>
         /// Each call adds another subscription, so calling it twice raises every plug event twice.
-        /// The window must forward its messages to WndProc.
+        /// The window must forward its messages to RegisterWindowsMessagesHandler.
         /// </summary>
         public static bool RegisterForDeviceChange(IntPtr hRecipent)
         {
@@ -83,7 +94,7 @@ namespace Valmebex.Phocus.PhocusComms
             return USBClass.RegisterForDeviceChange(true, hRecipent);
         }
 
-        public static void WndProc(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam)
+        public static void RegisterWindowsMessagesHandler(IntPtr hwnd, int msg, IntPtr wParam, IntPtr lParam)
         {
             USBClass.ProcessWindowsMessage(hwnd, msg, wParam, lParam);
         }
@@ -409,7 +420,7 @@ namespace Valmebex.Phocus.PhocusComms
         }
 
         /// <summary>
-        /// Returns a byte from 0 to 255, or -1 if nothing arrived within 1000 ms. It polls without
+        /// Returns a byte from 0 to 255, or -1 if nothing arrived within timeout_ms. It polls without
         /// sleeping.
         /// </summary>
         private int GetByteWithTimeout(int timeout_ms)
@@ -417,7 +428,7 @@ namespace Valmebex.Phocus.PhocusComms
             Stopwatch timer = new Stopwatch();
 
             timer.Start();
-            while (timer.ElapsedMilliseconds < 1000)
+            while (timer.ElapsedMilliseconds < timeout_ms)
             {
                 if (comport.BytesToRead > 0)
                 {
@@ -630,7 +641,7 @@ namespace Valmebex.Phocus.PhocusComms
                     return new CommsResult { result_code = ResultCodes.COM_TIMEOUT };
                 }
 
-                line.Trim();
+                line = line.Trim();
 
                 if (line.Length > 0)
                 {
@@ -675,7 +686,7 @@ namespace Valmebex.Phocus.PhocusComms
                     if (line.StartsWith("*"))
                     {
                         // This is a result line
-                        if (!Int32.TryParse(line.Substring(1, 3), out temp))
+                        if (line.Length < 4 || !Int32.TryParse(line.Substring(1, 3), out temp))
                         {
                             result.result_code = ResultCodes.PC_UNKNOWN_RESULT_CODE;
                         }

@@ -34,6 +34,14 @@ namespace Valmebex.Phocus.PhocusComms {
 		TERMINAL_TIMEOUT 					= 221,// "TERMINAL TIMEOUT" = 221: The target(TCLM3) expects that PC terminal is dead, and escape from remote mode.
 		USER_CANCELLED 						= 222,// "USER CANCELLED" = 222: PC terminal user sent esc character, or sent enough number of useless data so that activate remote mode.
 		MEMORY_FULL 						= 230,// "MEMORY FULL" = 230: The target doesn't have enough memory capacity to store received file.
+		/// <summary>
+		/// The names the program's Device layer uses for the command replies of the readback. OK and
+		/// NO DATA share their values with OK and NO_LOG.
+		/// </summary>
+		PHSCMD_ERR_OK						= OK,
+		PHSCMD_ERR_NO_DATA					= NO_LOG,
+		PHSCMD_ERR_END_LOG					= 215,// "END LOG" = 215: the last log record has already been read.
+		PHSCMD_ERR_ROP_RKEY					= 216,// "ROP RKEY" = 216: the remote operation was refused (radio key).
 		COM_BAD_CRC 						= 100,// "BAD CRC" - the received packet contained an invalid CRC value
 		COM_UNKNOWN_COMMAND					= 101,// "UNKNOWN COMMAND" - could not perform the requested command
 		COM_BAD_LENGTH 						= 102,// "BAD LENGTH" (overflow) the received packet exceeds the maximum length

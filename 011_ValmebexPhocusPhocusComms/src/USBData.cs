@@ -10,6 +10,8 @@ namespace Valmebex.Phocus.PhocusComms
     {
         public String DeviceSerial { get; set; }
         public String DeviceCommsPort { get; set; }
+        /// <summary>The name the program's Device layer reads; the same value as DeviceCommsPort.</summary>
+        public String CommsPort { get { return DeviceCommsPort; } set { DeviceCommsPort = value; } }
         public String DeviceVID { get; set; }
         public String DevicePID { get; set; }
         public UInt32 DeviceVIDValue { get; set; }
