@@ -364,6 +364,14 @@ namespace Valmebex.Phocus.PhocusComms
             }
         }
 
+        /// <summary>
+        /// The module's serial as USB reports it; empty after CloseCOM.
+        /// </summary>
+        public String DeviceSerial
+        {
+            get { return com_port_serial; }
+        }
+
         public bool IsOpen()
         {
             if (comport != null)

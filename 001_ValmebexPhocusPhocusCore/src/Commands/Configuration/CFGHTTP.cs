@@ -82,7 +82,7 @@ namespace Valmebex.Phocus.PhocusCore.Commands.Configuration
         public CFGHTTP(bool enable, string sendPrefix)
             : base(COMMAND, sendPrefix, "")
         {
-            Fields.Add(enable);
+            Fields.Add(this.enable);
             Fields.Add(ip_timeout);
             Fields.Add(transaction);
             Fields.Add(response);
