@@ -9,7 +9,7 @@ namespace Valmebex.Phocus.PhocusCore
     /// <summary>
     /// A command to the comms module or, through it, to the targeted logger. The send prefix "/"
     /// addresses the module itself; an empty prefix relays the command to the targeted logger.
-    /// The command text is the prefix, the command name and the fields' own texts in order,
+    /// The command text is the prefix, the command name, '=' and the fields' own texts in order,
     /// separated by commas. A query sends the name followed by '?' and no fields. Each reply's
     /// "KEY: value" lines are handed to <see cref="OnParse"/>.
     /// </summary>
@@ -19,7 +19,7 @@ namespace Valmebex.Phocus.PhocusCore
 
         /// <summary>
         /// How the fields are written. Normal writes the values by position; Extended writes each
-        /// value behind its position and '=', so a module that knows fewer fields skips the rest.
+        /// value behind its position and ':', so a module that knows fewer fields skips the rest.
         /// </summary>
         public enum CommandFormat
         {
@@ -103,8 +103,8 @@ namespace Valmebex.Phocus.PhocusCore
                 return text;
             }
             IEnumerable<string> values = m_Fields.Select((field, index) =>
-                format == CommandFormat.Extended ? index + "=" + field.ToString() : field.ToString());
-            return text + " " + string.Join(",", values);
+                format == CommandFormat.Extended ? index + ":" + field.ToString() : field.ToString());
+            return text + "=" + string.Join(",", values);
         }
 
         public override string ToString()

@@ -224,6 +224,9 @@ COMMANDS = {
     "CORDATARANGE": CommsDevice.cordatarange,
 }
 
+import phocuscore  # the PhocusCore command set
+phocuscore.install(COMMANDS, CommsDevice, CommandError)
+
 
 def main():
     parser = argparse.ArgumentParser(description="Comms module stand-in on a pseudo-terminal")

@@ -439,6 +439,7 @@ namespace Valmebex.MicroPhocus.Application
                             case ResultCodes.PHSCMD_ERR_NO_DATA:
                                 ReadBackResultsCode = log.result_code;
                                 break;
+                            case ResultCodes.PHSCMD_ERR_OK:
                             case ResultCodes.PHSCMD_ERR_END_LOG:
                                 break;
                             default:
