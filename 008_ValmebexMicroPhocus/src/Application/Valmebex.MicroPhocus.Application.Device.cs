@@ -439,6 +439,7 @@ namespace Valmebex.MicroPhocus.Application
                             case ResultCodes.PHSCMD_ERR_NO_DATA:
                                 ReadBackResultsCode = log.result_code;
                                 break;
+                            case ResultCodes.PHSCMD_ERR_OK:
                             case ResultCodes.PHSCMD_ERR_END_LOG:
                                 break;
                             default:
@@ -1584,9 +1585,8 @@ namespace Valmebex.MicroPhocus.Application
            {
                locker.EnterWriteLock();
 
-               // The first module in the set is removed. The event's serial is not used to pick
-               // it.
-               var deviceToRemove = m_ConnectedDevices.FirstOrDefault();
+               // The module with the event's serial is removed.
+               var deviceToRemove = m_ConnectedDevices.FirstOrDefault(d => d.DeviceSerial == e.DeviceSerial);
 
                RemoveDevice(deviceToRemove);
 
