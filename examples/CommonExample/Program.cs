@@ -30,7 +30,7 @@ namespace CommonExample
 			TreeNode trnInput = objProperties.AddCategory("Input");
 			Control objUnits = objProperties.AddPage(trnInput, UnitsPage());
 			objProperties.AddPage(trnInput, Page("Reading interval", "Interval, e.g. 15 minutes", m_txtInterval, "15 minutes", OnInterval));
-			objProperties.AddPage(trnInput, Page("Logger time", "Date and time, dd/MM/yy HH:mm:ss", m_txtDate, "30/01/04 12:30:00", OnDate));
+			objProperties.AddPage(trnInput, Page("Logger time", "Date and time, dd/MM/yyyy HH:mm:ss", m_txtDate, "30/01/2004 12:30:00", OnDate));
 			trnInput.ExpandAll();
 			objProperties.DockFillPages = true;
 			objProperties.SelectedPage = objUnits;

@@ -1,0 +1,100 @@
+using System;
+using System.Collections;
+using System.Xml;
+using DalleRex.CommonData;
+using Xunit;
+
+namespace MicroPhocus.Tests.Common
+{
+	/// <summary>
+	/// Event data and logger configuration through their XML load and save.
+	/// </summary>
+	public class DataXmlTests
+	{
+		[Fact]
+		public void EventData_XmlRoundTrip()
+		{
+			DateTime dt = new DateTime(2020, 3, 4, 10, 0, 0);
+			EventData objData = new EventData(new ArrayList {
+				new DataLoggingEventEntry(dt, DataLoggingEventState.BufferOverwrite),
+				new ThresholdEventEntry(dt.AddMinutes(5), ThresholdEventState.AboveHighThreshold, "1", 7.5, 5, true) });
+			objData.SiteName = "Site A";
+
+			EventData objLoaded = new EventData();
+			Assert.True(objLoaded.LoadXMLData(objData.GetXMLData(), EventDataBlockTypes.All));
+
+			Assert.Equal("Site A", objLoaded.SiteName);
+			// Entries of different types are saved and loaded as separate blocks.
+			Assert.Equal(2, objLoaded.EventDataBlocks.Count);
+			DataLoggingEventEntry objFirst = (DataLoggingEventEntry)((EventDataBlock)objLoaded.EventDataBlocks[0]).EventDataEntries[0];
+			ThresholdEventEntry objSecond = (ThresholdEventEntry)((EventDataBlock)objLoaded.EventDataBlocks[1]).EventDataEntries[0];
+			Assert.Equal(dt, objFirst.EventTime);
+			Assert.Equal(DataLoggingEventState.BufferOverwrite, objFirst.EventState);
+			Assert.Equal(EventType.Threshold, objSecond.EventType);
+			Assert.Equal(7.5, objSecond.Value);
+			Assert.True(objSecond.Alarmed);
+			Assert.False(string.IsNullOrEmpty(objSecond.Description));
+		}
+
+		[Fact]
+		public void EventData_SameTimesArePushedApart()
+		{
+			string strXml = "<PWEML><Site ID=\"S\"><EventData>" +
+				"<EventEntry Time=\"04/03/2020 10:00:00\" Type=\"DataLogging\" State=\"BufferFull\" />" +
+				"<EventEntry Time=\"04/03/2020 10:00:00\" Type=\"DataLogging\" State=\"BufferFull\" />" +
+				"</EventData></Site></PWEML>";
+			EventData objLoaded = new EventData();
+			objLoaded.LoadXMLData(strXml, EventDataBlockTypes.All);
+			ArrayList arEntries = ((EventDataBlock)objLoaded.EventDataBlocks[0]).EventDataEntries;
+			Assert.Equal(new DateTime(2020, 3, 4, 10, 0, 0).AddMilliseconds(1), ((EventEntry)arEntries[1]).EventTime);
+		}
+
+		[Fact]
+		public void EventData_WithoutSite_Throws()
+		{
+			Assert.Throws<EventDataException>(() => new EventData().LoadXMLData("<PWEML />", EventDataBlockTypes.All));
+		}
+
+		[Fact]
+		public void LoggerConfig_XmlRoundTrip()
+		{
+			LoggerConfig objConfig = new LoggerConfig("Site A");
+			objConfig.SerialNumber = "12345";
+			objConfig.LoggerFamily = "DeltaSeries";
+			objConfig.LoggerDescription = "Logger";
+			ChannelConfig objChannel = new ChannelConfig(objConfig) { ID = "1", Description = "Inlet", SensorName = "P1", LoggingFunction = LoggingFunctionEnum.Pressure };
+			LoggingFunctionConfig objLF = new LoggingFunctionConfig(objChannel);
+			objLF.ReadingsType = ReadingsTypeEnum.Average;
+			objLF.DataUnits = DataUnitsEnum.Metres;
+			objLF.DataInterval = TimeSpan.FromMinutes(15);
+			objLF.Events.Add(new EventConfig(objLF, EventSetupType.OutsideThresholds, 5, 1, 0.5, true));
+			objChannel.LoggingFunctions.Add(objLF);
+			objConfig.Channels.Add(objChannel);
+
+			XmlDocument objDoc = objConfig.CreateXmlDoc();
+			LoggerConfig objLoaded = new LoggerConfig();
+			Assert.True(objLoaded.LoadXMLData(objDoc));
+
+			Assert.Equal("Site A", objLoaded.SiteName);
+			Assert.Equal("12345", objLoaded.SerialNumber);
+			ChannelConfig objCh = objLoaded.Channels.Item(0);
+			Assert.Equal(LoggingFunctionEnum.Pressure, objCh.LoggingFunction);
+			LoggingFunctionConfig objLFLoaded = objCh.LoggingFunctions.Item(0);
+			Assert.Equal(ReadingsTypeEnum.Average, (ReadingsTypeEnum)objLFLoaded.ReadingsType);
+			Assert.Equal(DataUnitsEnum.Metres, (DataUnitsEnum)objLFLoaded.DataUnits);
+			Assert.Equal(TimeSpan.FromMinutes(15), objLFLoaded.DataInterval);
+			EventConfig objEvent = (EventConfig)objLFLoaded.Events[0];
+			Assert.Equal(EventSetupType.OutsideThresholds, objEvent.EventType);
+			Assert.Equal(5, objEvent.HighThreshold);
+			Assert.Equal(1, objEvent.LowThreshold);
+		}
+
+		[Fact]
+		public void LoggerConfig_OtherXml_IsRefused()
+		{
+			XmlDocument objDoc = new XmlDocument();
+			objDoc.LoadXml("<Other />");
+			Assert.Throws<LoggedConfigException>(() => new LoggerConfig().LoadXMLData(objDoc));
+		}
+	}
+}

@@ -1,0 +1,110 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using DalleRex.CommonData;
+using DalleRex.CommonLib;
+using GeneralSettings;
+using Valmebex.Utilities;
+using Valmebex.Utilities.LanguageFormat;
+using Xunit;
+
+namespace MicroPhocus.Tests.Common
+{
+	/// <summary>
+	/// Location paths, ConfigFile settings with encrypted passwords, language files,
+	/// phone numbers and the site tree.
+	/// </summary>
+	public class SettingsTests : IDisposable
+	{
+		private readonly string m_strDir = Path.Combine(Path.GetTempPath(), "mp-common-" + Guid.NewGuid().ToString("N"));
+
+		public SettingsTests()
+		{
+			Directory.CreateDirectory(m_strDir);
+		}
+
+		public void Dispose()
+		{
+			Directory.Delete(m_strDir, true);
+		}
+
+		[Fact]
+		public void LocationSettings_FollowTheStoredDbPath()
+		{
+			string strBefore = LocationSettings.GetCurrentPhocusDBPath();
+			try
+			{
+				LocationSettings.SetDBPath(m_strDir);
+				Assert.Equal(m_strDir, LocationSettings.GetCurrentPhocusDBPath());
+				Assert.Equal(m_strDir + "/Audio", LocationSettings.GetPhocusAudioPath());
+				Assert.EndsWith("/Resources/Files/PDF", LocationSettings.GetPhocusPDFPath());
+			}
+			finally
+			{
+				LocationSettings.SetDBPath(strBefore);
+			}
+		}
+
+		[Fact]
+		public void ConfigFile_RoundTrip_WithEncryptedPassword()
+		{
+			// Stored for the assembly: the plain constructors name the file after the entry assembly,
+			// which the test runner's domain lacks.
+			ConfigFile objConfig = new ConfigFile(true, ".settings.xml", "Settings", "Test", m_strDir);
+			objConfig.SetString("Modem", "Port", "COM3");
+			objConfig.SetInteger("Modem", "Baud", 9600);
+			objConfig.Encrypt("Modem", "Password", "s3cret");
+
+			ConfigFile objReloaded = new ConfigFile(true, ".settings.xml", "Settings", "Test", m_strDir);
+			Assert.Equal("COM3", objReloaded.GetString("Modem", "Port", ""));
+			Assert.Equal(9600, objReloaded.GetInteger("Modem", "Baud", 0));
+			Assert.NotEqual("s3cret", objReloaded.GetString("Modem", "Password", ""));
+			Assert.Equal("s3cret", objReloaded.Decrypt("Modem", "Password", ""));
+			Assert.Equal("none", objReloaded.Decrypt("Modem", "Missing", "none"));
+		}
+
+		[Fact]
+		public void ConfigFile_EncryptDecrypt()
+		{
+			Assert.Equal("pässword", ConfigFile.Decrypt(ConfigFile.Encrypt("pässword")));
+			Assert.Equal("", ConfigFile.Encrypt(""));
+			Assert.Equal("", ConfigFile.Decrypt("not base64!"));
+		}
+
+		[Fact]
+		public void LanguageFile_PlfRoundTrip()
+		{
+			string strPath = Path.Combine(m_strDir, "fr" + LanguageData.PLF_EXT);
+			SortedDictionary<string, string> dict = new SortedDictionary<string, string> { { "srHello", "Bonjour" }, { "srBye", "Au revoir" } };
+			Assert.True(LanguageData.SaveToFile(LanguageData.FileType.XML, strPath, new LanguageData("fr", "MicroPhocus", dict)));
+
+			LanguageData objRead = LanguageData.ReadFile(strPath);
+			Assert.Equal("fr", objRead.Language);
+			Assert.Equal("Bonjour", objRead.Strings["srHello"]);
+			Assert.Equal(2, objRead.Strings.Count);
+		}
+
+		[Fact]
+		public void PhoneNumber_Forms()
+		{
+			PhoneNumber objNumber = new PhoneNumber("0044 (1234) 567-890");
+			Assert.Equal("+441234567890", objNumber.InternationalNumber);
+			Assert.Equal("441234567890", InternetMessage.GetPremtextPhoneNumber("+44 1234 567890"));
+		}
+
+		[Fact]
+		public void SiteTree_PathsAndOrder()
+		{
+			PWObject objRoot = PWObject.Create(ObjectType.Root, "Root", null);
+			PWObject objGroup = PWObject.Create(ObjectType.Group, "North", objRoot);
+			PWObject objSite = PWObject.Create(ObjectType.Site, "Pump 1", objGroup);
+			PWObject objData = PWObject.Create(ObjectType.LoggedData, "Flow", objSite);
+
+			Assert.Equal("Root\\Group\\Pump 1\\", objData.Path);
+			Assert.Same(objSite, objData.GetAssociatedSite());
+			Assert.Same(objSite, objSite.GetAssociatedSite());
+			Assert.Null(objGroup.GetAssociatedSite());
+			Assert.True(ObjectType.SubGroup < ObjectType.Site && ObjectType.Site < ObjectType.SetupData);
+		}
+	}
+}
