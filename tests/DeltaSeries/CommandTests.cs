@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using System.Xml;
+using Valmebex.Commands;
+using Valmebex.Commands.Fields;
+using Valmebex.Logger.DeltaSeries;
+using Valmebex.Logger.DeltaSeries.Commands;
+using Valmebex.Phocus.PhocusCore.Fields;
+using Xunit;
+
+namespace MicroPhocus.Tests.DeltaSeries
+{
+    public class CommandTests
+    {
+        [Fact]
+        public void Command_text_follows_the_format_and_change_tracking()
+        {
+            var cmd = new DateAndTime();
+            cmd.LoggerDate.Value = new DateTime(2026, 6, 13);
+            cmd.LoggerTime.Value = new DateTime(2026, 6, 13, 10, 15, 0);
+            cmd.AcceptChanges();
+            Assert.False(cmd.HasChanges);
+
+            cmd.LoggerTime.Value = new DateTime(2026, 6, 13, 11, 0, 0);
+            Assert.True(cmd.HasChanges);
+            Assert.Equal("#DT=130626,11:00:00", cmd.ToString(CommandFormat.Normal));
+            Assert.Equal("#DT=,11:00:00", cmd.ToString(CommandFormat.ChangesOnly));
+            Assert.Equal("#DT", cmd.ToString(CommandFormat.Query));
+
+            cmd.RejectChanges();
+            Assert.False(cmd.HasChanges);
+            Assert.Equal("#DT=130626,10:15:00", cmd.ToString(CommandFormat.ForceAll));
+        }
+
+        [Fact]
+        public void Log_properties_each_write_their_own_field()
+        {
+            var log = new Log("X", "#", "d");
+            log.LoggingStartDate = new DateTime(2026, 1, 2);
+            log.LoggingStartTime = new DateTime(1, 1, 1, 3, 4, 0);
+            log.LoggingEndData = new DateTime(2026, 5, 6);
+            log.LoggingEndTime = new DateTime(1, 1, 1, 7, 8, 0);
+            log.MinBytesBeforePurge = 900;
+
+            Assert.Equal("#LOG=020126,03:04,060526,07:08,900", log.ToString(CommandFormat.ForceAll));
+        }
+
+        [Fact]
+        public void Reply_is_parsed_into_fields_and_a_wrong_prefix_is_reported()
+        {
+            var cmd = new DateAndTime();
+            Assert.True(cmd.VerifyResponse("dDT=130626,10:15:00"));
+            Assert.True(cmd.VerifyPrefix("DT=130626"));
+            Assert.True(cmd.Parse("dDT=130626,10:15:00"));
+            Assert.Equal(new DateTime(2026, 6, 13), cmd.LoggerDate.Value);
+            Assert.Equal(DayOfWeek.Saturday, cmd.Day);
+
+            CommandFormatErrorReport error;
+            Assert.False(cmd.Parse("dXX=1", out error));
+            Assert.IsType<WrongPrefixErrorReport>(error);
+            Assert.Equal("Wrong prefix", error.ErrorCategory);
+            Assert.Contains("did not match", error.ReportText);
+        }
+
+        [Fact]
+        public void Logger_error_reply_becomes_a_report_with_its_text()
+        {
+            var error = new Error("#", "d");
+            Assert.True(error.Parse("dERROR=255"));
+            Assert.Equal(ErrorCode.ERR_INTERNAL, error.ErrorType.Value);
+            Assert.Equal("", error.ErrorPrefix.Value);
+
+            Assert.True(error.Parse("dERROR=3,DT,5"));
+            var report = new LoggerErrorReport("DT", "#DT=1", error);
+            Assert.Equal("Error from logger", report.ErrorCategory);
+            Assert.Equal("Error number 3 (INVALID_VALUE) was returned from logger while communicating with prefix DT (CN: 5) (#DT=1).", report.ReportText);
+        }
+
+        [Fact]
+        public void Command_round_trips_through_xml()
+        {
+            var source = new DateAndTime();
+            source.LoggerDate.Value = new DateTime(2026, 6, 13);
+            var text = new StringWriter();
+            using (var writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+                source.SerializeToXml("DT", writer);
+
+            var copy = new DateAndTime();
+            using (var reader = XmlReader.Create(new StringReader(text.ToString())))
+                Assert.True(copy.DeserializeFromXml(reader));
+            Assert.Equal(new DateTime(2026, 6, 13), copy.LoggerDate.Value);
+        }
+
+        [Fact]
+        public void Typed_field_events_carry_the_new_value_and_can_veto()
+        {
+            var field = new FieldInt32(1);
+            int seen = 0;
+            field.ValueChanged += (s, e) => seen = e.NewValue;
+            field.ValueChanging += (s, e) => e.AllowChange = e.NewValue < 10;
+
+            field.Value = 5;
+            Assert.Equal(5, seen);
+            field.Value = 50;
+            Assert.Equal(5, field.Value);
+        }
+
+        [Fact]
+        public void Channel_index_round_trips_through_its_text()
+        {
+            var index = ChannelIndex.FromString("D1a");
+            Assert.Equal(ChannelType.Digital, index.ChannelType);
+            Assert.Equal(SubChannel.A, index.SubChannel);
+            Assert.Equal("D1a", index.ToString());
+        }
+
+        [Fact]
+        public void Logger_types_load_without_an_entry_assembly()
+        {
+            Assert.NotEmpty(LoggerType.AllTypes);
+        }
+    }
+}
