@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using Valmebex.Commands;
 using Valmebex.Commands.Fields;
@@ -112,6 +113,33 @@ namespace MicroPhocus.Tests.DeltaSeries
             Assert.Equal(ChannelType.Digital, index.ChannelType);
             Assert.Equal(SubChannel.A, index.SubChannel);
             Assert.Equal("D1a", index.ToString());
+        }
+
+        [Fact]
+        public void Logger_information_reply_fills_its_fields()
+        {
+            var info = new LoggerInformation();
+            Assert.True(info.Parse("dLI=XiLog+ 2,20.5,1,1.2,0.9,1.1,123456,2,P4,8,512K,0,W,N,3"));
+            Assert.Equal("XiLog+ 2", info.LoggerType.Value);
+            Assert.Equal("123456", info.SerialNumber.Value);
+            Assert.Equal(2, info.AnalogueChannels.Channels.Count);
+            Assert.True(info.CanCompressMessages);
+            Assert.Equal((WiringOptions)'W', info.WiringOptions.Value);
+            Assert.Equal(3, info.ControlOutputCount.Value);
+        }
+
+        [Fact]
+        public void Immediate_values_reply_is_sorted_into_channels()
+        {
+            var imv = new ImmediateValues("#", "d");
+            Assert.True(imv.Parse("dIMV=12.5,3,,,,,,,1.25,5,,,,,,,,,,,2.5,4,3.6,,20"));
+            var digital = Assert.Single(imv.DigitalValues);
+            Assert.Equal(12.5f, digital.Value);
+            Assert.False(digital.HasSubChannel);
+            Assert.Equal(new[] { 1, 7 }, imv.AnalogueValues.Select(a => a.ChannelIndex));
+            Assert.Equal(2.5f, imv.AnalogueValues[1].Value);
+            Assert.Equal(3.6f, imv.LoggerBatteryVolts.Value);
+            Assert.Equal(20f, imv.SignalStrength.Value);
         }
 
         [Fact]

@@ -81,6 +81,8 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             Fields.Add(new FieldFloat(0f));
             Fields.Add(new FieldUnits());
             Fields.Add(new FieldFloat(0f));
+            Fields.Add(new FieldUnits());
+            Fields.Add(new FieldFloat(0f));
             Fields.Add(new FieldFloat(0f));
             Fields.Add(new FieldFloat(0f));
         }
