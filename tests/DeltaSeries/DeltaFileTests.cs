@@ -71,6 +71,7 @@ namespace MicroPhocus.Tests.DeltaSeries
             }
 
             Assert.Throws<FormatException>(() => Float21.FromHex("12345"));
+            Assert.Equal(new[] { 1.5f, -2.25f }, ProfileValueEncoding.DecodeValues(ProfileValueEncoding.EncodeValues(new[] { 1.5f, -2.25f })));
         }
 
         [Theory]
