@@ -50,7 +50,7 @@ namespace Valmebex.MicroPhocus.Foundation
           retry_delay = 60,
           onleak_event = true,
           on_diagnostic_failure_event = true,
-          domain = "telemetry.example",
+          domain = Properties.Settings.Default.TelemetryUrl,
           path = "api/phocus3",
           port = 80,
           http_checked = true,

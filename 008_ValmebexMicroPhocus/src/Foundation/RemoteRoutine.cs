@@ -50,12 +50,14 @@ namespace Valmebex.MicroPhocus.Foundation
             {
               try
               {
-                ServiceHelper.Convert(config, id);
+                var conf = ServiceHelper.Convert(config, id);
 
-                // Loop body is empty, so no logger is programmed here even when conversion
-                // succeeds.
+                // Each logger gets the converted configuration through the service; a refused
+                // upload is reported for that serial.
                 foreach (var Serial in LoggerSerials)
                 {
+                  if (!c.UploadConfig(Serial, conf))
+                    result.AddMessage(Serial.ToString(), Resources.sConfigFailed);
                 }
               }
               catch (Exception ex)

@@ -30,17 +30,17 @@ namespace Valmebex.MicroPhocus.Foundation
         /// <summary>
         ///     URL used to get admin data
         /// </summary>
-        private const string URL = "http://data-service.example/api/";
+        private static string URL { get { return Settings.Default.DataServiceUrl; } }
 
         /// <summary>
         ///     URL for getting users for login
         /// </summary>
-        private const string AuthURL = "https://auth-service.example";
+        private static string AuthURL { get { return Settings.Default.AuthServiceUrl; } }
 
         /// <summary>
         ///     Url for downloading and uploading
         /// </summary>
-        private const string HostUrl = "https://host-service.example";
+        private static string HostUrl { get { return Settings.Default.HostServiceUrl; } }
 
         /// <summary>
         ///     The date in readable form
@@ -169,7 +169,7 @@ namespace Valmebex.MicroPhocus.Foundation
         public static DeploymentRecord Convert(DeploymentDataTransfer DeployToConvert)
         {
             DeploymentRecord deployment = new DeploymentRecord();
-            deployment.timestamp= DateTime.ParseExact(DeployToConvert.Timestamp, DATE_FORMAT, null);
+            deployment.timestamp= DateTime.ParseExact(DeployToConvert.Timestamp.Replace('T', ' '), DATE_FORMAT, null);
             deployment.battery_remain = DeployToConvert.BatteryRemain;
             deployment.battery_voltage = DeployToConvert.BatteryVoltage;
             deployment.latitude = DeployToConvert.Latitude;
@@ -561,8 +561,9 @@ namespace Valmebex.MicroPhocus.Foundation
                     var response = await client.PostAsync(HostUrl + "/host/download", content);
                     Task<string> answer = response.Content.ReadAsStringAsync();
 
-                    // The read task is checked without awaiting it, so a body that has not
-                    // finished reading yet is reported as null instead of being parsed.
+                    // The read task is awaited before its status is checked, so the whole body
+                    // is parsed; a failed read throws to the catch below.
+                    await answer;
                     if (answer.Status == System.Threading.Tasks.TaskStatus.RanToCompletion)
                         return JsonConvert.DeserializeObject<List<LoggerDataTransfer>>(answer.Result);
                     else
@@ -754,7 +755,7 @@ namespace Valmebex.MicroPhocus.Foundation
                 string username = Settings.Default.RemoteUsername;
                 string password = Settings.Default.RemotePassword;
                 AuthModel remoteUser = await AuthUserAsync(username, password);
-                Firebase.Database.FirebaseClient client = new Firebase.Database.FirebaseClient("https://dma-database.example/");
+                Firebase.Database.FirebaseClient client = new Firebase.Database.FirebaseClient(Settings.Default.DmaDatabaseUrl);
                 // This signs in with the stored remote account and not the current user. A failed
                 // sign-in gives null here, and the null reference is reported like any other
                 // error.

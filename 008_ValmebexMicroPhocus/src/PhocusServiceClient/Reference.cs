@@ -52,28 +52,28 @@ namespace Valmebex.MicroPhocus.PhocusServiceClient {
     public interface IPhocus3Logger {
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownloadLogger", ReplyAction="http://tempuri.org/IPhocus3Logger/DownloadLoggerResponse")]
-        Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer DownloadLogger(System.Guid UserID, int serial_number, System.DateTime Begin, System.DateTime End);
+        SyvoVia.Models.LoggerDataTransfer DownloadLogger(System.Guid UserID, int serial_number, System.DateTime Begin, System.DateTime End);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownloadLogger", ReplyAction="http://tempuri.org/IPhocus3Logger/DownloadLoggerResponse")]
-        System.Threading.Tasks.Task<Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer> DownloadLoggerAsync(System.Guid UserID, int serial_number, System.DateTime Begin, System.DateTime End);
+        System.Threading.Tasks.Task<SyvoVia.Models.LoggerDataTransfer> DownloadLoggerAsync(System.Guid UserID, int serial_number, System.DateTime Begin, System.DateTime End);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownLoadLoggersForUser", ReplyAction="http://tempuri.org/IPhocus3Logger/DownLoadLoggersForUserResponse")]
-        Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[] DownLoadLoggersForUser(System.Guid UserID, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
+        SyvoVia.Models.LoggerDataTransfer[] DownLoadLoggersForUser(System.Guid UserID, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownLoadLoggersForUser", ReplyAction="http://tempuri.org/IPhocus3Logger/DownLoadLoggersForUserResponse")]
-        System.Threading.Tasks.Task<Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[]> DownLoadLoggersForUserAsync(System.Guid UserID, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
+        System.Threading.Tasks.Task<SyvoVia.Models.LoggerDataTransfer[]> DownLoadLoggersForUserAsync(System.Guid UserID, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownloadLoggersBetweenDates", ReplyAction="http://tempuri.org/IPhocus3Logger/DownloadLoggersBetweenDatesResponse")]
-        Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[] DownloadLoggersBetweenDates(System.Guid UserID, System.DateTime Begin, System.DateTime End);
+        SyvoVia.Models.LoggerDataTransfer[] DownloadLoggersBetweenDates(System.Guid UserID, System.DateTime Begin, System.DateTime End);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownloadLoggersBetweenDates", ReplyAction="http://tempuri.org/IPhocus3Logger/DownloadLoggersBetweenDatesResponse")]
-        System.Threading.Tasks.Task<Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[]> DownloadLoggersBetweenDatesAsync(System.Guid UserID, System.DateTime Begin, System.DateTime End);
+        System.Threading.Tasks.Task<SyvoVia.Models.LoggerDataTransfer[]> DownloadLoggersBetweenDatesAsync(System.Guid UserID, System.DateTime Begin, System.DateTime End);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownloadLoggersForUserBetweenDates", ReplyAction="http://tempuri.org/IPhocus3Logger/DownloadLoggersForUserBetweenDatesResponse")]
-        Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[] DownloadLoggersForUserBetweenDates(System.Guid UserID, System.DateTime Begin, System.DateTime End, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
+        SyvoVia.Models.LoggerDataTransfer[] DownloadLoggersForUserBetweenDates(System.Guid UserID, System.DateTime Begin, System.DateTime End, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/DownloadLoggersForUserBetweenDates", ReplyAction="http://tempuri.org/IPhocus3Logger/DownloadLoggersForUserBetweenDatesResponse")]
-        System.Threading.Tasks.Task<Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[]> DownloadLoggersForUserBetweenDatesAsync(System.Guid UserID, System.DateTime Begin, System.DateTime End, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
+        System.Threading.Tasks.Task<SyvoVia.Models.LoggerDataTransfer[]> DownloadLoggersForUserBetweenDatesAsync(System.Guid UserID, System.DateTime Begin, System.DateTime End, Valmebex.MicroPhocus.PhocusServiceClient.LoggerLoggerType Type);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/GetUserID", ReplyAction="http://tempuri.org/IPhocus3Logger/GetUserIDResponse")]
         Valmebex.MicroPhocus.PhocusServiceClient.GetUserIDResponse GetUserID(Valmebex.MicroPhocus.PhocusServiceClient.GetUserIDRequest request);
@@ -82,16 +82,16 @@ namespace Valmebex.MicroPhocus.PhocusServiceClient {
         System.Threading.Tasks.Task<Valmebex.MicroPhocus.PhocusServiceClient.GetUserIDResponse> GetUserIDAsync(Valmebex.MicroPhocus.PhocusServiceClient.GetUserIDRequest request);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/UploadLoggerToDatabase", ReplyAction="http://tempuri.org/IPhocus3Logger/UploadLoggerToDatabaseResponse")]
-        string UploadLoggerToDatabase(Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[] LoggersToUpload);
+        string UploadLoggerToDatabase(SyvoVia.Models.LoggerDataTransfer[] LoggersToUpload);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/UploadLoggerToDatabase", ReplyAction="http://tempuri.org/IPhocus3Logger/UploadLoggerToDatabaseResponse")]
-        System.Threading.Tasks.Task<string> UploadLoggerToDatabaseAsync(Valmebex.MicroPhocus.PhocusServiceClient.LoggerDataTransfer[] LoggersToUpload);
+        System.Threading.Tasks.Task<string> UploadLoggerToDatabaseAsync(SyvoVia.Models.LoggerDataTransfer[] LoggersToUpload);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/UploadConfig", ReplyAction="http://tempuri.org/IPhocus3Logger/UploadConfigResponse")]
-        bool UploadConfig(int serial, Valmebex.MicroPhocus.PhocusServiceClient.ConfigDataTransfer config);
+        bool UploadConfig(int serial, SyvoVia.Models.ConfigDataTransfer config);
         
         [System.ServiceModel.OperationContractAttribute(Action="http://tempuri.org/IPhocus3Logger/UploadConfig", ReplyAction="http://tempuri.org/IPhocus3Logger/UploadConfigResponse")]
-        System.Threading.Tasks.Task<bool> UploadConfigAsync(int serial, Valmebex.MicroPhocus.PhocusServiceClient.ConfigDataTransfer config);
+        System.Threading.Tasks.Task<bool> UploadConfigAsync(int serial, SyvoVia.Models.ConfigDataTransfer config);
     }
 }
 

@@ -525,7 +525,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 				}
 
 
-				var result = phocusRoutine.UploadLoggers(Username, Password, loggers, out resultMessages, resultString, StartRangeDate, EndRangeDate);
+				var result = phocusRoutine.UploadLoggers(Username, Password, loggers, ref resultMessages, resultString, StartRangeDate, EndRangeDate);
 				RemoteMessage = "";
 				if (resultMessages.HasMessages)
 				{
@@ -609,7 +609,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 					loggers.Add((int)logg.Serial);
 				}
 				RoutineResult resultMessages = new RoutineResult();
-				var result = phocusRoutine.DownloadLoggers(Username, Password, loggers, StartRangeDate, EndRangeDate, out resultMessages);
+				var result = phocusRoutine.DownloadLoggers(Username, Password, loggers, StartRangeDate, EndRangeDate, ref resultMessages);
 				RemoteMessage = "";
 				if (resultMessages.HasMessages)
 				{
