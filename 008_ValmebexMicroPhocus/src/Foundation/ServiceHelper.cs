@@ -359,7 +359,7 @@ namespace Valmebex.MicroPhocus.Foundation
             // max_seconds_histogram is narrowed to a byte, so values above 255 wrap around, e.g.
             // 300 becomes 44.
             conf.NoiseSeconds = (byte)ConfigToConvert.max_seconds_histogram;
-            conf.SurveyMode = (short)ConfigToConvert.survey_mode;
+            conf.SurveyMode = (short)(ConfigToConvert.survey_mode == true ? 1 : 0);
             conf.Threshold = (int)ConfigToConvert.threshold;
             conf.UserId = UserID;
 
