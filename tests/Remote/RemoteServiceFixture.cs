@@ -1,0 +1,53 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using Valmebex.MicroPhocus.Properties;
+
+namespace MicroPhocus.Tests.Remote
+{
+    /// <summary>
+    /// Starts the stand-in remote service (stubs/RemoteService) on a free 127.0.0.1 port with its own
+    /// credentials, and points 008's service settings at it for the tests of the class.
+    /// </summary>
+    public sealed class RemoteServiceFixture : IDisposable
+    {
+        private readonly Process m_server;
+
+        public string Username { get; } = "tester";
+        public string Password { get; } = Guid.NewGuid().ToString("N");
+        public string BaseUrl { get; }
+
+        public RemoteServiceFixture()
+        {
+            string script = Path.Combine(FindRepoRoot(), "stubs", "RemoteService", "remote_service.py");
+            m_server = Process.Start(new ProcessStartInfo("python3",
+                string.Format("\"{0}\" --username {1} --password {2}", script, Username, Password))
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+            });
+            // First line: "listening on http://127.0.0.1:N/"
+            BaseUrl = m_server.StandardOutput.ReadLine().Substring("listening on ".Length).TrimEnd('/');
+            Settings.Default["AuthServiceUrl"] = BaseUrl;
+            Settings.Default["HostServiceUrl"] = BaseUrl;
+            Settings.Default["DmaDatabaseUrl"] = BaseUrl + "/";
+            Settings.Default["RemoteUsername"] = Username;
+            Settings.Default["RemotePassword"] = Password;
+        }
+
+        private static string FindRepoRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs", "RemoteService")))
+                dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+            return dir;
+        }
+
+        public void Dispose()
+        {
+            if (!m_server.HasExited)
+                m_server.Kill();
+            m_server.Dispose();
+        }
+    }
+}
