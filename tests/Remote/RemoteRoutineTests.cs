@@ -133,6 +133,20 @@ namespace MicroPhocus.Tests.Remote
         }
 
         [Fact]
+        public void ProgramRemotely_SendsTheConfigurationForEachSerial()
+        {
+            UseDatabase("E");
+            Configuration config = new Configuration { name = "Night E", duration = 600, max_seconds_histogram = 30, threshold = 12 };
+            IPhocusRoutine routine = new RemoteRoutine();
+            RoutineResult result = new RoutineResult();
+            Assert.True(routine.Program(new List<int> { 0x1E01, 0x1E02 }, config, ref result));
+            Assert.False(result.HasMessages);
+            using (HttpClient client = new HttpClient())
+                foreach (int serial in new[] { 0x1E01, 0x1E02 })
+                    Assert.Contains("\"Night E\"", client.GetStringAsync(m_service.BaseUrl + "/configs/" + serial + ".json").Result);
+        }
+
+        [Fact]
         public void DmaNames_FindTheNameAtOrAfterTheGivenOne()
         {
             AuthModel auth = ServiceHelper.CheckUsername(m_service.Username, m_service.Password).Result;

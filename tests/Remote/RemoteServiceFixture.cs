@@ -1,12 +1,14 @@
 using System;
+using System.Configuration;
 using System.Diagnostics;
 using System.IO;
+using System.ServiceModel.Configuration;
 using Valmebex.MicroPhocus.Properties;
 
 namespace MicroPhocus.Tests.Remote
 {
     /// <summary>
-    /// Starts the stand-in remote service (stubs/RemoteService) on a free 127.0.0.1 port with its own
+    /// Starts the stand-in remote service (stubs/RemoteService) on 127.0.0.1 with its own
     /// credentials, and points 008's service settings at it for the tests of the class.
     /// </summary>
     public sealed class RemoteServiceFixture : IDisposable
@@ -20,12 +22,20 @@ namespace MicroPhocus.Tests.Remote
         public RemoteServiceFixture()
         {
             string script = Path.Combine(FindRepoRoot(), "stubs", "RemoteService", "remote_service.py");
+            // The SOAP client takes its address from the configuration (App.config.remote.xml), so
+            // the server listens on that port; without an endpoint it takes a free one.
+            ClientSection client = ConfigurationManager.GetSection("system.serviceModel/client") as ClientSection;
+            int port = client != null && client.Endpoints.Count > 0 ? client.Endpoints[0].Address.Port : 0;
             m_server = Process.Start(new ProcessStartInfo("python3",
-                string.Format("\"{0}\" --username {1} --password {2}", script, Username, Password))
+                string.Format("\"{0}\" --port {1} --username {2} --password {3}", script, port, Username, Password))
             {
                 UseShellExecute = false,
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
             });
+            // The request log is drained so the server never blocks on a full pipe.
+            m_server.ErrorDataReceived += (s, e) => { };
+            m_server.BeginErrorReadLine();
             // First line: "listening on http://127.0.0.1:N/"
             BaseUrl = m_server.StandardOutput.ReadLine().Substring("listening on ".Length).TrimEnd('/');
             Settings.Default["AuthServiceUrl"] = BaseUrl;
