@@ -1,4 +1,5 @@
-using Valmebex.CommsObserver;
+using Valmebex.Phocus.PhocusComms;
+using CommsAdaptor = Valmebex.Phocus.PhocusComms.CommsModule;
 using Valmebex.Data;
 using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MicroPhocus.Properties;
@@ -20,6 +21,9 @@ using System.Threading.Tasks;
 
 namespace Valmebex.MicroPhocus.Application
 {
+    // Valmebex.Logger (the delta-series library) would hide the database entity.
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
     /// <summary>
     /// This coordinates the USB comms modules. It tracks which ones are attached, reads logger data
     /// and sound files into the database, and programs modules, loggers and modems. Each routine

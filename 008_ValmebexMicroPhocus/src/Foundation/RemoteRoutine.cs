@@ -13,6 +13,9 @@ using Valmebex.MicroPhocus.Foundation.TransferModels;
 
 namespace Valmebex.MicroPhocus.Foundation
 {
+    // Valmebex.Logger (the delta-series library) would hide the database entity.
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
   /// <summary>
   /// Service-backed routine: logins and transfers go through the online service, and each step
   /// reports its outcome as a message on the result rather than throwing.

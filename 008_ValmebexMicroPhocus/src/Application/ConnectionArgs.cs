@@ -1,6 +1,7 @@
 using System;
+using Valmebex.Phocus.PhocusCore;
 
-namespace Valmebex.Phocus.PhocusCore
+namespace Valmebex.MicroPhocus.Application
 {
     /// <summary>
     /// A module that was connected or disconnected.
