@@ -1,5 +1,9 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
 using System.Threading;
 using Valmebex.MicroPhocus.Application;
+using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MicroPhocus.Application.ViewModels;
 using Valmebex.MVVM;
 using Valmebex.MVVM.Messaging;
@@ -8,10 +12,28 @@ using Xunit;
 namespace MicroPhocus.Tests.Application
 {
     /// <summary>
-    /// The shell view model as App creates it, with a main window stand-in that has no UI context.
+    /// The shell view model as App creates it, with a main window stand-in that has no UI context,
+    /// on a database in a temporary data folder.
     /// </summary>
-    public class ShellNavigationTests
+    public class ShellNavigationTests : IDisposable
     {
+        private readonly string m_Folder;
+
+        public ShellNavigationTests()
+        {
+            m_Folder = Path.Combine(Path.GetTempPath(), "mpshell-" + Guid.NewGuid().ToString("N"));
+            DbAdapter.SetDataPath(m_Folder);
+        }
+
+        public void Dispose()
+        {
+            SQLiteConnection.ClearAllPools();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            if (Directory.Exists(m_Folder))
+                Directory.Delete(m_Folder, true);
+        }
+
         private class Window : IShellView
         {
             public SynchronizationContext Context { get { return null; } }
@@ -28,10 +50,16 @@ namespace MicroPhocus.Tests.Application
         }
 
         [Fact]
-        public void StartsOnHomePageAndShowsThePageNavigatedTo()
+        public void StartsOnHomePageWithReportLinksAndShowsThePageNavigatedTo()
         {
+            using (var db = DbAdapter.GetNewAdapter())
+            {
+                db.ReportDetails.Add(new ReportDetail { end_date = new DateTime(2024, 3, 1) });
+                db.SaveChanges();
+            }
             var shell = new ShellViewModel(new Window());
             Assert.IsType<HomePageViewModel>(shell.CurrentPage);
+            Assert.IsType<DataViewHotlink>(Assert.Single(shell.Hotlinks));
 
             var first = new TestPage();
             var second = new TestPage();
@@ -68,6 +96,26 @@ namespace MicroPhocus.Tests.Application
             }
             Assert.True(Nav.Service.NavigateTo(page, true));
             Assert.Same(page, shell.CurrentPage);
+        }
+
+        [Fact]
+        public void SelectedGroupAnswersGetSelectedGroup()
+        {
+            var shell = new ShellViewModel(new Window());
+            try
+            {
+                var group = new BatchDetail();
+                Mediator.PostMessage(MessageKeys.GetSelectedGroup, group);
+                Assert.Equal(-1, group.batch_id);
+
+                Mediator.PostMessage(MessageKeys.SelectedGroupChanged, 5);
+                Mediator.PostMessage(MessageKeys.GetSelectedGroup, group);
+                Assert.Equal(5, group.batch_id);
+            }
+            finally
+            {
+                Mediator.PostMessage(MessageKeys.SelectedGroupChanged, -1);
+            }
         }
 
         [Fact]

@@ -7,9 +7,10 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 {
     /// <summary>
     /// The main window's view model: the current page, the progress bar, the toast and dialog
-    /// areas and the report links, and the messages no page handles. The main menu, the readback
-    /// page, the links and the group lookup are in ShellViewModel.Start.cs; the windows it opens in
-    /// ShellViewModel.Windows.cs (the only part that touches WPF types).
+    /// areas and the report links, and the messages no page handles. The main menu and the
+    /// readback page are in ShellViewModel.Menu.cs, the links and the group lookup in
+    /// ShellViewModel.Database.cs, the windows it opens in ShellViewModel.Windows.cs (the only
+    /// part that touches WPF types).
     /// </summary>
     public partial class ShellViewModel : ViewModel
     {
@@ -104,14 +105,15 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             m_ToastTimer = new Timer(s => OnContext(() => Toast = null));
             Nav.Service.Navigated += (s, e) => OnContext(() => CurrentPage = Nav.Service.CurrentPage);
             CreateMenuAndPages();
+            LoadHotlinks();
             Nav.Service.NavigateTo(new HomePageViewModel(), true);
         }
         #endregion Constructor
 
         #region Methods
         /// <summary>
-        /// Creates the main menu, the pages that must listen from the start and the report links
-        /// (ShellViewModel.Start.cs).
+        /// Creates the main menu and the pages that must listen from the start
+        /// (ShellViewModel.Menu.cs).
         /// </summary>
         partial void CreateMenuAndPages();
 

@@ -1,12 +1,9 @@
-using System.Linq;
-using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MVVM.Messaging;
 
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {
     /// <summary>
-    /// The shell's main menu, the readback page, the report links, and the messages that act on
-    /// the menu or answer with the selected group.
+    /// The shell's main menu and the readback page, and the messages that act on the menu.
     /// </summary>
     public partial class ShellViewModel
     {
@@ -26,22 +23,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             MainMenu.ButtonsEnabled = true;
             // Created now so its automatic readback hears LoggerConnected before any page opens.
             ReadbackCommsViewModel.GetPage(m_context);
-            using (MicroPhocusEntities context = DbAdapter.GetNewAdapter())
-            {
-                foreach (ReportDetail report in context.ReportDetails.ToList())
-                {
-                    Hotlinks.Add(new DataViewHotlink(report, m_context));
-                }
-            }
-        }
-
-        /// <summary>
-        /// Fills in the posted group's batch_id: the group chosen last, -1 for none.
-        /// </summary>
-        [MediatorMessageSink(MessageKeys.GetSelectedGroup)]
-        public void GetSelectedGroup(BatchDetail group)
-        {
-            group.batch_id = m_SelectedGroupId;
         }
 
         [MediatorMessageSink(MessageKeys.CanNavigate)]
