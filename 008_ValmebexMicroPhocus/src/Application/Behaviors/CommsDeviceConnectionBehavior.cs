@@ -18,11 +18,15 @@ namespace Valmebex.MicroPhocus.Application.Behaviors
         {
             base.OnAttached();
 
-            // The hook waits for Loaded because the window has no handle before then.
-            AssociatedObject.Loaded += (s, e) => 
+            // The hook waits for Loaded because the window has no handle before then; it is wired
+            // once, so a later Loaded does not register the device handlers again.
+            RoutedEventHandler onLoaded = null;
+            onLoaded = (s, e) => 
             {
+                AssociatedObject.Loaded -= onLoaded;
                 WireUpWndProc();
             };
+            AssociatedObject.Loaded += onLoaded;
         }
 
         protected override void OnDetaching()
