@@ -118,7 +118,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         partial void CreateMenuAndPages();
 
         /// <summary>
-        /// Runs the action on the UI context (directly when there is none).
+        /// Queues the action on the UI context (runs it directly when there is none). Posted, not
+        /// sent, so a message from a worker never waits on a busy UI thread.
         /// </summary>
         private void OnContext(Action action)
         {
@@ -128,7 +129,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             }
             else
             {
-                m_context.Send(s => action(), null);
+                m_context.Post(s => action(), null);
             }
         }
 
