@@ -20,7 +20,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         /// </summary>
         private const int TOAST_TIME = 4000;
 
-        private readonly IShellView m_View;
         private readonly SynchronizationContext m_context;
         private readonly Timer m_ToastTimer;
         private Page m_CurrentPage;
@@ -97,7 +96,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         #region Constructor
         public ShellViewModel(IShellView view)
         {
-            m_View = view;
             m_context = view.Context;
             DisplayName = "MicroPhocus";
             ProgressBar = new ProgressBarViewModel(m_context);
