@@ -7,9 +7,10 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 {
     /// <summary>
     /// The main window's view model: the current page, the progress bar, the toast and dialog
-    /// areas and the report links, and the messages no page handles. The main menu, the readback
-    /// page, the links and the group lookup are in ShellViewModel.Start.cs; the windows it opens in
-    /// ShellViewModel.Windows.cs (the only part that touches WPF types).
+    /// areas and the report links, and the messages no page handles. The main menu and the
+    /// readback page are in ShellViewModel.Menu.cs, the links and the group lookup in
+    /// ShellViewModel.Database.cs, the windows it opens in ShellViewModel.Windows.cs (the only
+    /// part that touches WPF types).
     /// </summary>
     public partial class ShellViewModel : ViewModel
     {
@@ -19,7 +20,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         /// </summary>
         private const int TOAST_TIME = 4000;
 
-        private readonly IShellView m_View;
         private readonly SynchronizationContext m_context;
         private readonly Timer m_ToastTimer;
         private Page m_CurrentPage;
@@ -96,7 +96,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         #region Constructor
         public ShellViewModel(IShellView view)
         {
-            m_View = view;
             m_context = view.Context;
             DisplayName = "MicroPhocus";
             ProgressBar = new ProgressBarViewModel(m_context);
@@ -104,19 +103,21 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             m_ToastTimer = new Timer(s => OnContext(() => Toast = null));
             Nav.Service.Navigated += (s, e) => OnContext(() => CurrentPage = Nav.Service.CurrentPage);
             CreateMenuAndPages();
+            LoadHotlinks();
             Nav.Service.NavigateTo(new HomePageViewModel(), true);
         }
         #endregion Constructor
 
         #region Methods
         /// <summary>
-        /// Creates the main menu, the pages that must listen from the start and the report links
-        /// (ShellViewModel.Start.cs).
+        /// Creates the main menu and the pages that must listen from the start
+        /// (ShellViewModel.Menu.cs).
         /// </summary>
         partial void CreateMenuAndPages();
 
         /// <summary>
-        /// Runs the action on the UI context (directly when there is none).
+        /// Queues the action on the UI context (runs it directly when there is none). Posted, not
+        /// sent, so a message from a worker never waits on a busy UI thread.
         /// </summary>
         private void OnContext(Action action)
         {
@@ -126,7 +127,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             }
             else
             {
-                m_context.Send(s => action(), null);
+                m_context.Post(s => action(), null);
             }
         }
 
