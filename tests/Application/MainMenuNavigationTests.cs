@@ -1,0 +1,54 @@
+using System;
+using System.Data.SQLite;
+using System.IO;
+using System.Threading;
+using Valmebex.MicroPhocus.Application;
+using Valmebex.MicroPhocus.Application.ViewModels;
+using Valmebex.MicroPhocus.MicroPhocusDatabase;
+using Xunit;
+
+namespace MicroPhocus.Tests.Application
+{
+    /// <summary>
+    /// The main menu the shell creates: its commands navigate the shell. (Built once MainMenu.cs
+    /// and ShellViewModel.Menu.cs are: issues 7 and 8.)
+    /// </summary>
+    public class MainMenuNavigationTests : IDisposable
+    {
+        private class Window : IShellView
+        {
+            public SynchronizationContext Context { get { return null; } }
+            public void Close() { }
+        }
+
+        private readonly string m_Folder;
+
+        public MainMenuNavigationTests()
+        {
+            m_Folder = Path.Combine(Path.GetTempPath(), "mpmenu-" + Guid.NewGuid().ToString("N"));
+            DbAdapter.SetDataPath(m_Folder);
+        }
+
+        public void Dispose()
+        {
+            SQLiteConnection.ClearAllPools();
+            GC.Collect();
+            GC.WaitForPendingFinalizers();
+            if (Directory.Exists(m_Folder))
+                Directory.Delete(m_Folder, true);
+        }
+
+        [Fact]
+        public void MenuCommandsShowTheirPages()
+        {
+            var shell = new ShellViewModel(new Window());
+            Assert.True(shell.MainMenu.ButtonsEnabled);
+
+            shell.MainMenu.CommsDevice.Execute(null);
+            Assert.IsType<ReadbackCommsViewModel>(shell.CurrentPage);
+
+            shell.MainMenu.About.Execute(null);
+            Assert.IsType<AboutViewModel>(shell.CurrentPage);
+        }
+    }
+}
