@@ -22,7 +22,8 @@ fi
 
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe 2>/dev/null)
 log=$(mktemp)
-xvfb-run -a mono "$runner" tests/bin/Release/net48/MicroPhocus.Tests.dll -noshadow -parallel none 2>&1 | tee "$log"
+# The serial-port tests open the comms device stand-in's pseudo-terminal: Mono needs the pty shim.
+xvfb-run -a env LD_PRELOAD="$PWD/stubs/CommsDevice/bin/libptyshim.so" mono "$runner" tests/bin/Release/net48/MicroPhocus.Tests.dll -noshadow -parallel none 2>&1 | tee "$log"
 line=$(grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' "$log" | tail -1)
 if [ -z "$line" ]; then echo "no test summary"; echo "0 passed, 1 failed"; exit 1; fi
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")

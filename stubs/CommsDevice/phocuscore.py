@@ -86,9 +86,9 @@ def install(commands, device_class, error_class):
     base_cfgwrite = commands["CFGWRITE"]
     base_cfgclear = commands["CFGCLEAR"]
 
-    def init(self, fd, state):
-        base_init(self, fd, state)
-        self.phocus = PhocusState(state)
+    def init(self, *args):
+        base_init(self, *args)
+        self.phocus = PhocusState(args[-1])
 
     def handle(self, line):
         relayed = not line.startswith("/")
@@ -273,7 +273,7 @@ def install(commands, device_class, error_class):
             fail(103)
         self.phocus.scripts[int(values[0])] = data.decode("latin-1")
 
-    def reset(self, command):
+    def reset(command):
         def handler(self, arg):
             self.phocus.settings.pop(command, None)
         return handler
