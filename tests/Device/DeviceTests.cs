@@ -49,7 +49,12 @@ namespace MicroPhocus.Tests.DeviceLayer
             SQLiteConnection.ClearAllPools();
             GC.Collect();
             GC.WaitForPendingFinalizers();
-            Directory.Delete(m_Folder, true);
+            // Records are saved on tasks of their own, which may still be writing.
+            StandInDevice.WaitFor(() =>
+            {
+                try { Directory.Delete(m_Folder, true); return true; }
+                catch (IOException) { return false; }
+            });
         }
 
         /// <summary>
@@ -151,6 +156,7 @@ namespace MicroPhocus.Tests.DeviceLayer
         {
             Connect(Logger(First, true, Record("01/03/26 02:00:00", 12, 34)), Logger(Second, false, ""));
 
+            Assert.Equal(new[] { First }, Device.VisibleLoggers().ToArray());
             RoutineResult result = Device.ReadBack(new List<int> { First, Second });
 
             Assert.False(result.Success);
@@ -198,6 +204,9 @@ namespace MicroPhocus.Tests.DeviceLayer
             Assert.Equal(0x1F, read.DrivebyConfiguration.days);
             Assert.Equal("17:00", read.DrivebyConfiguration.end_time.ToString("HH:mm"));
             Assert.True(read.BroadcastConfiguration.http_checked);
+            RoutineResult loggers = new RoutineResult { Success = true };
+            Assert.True(((IPhocusRoutine)new LocalRoutine()).ProgramLoggers(new List<int> { First }, ref loggers));
+            Assert.False(loggers.HasMessages);
         }
 
         [Fact]
