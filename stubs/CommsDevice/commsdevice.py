@@ -37,6 +37,8 @@ Commands (handlers are in COMMANDS; new commands add an entry there):
   A missing argument gives *204 PARAM OMITTED, a bad one *205 PARAM BAD.
 """
 import argparse
+import array
+import fcntl
 import json
 import os
 import pty
@@ -45,6 +47,7 @@ import signal
 import stat
 import sys
 import tempfile
+import termios
 import time
 import tty
 
@@ -63,8 +66,9 @@ class CommandError(Exception):
 
 
 class CommsDevice:
-    def __init__(self, fd, state):
+    def __init__(self, fd, slave, state):
         self.fd = fd
+        self.slave = slave
         self.pending = b""
         self.config = dict((k.upper(), str(v)) for k, v in state.get("config", {}).items())
         self.records = [dict((k.upper(), str(v)) for k, v in r.items()) for r in state.get("records", [])]
@@ -72,12 +76,26 @@ class CommsDevice:
         self.flash = {}
 
     # --- serial I/O -------------------------------------------------------------------------------
-    def write(self, data):
+    def write(self, data, unread_limit=1024):
+        """Sends data in pieces of up to 512 bytes, each once the program has left at most
+        unread_limit bytes unread; if it stops reading for 2 s, the rest is lost, as on a UART.
+        A pty's input buffer must never fill: once full, Linux takes no more until its reader has
+        drained it to 128 bytes, which stalls a reader that waits for a whole page."""
         if isinstance(data, str):
             data = data.encode("latin-1")
+        deadline = time.monotonic() + 2.0
+        unread = array.array("i", [0])
         while data:
-            n = os.write(self.fd, data)
+            fcntl.ioctl(self.slave, termios.FIONREAD, unread)
+            if unread[0] > unread_limit:
+                if time.monotonic() > deadline:
+                    return
+                time.sleep(0.0005)
+                continue
+            n = os.write(self.fd, data[:512])
             data = data[n:]
+            # Lets the kernel move what was written into the input buffer before it is measured.
+            time.sleep(0.0005)
 
     def reply(self, line):
         self.write(line + "\r\n")
@@ -206,7 +224,8 @@ class CommsDevice:
         time.sleep(0.2)
         for number in range(first, last + 1):
             data = self.page(number)
-            self.write(bytes([ord("#"), number >> 8, number & 0xFF, ord("=")]) + data + b"~" + bytes([sum(data) & 0xFF]))
+            # A frame goes whole, once the program has read the one before.
+            self.write(bytes([ord("#"), number >> 8, number & 0xFF, ord("=")]) + data + b"~" + bytes([sum(data) & 0xFF]), 0)
         self.write(b"\xa3")
         return 0  # the result line has been sent
 
@@ -240,7 +259,7 @@ def main():
     master, slave = pty.openpty()
     tty.setraw(slave)  # the slave stays open here, so the program can close and reopen it
     port = os.ttyname(slave)
-    device = CommsDevice(master, state)
+    device = CommsDevice(master, slave, state)
 
     os.makedirs(options.publish, exist_ok=True)
     published = os.path.join(options.publish, options.serial + ".device")
@@ -250,15 +269,14 @@ def main():
     print(port, flush=True)
 
     watch_stdin = stat.S_ISFIFO(os.fstat(0).st_mode)
-    running = [True]
 
     def stop(*_):
-        running[0] = False
+        raise SystemExit(0)
 
     signal.signal(signal.SIGTERM, stop)
     signal.signal(signal.SIGINT, stop)
     try:
-        while running[0]:
+        while True:
             ready, _, _ = select.select([sys.stdin, master] if watch_stdin else [master], [], [], 0.5)
             if sys.stdin in ready and not sys.stdin.readline():
                 break
