@@ -113,6 +113,8 @@ namespace MicroPhocus.Tests.Comms
                 Assert.False(result.Success);
                 Assert.Equal(ResultCodes.PARAM_BAD, result.result_code);
                 Assert.Equal("parameter bad", result.ResultDescription());
+                result.DisplayResult();
+                Assert.Equal("*205 PARAM BAD", result.result_line);
 
                 result = module.ExecuteCommand("recread");
                 Assert.Equal(ResultCodes.PHSCMD_ERR_NO_DATA, result.result_code);
