@@ -4,11 +4,11 @@ range. It opens a pseudo-terminal, publishes it for the USBClassLibrary stand-in
 line protocol that Valmebex.Phocus.PhocusComms speaks, from the state that commands set.
 
 Start:  python3 commsdevice.py [--serial 0A-1B-2C] [--publish DIR] [--state FILE.json]
-  Prints the pty path (the program's serial port) on the first line of stdout, then writes
-  DIR/<serial>.device holding the instance path USB\\VID_16C0&PID_0433\\<serial> and the port path
-  (DIR defaults to $USBCLASS_DEVICE_DIR, else <tmp>/usbclass-devices; the USBClassLibrary stand-in
-  reads the same setting). Runs until SIGTERM/SIGINT, or until stdin closes when it is a pipe, then removes that file, which
-  the program sees as the module being unplugged. Each received command is traced on stderr as
+  Writes DIR/<serial>.device holding the instance path USB\\VID_16C0&PID_0433\\<serial> and the
+  port path (DIR defaults to $USBCLASS_DEVICE_DIR, else <tmp>/usbclass-devices; the USBClassLibrary
+  stand-in reads the same setting), then prints the pty path (the program's serial port) as the
+  first line of stdout. Runs until SIGTERM/SIGINT, or until stdin closes when it is a pipe; then
+  removes that file, which the program sees as the module being unplugged. Each received command is traced on stderr as
   "< command". The program opening the pty must run with LD_PRELOAD=bin/libptyshim.so.
   --state loads a JSON object {"config": {KEY: value}, "records": [{KEY: value}, ...]}.
 
