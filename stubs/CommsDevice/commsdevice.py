@@ -19,6 +19,8 @@ line "*NNN TEXT" (200 = OK). A "~" line asks the program for a binary payload.
 State: config (an ordered key/value store), records (a list of logger records, each an ordered
 key/value store, with a read position) and the flash (pages of 264 bytes, erased to 0xFF).
 
+The PhocusCore command set (configuration, logger records by radio, sound files) is in phocuscore.py.
+
 Commands (handlers are in COMMANDS; new commands add an entry there):
   CFGWRITE=KEY,VALUE  stores VALUE under KEY (KEY upper-cased)            *204 without the comma
   CFGREAD             "KEY: value" for every key                          *213 NO LOG when empty
