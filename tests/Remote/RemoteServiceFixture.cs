@@ -22,7 +22,7 @@ namespace MicroPhocus.Tests.Remote
         public RemoteServiceFixture()
         {
             string script = Path.Combine(FindRepoRoot(), "stubs", "RemoteService", "remote_service.py");
-            // The SOAP client takes its address from the configuration (App.config.remote.xml), so
+            // The SOAP client takes its address from the configuration (tests/App.config), so
             // the server listens on that port; without an endpoint it takes a free one.
             ClientSection client = ConfigurationManager.GetSection("system.serviceModel/client") as ClientSection;
             int port = client != null && client.Endpoints.Count > 0 ? client.Endpoints[0].Address.Port : 0;

@@ -7,3 +7,8 @@ namespace GMap.NET { }
 namespace MahApps.Metro.Controls { }
 namespace Firebase.Database { }
 namespace Firebase.Database.Query { }
+namespace MicroPhocus { }
+namespace MicroPhocus.Foundation { }
+namespace Valmebex.Hardware { }
+namespace Valmebex.MicroPhocus.Domains { }
+namespace ValmebexCore.MicroPhocus { }

@@ -1,6 +1,8 @@
 namespace Valmebex.MicroPhocus.PhocusServiceClient {
     using System;
+    using System.Configuration;
     using System.ServiceModel;
+    using System.ServiceModel.Configuration;
     
     
     /// <summary>
@@ -35,7 +37,21 @@ namespace Valmebex.MicroPhocus.PhocusServiceClient {
     /// </summary>
     public partial class Phocus3LoggerClient : ClientBase<IPhocus3Logger> {
         
-        public Phocus3LoggerClient() {
+        /// <remarks>
+        /// The client entry is looked up here and the channel built from its binding configuration
+        /// and address: Mono resolves a contract named in the configuration by scanning the types of
+        /// every loaded assembly, which fails on an assembly holding WPF types.
+        /// </remarks>
+        public Phocus3LoggerClient() :
+                base(new BasicHttpBinding(ConfiguredEndpoint().BindingConfiguration), new EndpointAddress(ConfiguredEndpoint().Address)) {
+        }
+        
+        private static ChannelEndpointElement ConfiguredEndpoint() {
+            ClientSection client = (ClientSection)ConfigurationManager.GetSection("system.serviceModel/client");
+            foreach (ChannelEndpointElement endpoint in client.Endpoints)
+                if (endpoint.Contract == "PhocusServiceClient.IPhocus3Logger")
+                    return endpoint;
+            throw new InvalidOperationException("No client endpoint for PhocusServiceClient.IPhocus3Logger in the configuration.");
         }
         
         public Guid GetUserID(string Username, string Password, out int valid) {
