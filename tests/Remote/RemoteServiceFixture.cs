@@ -4,12 +4,13 @@ using System.Diagnostics;
 using System.IO;
 using System.ServiceModel.Configuration;
 using Valmebex.MicroPhocus.Properties;
+using Xunit;
 
 namespace MicroPhocus.Tests.Remote
 {
     /// <summary>
     /// Starts the stand-in remote service (stubs/RemoteService) on 127.0.0.1 with its own
-    /// credentials, and points 008's service settings at it for the tests of the class.
+    /// credentials, and points 008's service settings at it for the tests of the collection.
     /// </summary>
     public sealed class RemoteServiceFixture : IDisposable
     {
@@ -59,5 +60,10 @@ namespace MicroPhocus.Tests.Remote
                 m_server.Kill();
             m_server.Dispose();
         }
+    }
+
+    [CollectionDefinition("Remote")]
+    public class RemoteCollection : ICollectionFixture<RemoteServiceFixture>
+    {
     }
 }

@@ -5,20 +5,26 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Threading;
 using GeneralSettings;
 using Valmebex.Data;
+using Valmebex.MicroPhocus.Application;
+using Valmebex.MicroPhocus.Application.ViewModels;
 using Valmebex.MicroPhocus.Foundation;
 using Valmebex.MicroPhocus.Foundation.TransferModels;
 using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MicroPhocus.Properties;
+using Valmebex.MVVM.Messaging;
 using Xunit;
 
 namespace MicroPhocus.Tests.Remote
 {
     /// <summary>
-    /// The remote page's jobs through RemoteRoutine and ServiceHelper against the stand-in service.
+    /// The remote page's jobs through RemoteViewModel, ProgramRemoteViewModel and RemoteRoutine
+    /// against the stand-in service.
     /// </summary>
-    public class RemoteRoutineTests : IClassFixture<RemoteServiceFixture>, IDisposable
+    [Collection("Remote")]
+    public class RemotePageTests : IDisposable
     {
         private static readonly DateTime From = new DateTime(2024, 3, 5);
         private static readonly DateTime To = new DateTime(2024, 3, 6, 23, 59, 0);
@@ -27,7 +33,7 @@ namespace MicroPhocus.Tests.Remote
         private readonly string m_temp = Path.Combine(Path.GetTempPath(), "RemoteTests-" + Guid.NewGuid().ToString("N"));
         private readonly string m_oldDbPath = LocationSettings.GetCurrentPhocusDBPath();
 
-        public RemoteRoutineTests(RemoteServiceFixture service)
+        public RemotePageTests(RemoteServiceFixture service)
         {
             m_service = service;
             Directory.CreateDirectory(m_temp);
@@ -35,8 +41,21 @@ namespace MicroPhocus.Tests.Remote
 
         public void Dispose()
         {
+            Settings.Default["DMA"] = "";
             LocationSettings.SetDBPath(m_oldDbPath);
             Directory.Delete(m_temp, true);
+        }
+
+        /// <summary>
+        /// Waits for the message a page's background job posts last.
+        /// </summary>
+        private class JobEnd
+        {
+            public readonly ManualResetEventSlim Done = new ManualResetEventSlim();
+            public JobEnd() { Mediator.Register(this); }
+            [MediatorMessageSink(MessageKeys.CanUpdateDataPath)]
+            public void CanUpdateDataPath() { Done.Set(); }
+            public void Wait() { Assert.True(Done.Wait(TimeSpan.FromSeconds(60)), "the job did not finish"); }
         }
 
         /// <summary>
@@ -66,26 +85,48 @@ namespace MicroPhocus.Tests.Remote
             return logger;
         }
 
+        /// <summary>
+        /// The remote page over the current database, with the service's credentials and the
+        /// test's dates, and the named group selected.
+        /// </summary>
+        private RemoteViewModel OpenPage(string group)
+        {
+            RemoteViewModel page = new RemoteViewModel(null) { Username = m_service.Username, Password = m_service.Password };
+            page.EndRangeDate = To;
+            page.StartRangeDate = From;
+            if (group != null)
+                page.SelectedGroup = group;
+            return page;
+        }
+
         [Fact]
-        public void UploadTwoLoggers_ThenDownloadAll_GivesTheSameData()
+        public void UploadDeletingLocalData_ThenDownloadAllIntoAnotherDatabase_GivesTheSameData()
         {
             string a = UseDatabase("A");
             string sound = Path.Combine(a, "sound.wav");
             File.WriteAllBytes(sound, Encoding.ASCII.GetBytes("RIFF-sound"));
             using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
             {
-                db.Loggers.Add(MakeLogger(0x1A01, sound));
-                db.Loggers.Add(MakeLogger(0x1A02, sound));
+                BatchDetail group = new BatchDetail { description = "Upload A" };
+                group.Loggers.Add(MakeLogger(0x1A01, sound));
+                group.Loggers.Add(MakeLogger(0x1A02, sound));
+                db.BatchDetails.Add(group);
                 db.SaveChanges();
             }
-            IPhocusRoutine routine = new RemoteRoutine();
-            RoutineResult result = new RoutineResult();
-            Assert.True(routine.UploadLoggers(m_service.Username, m_service.Password, new List<int> { 0x1A01, 0x1A02 }, ref result, "North", From, To));
-            Assert.Equal(2, result.Messages.Count(m => m.Value?.ToString() == Resources.sUploadSuccess));
+            RemoteViewModel page = OpenPage("Upload A");
+            page.DeleteData = true;
+            JobEnd upload = new JobEnd();
+            page.UploadCommand.Command.Execute(null);
+            upload.Wait();
+            Assert.Equal(2, page.RemoteMessage.Split('\n').Count(m => m.Contains(Resources.sUploadSuccess)));
+            using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
+                Assert.Equal(0, db.Epoches.Count());
 
             UseDatabase("B");
-            result = new RoutineResult();
-            Assert.True(routine.DownloadLoggers(m_service.Username, m_service.Password, new List<int>(), From, To, ref result));
+            page = OpenPage(null);
+            JobEnd download = new JobEnd();
+            page.DownloadCommand.Command.Execute(null);
+            download.Wait();
             using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
             {
                 foreach (long serial in new long[] { 0x1A01, 0x1A02 })
@@ -104,22 +145,36 @@ namespace MicroPhocus.Tests.Remote
         }
 
         [Fact]
-        public void DownloadBySerial_AddsOnlyMissingEpochs()
+        public void DownloadBySerial_AddsOnlyTheMissingEpochs()
         {
             UseDatabase("C");
             using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
             {
-                db.Loggers.Add(MakeLogger(0x1C01, null));
+                BatchDetail group = new BatchDetail { description = "Serial C" };
+                group.Loggers.Add(MakeLogger(0x1C01, null));
+                db.BatchDetails.Add(group);
                 db.SaveChanges();
             }
             IPhocusRoutine routine = new RemoteRoutine();
             RoutineResult result = new RoutineResult();
             Assert.True(routine.UploadLoggers(m_service.Username, m_service.Password, new List<int> { 0x1C01 }, ref result, "", From, To));
-
-            result = new RoutineResult();
-            Assert.True(routine.DownloadLoggers(m_service.Username, m_service.Password, new List<int> { 0x1C01 }, From, To, ref result));
+            DateTime second = From.AddHours(3);
             using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
+            {
+                db.Epoches.Remove(db.Epoches.First(e => e.start_date_time == second));
+                db.SaveChanges();
+            }
+
+            RemoteViewModel page = OpenPage("Serial C");
+            JobEnd download = new JobEnd();
+            page.DownloadCommand.Command.Execute(null);
+            download.Wait();
+            Assert.Contains(Resources.sDownloadSuccess, page.RemoteMessage);
+            using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
+            {
                 Assert.Equal(3, db.Epoches.Count(e => e.logger_serial == 0x1C01));
+                Assert.Equal(1, db.Epoches.Count(e => e.start_date_time == second));
+            }
         }
 
         [Fact]
@@ -133,34 +188,46 @@ namespace MicroPhocus.Tests.Remote
         }
 
         [Fact]
-        public void ProgramRemotely_SendsTheConfigurationForEachSerial()
+        public void ProgramRemotely_SendsTheConfigurationForEachLogger()
         {
             UseDatabase("E");
-            Configuration config = new Configuration { name = "Night E", duration = 600, max_seconds_histogram = 30, threshold = 12 };
-            IPhocusRoutine routine = new RemoteRoutine();
-            RoutineResult result = new RoutineResult();
-            Assert.True(routine.Program(new List<int> { 0x1E01, 0x1E02 }, config, ref result));
-            Assert.False(result.HasMessages);
+            // The page opens on the default configuration (guid 0).
+            using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
+            {
+                db.Configurations.Add(new Configuration { guid = 0, name = "Default", duration = 900, max_seconds_histogram = 30, survey_mode = false, threshold = 12 });
+                db.SaveChanges();
+            }
+            ProgramRemoteViewModel page = new ProgramRemoteViewModel(null, null,
+                new List<LoggerViewModel> { new LoggerViewModel { Serial = 0x1E01 }, new LoggerViewModel { Serial = 0x1E02 } });
+            page.Epoch1StartDate = new DateTime(2000, 1, 1, 2, 30, 0);
+            JobEnd program = new JobEnd();
+            page.Program();
+            program.Wait();
+            Assert.StartsWith(Resources.sConfigProgrammingSuccess, page.ProgramStatusMessage);
+            Assert.EndsWith("02H30", page.ConfigName);
             using (HttpClient client = new HttpClient())
                 foreach (int serial in new[] { 0x1E01, 0x1E02 })
-                    Assert.Contains("\"Night E\"", client.GetStringAsync(m_service.BaseUrl + "/configs/" + serial + ".json").Result);
+                    Assert.Contains("\"" + page.ConfigName + "\"", client.GetStringAsync(m_service.BaseUrl + "/configs/" + serial + ".json").Result);
         }
 
         [Fact]
-        public void DmaNames_FindTheNameAtOrAfterTheGivenOne()
+        public void DmaNames_ListTheItemsOfTheSetDma()
         {
+            UseDatabase("F");
             AuthModel auth = ServiceHelper.CheckUsername(m_service.Username, m_service.Password).Result;
             using (HttpClient client = new HttpClient())
             {
                 string account = m_service.BaseUrl + "/" + auth.Accounts.First().Id + "/";
-                client.PutAsync(account + "North.json", new StringContent("{\"name\":\"North\",\"items\":[{\"dma\":\"N1\",\"postcode\":\"AB1\"}]}")).Result.EnsureSuccessStatusCode();
+                client.PutAsync(account + "North.json", new StringContent("{\"name\":\"North\",\"items\":[{\"dma\":\"N1\",\"description\":\"Hill\",\"postcode\":\"AB1\",\"jobsite\":\"J7\"}]}")).Result.EnsureSuccessStatusCode();
                 client.PutAsync(account + "South.json", new StringContent("{\"name\":\"South\",\"items\":[]}")).Result.EnsureSuccessStatusCode();
             }
+            Settings.Default["DMA"] = "North";
 
-            DMAModel found = ServiceHelper.GetDmaNames("Nor").Result;
-            Assert.Equal("North", found.name);
-            Assert.Equal("AB1", found.items.Single().postcode);
-            Assert.Null(ServiceHelper.GetDmaNames("T").Result);
+            RemoteViewModel page = OpenPage(null);
+            SpinWait.SpinUntil(() => page.DMAFilter.Any(), TimeSpan.FromSeconds(30));
+            Assert.Equal(new[] { "N1 | Hill | AB1 | J7" }, page.DMANames);
+            Assert.True(page.HasDMA);
+            Assert.Equal("N1", page.DMAName);
         }
     }
 }
