@@ -191,10 +191,12 @@ namespace MicroPhocus.Tests.Remote
         public void ProgramRemotely_SendsTheConfigurationForEachLogger()
         {
             UseDatabase("E");
-            // The page opens on the default configuration (guid 0).
+            // The page opens on the default configuration (guid 0), added where the blank
+            // database lacks it.
             using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
             {
-                db.Configurations.Add(new Configuration { guid = 0, name = "Default", duration = 900, max_seconds_histogram = 30, survey_mode = false, threshold = 12 });
+                if (!db.Configurations.Any(c => c.guid == 0))
+                    db.Configurations.Add(new Configuration { guid = 0, name = "Default", duration = 900, max_seconds_histogram = 30, survey_mode = false, threshold = 12 });
                 db.SaveChanges();
             }
             ProgramRemoteViewModel page = new ProgramRemoteViewModel(null, null,
