@@ -7,6 +7,7 @@ namespace GMap.NET { }
 namespace MahApps.Metro.Controls { }
 namespace Firebase.Database { }
 namespace Firebase.Database.Query { }
+// Named only in using lines of RemoteViewModel.cs (the first four) and EpochViewModel.cs.
 namespace MicroPhocus { }
 namespace MicroPhocus.Foundation { }
 namespace Valmebex.Hardware { }
