@@ -4,12 +4,13 @@ using System.Diagnostics;
 using System.IO;
 using System.ServiceModel.Configuration;
 using Valmebex.MicroPhocus.Properties;
+using Xunit;
 
 namespace MicroPhocus.Tests.Remote
 {
     /// <summary>
     /// Starts the stand-in remote service (stubs/RemoteService) on 127.0.0.1 with its own
-    /// credentials, and points 008's service settings at it for the tests of the class.
+    /// credentials, and points 008's service settings at it for the tests of the collection.
     /// </summary>
     public sealed class RemoteServiceFixture : IDisposable
     {
@@ -22,7 +23,7 @@ namespace MicroPhocus.Tests.Remote
         public RemoteServiceFixture()
         {
             string script = Path.Combine(FindRepoRoot(), "stubs", "RemoteService", "remote_service.py");
-            // The SOAP client takes its address from the configuration (App.config.remote.xml), so
+            // The SOAP client takes its address from the configuration (tests/App.config), so
             // the server listens on that port; without an endpoint it takes a free one.
             ClientSection client = ConfigurationManager.GetSection("system.serviceModel/client") as ClientSection;
             int port = client != null && client.Endpoints.Count > 0 ? client.Endpoints[0].Address.Port : 0;
@@ -59,5 +60,10 @@ namespace MicroPhocus.Tests.Remote
                 m_server.Kill();
             m_server.Dispose();
         }
+    }
+
+    [CollectionDefinition("Remote")]
+    public class RemoteCollection : ICollectionFixture<RemoteServiceFixture>
+    {
     }
 }
