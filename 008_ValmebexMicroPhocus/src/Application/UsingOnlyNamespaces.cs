@@ -7,3 +7,4 @@ namespace GMap.NET { }
 namespace MahApps.Metro.Controls { }
 namespace Firebase.Database { }
 namespace Firebase.Database.Query { }
+namespace Valmebex.MicroPhocus.Application.Reporting { }

@@ -26,6 +26,8 @@ using iTextSharp.text.pdf;
 
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
     public class MapViewModel : WorkspaceViewModel
     {
         private SynchronizationContext m_context;
@@ -55,8 +57,15 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             {
                 m_ReportDate = value;
                 OnPropertyChanged(() => DeploymentReportDateTime);
+                OnPropertyChanged(() => DeploymentReportFilename);
             }
         }
+
+        /// <summary>
+        /// The report's title and the folder the save dialog opens in, shown beside the report buttons.
+        /// </summary>
+        public string DeploymentReportFilename { get { return Properties.Resources.sDeploymentReport + " - " + DeploymentReportDateTime.ToString("dd-MMM-yy"); } }
+        public string DeploymentReportPath { get { return LocationSettings.GetPhocusPDFPath(); } }
 
         public string Group { get; set; }
 
@@ -266,9 +275,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 {
                     LoggerViewModel newLogger = new LoggerViewModel();
                     newLogger.Serial = l.serial;
-                    // This uses m_context, which the constructor never assigns; the constructor
-                    // only sets m_Context, so the two fields differ by case.
-                    newLogger.EpochList = new ContextCollection<EpochViewModel>(m_context);
+                    newLogger.EpochList = new ContextCollection<EpochViewModel>(m_Context);
                     // Only epochs with a recorded sound file whose start time lies within
                     // StartDate..EndDate (both ends inclusive) are listed, newest first.
                     foreach (Epoch ep in context.Epoches.Where(p => (p.logger_serial == l.serial) && ((p.sound_file != null) && (p.sound_file != string.Empty)) && (p.start_date_time >= StartDate) && (p.start_date_time <= EndDate)).OrderByDescending(e => e.start_date_time))
@@ -350,6 +357,21 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             try
             {
+                SaveDeploymentReportPDF(CreateDeploymentReportPDF());
+            }
+            catch (Exception ex)
+            {
+                Log.Error(TAG, ex);
+                System.Windows.Forms.MessageBox.Show("An error occurred while generating the deployment report.", "Error",
+                    MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+        }
+
+        /// <summary>
+        /// The deployment report of Group's loggers on DeploymentReportDateTime's day, as PDF bytes.
+        /// </summary>
+        public byte[] CreateDeploymentReportPDF()
+        {
                 using (MicroPhocusEntities context = DbAdapter.GetNewAdapter())
                 {
                     List<Logger> loggers = new List<Logger>();
@@ -481,6 +503,13 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                             bytes = memoryStream.ToArray();
                         }
                     }
+                    return bytes;
+                }
+        }
+
+        private void SaveDeploymentReportPDF(byte[] bytes)
+        {
+                {
 
                     //Save report to user location
                     var folderPath = LocationSettings.GetPhocusPDFPath();
@@ -515,14 +544,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                         }
                     }
                 }
-            }
-            catch (Exception ex)
-            {
-                Log.Error(TAG, ex);
-                System.Windows.Forms.MessageBox.Show("An error occurred while generating the deployment report.", "Error",
-                    MessageBoxButtons.OK, MessageBoxIcon.Error);
-            }
-
         }
 
         public void GenerateDeploymentReportCSV()

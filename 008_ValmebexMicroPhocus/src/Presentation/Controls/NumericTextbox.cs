@@ -135,8 +135,7 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
                 }
                 MoveFocus(new TraversalRequest(FocusNavigationDirection.Next));
             }
-            // Passes the key-up event on to the base key-down handler.
-            base.OnKeyDown(e);
+            base.OnKeyUp(e);
         }
 
         protected override void OnTextChanged(TextChangedEventArgs e)

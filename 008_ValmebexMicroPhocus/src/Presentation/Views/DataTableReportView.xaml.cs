@@ -165,7 +165,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                 var value = textBox.Text.Replace(',', '-');
                 using (var Db = DbAdapter.GetNewAdapter())
                 {
-                    Db.Loggers.Find(Convert.ToInt32(id, 16)).address = value;
+                    Db.Loggers.Find(Convert.ToInt64(id, 16)).address = value;
                     Db.SaveChanges();
                 }
                 textBox.Text = value;
@@ -184,7 +184,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             var value = textBox.Text.Replace(',', '-');
             using (var Db = DbAdapter.GetNewAdapter())
             {
-                Db.Loggers.Find(Convert.ToInt32(id, 16)).address = value;
+                Db.Loggers.Find(Convert.ToInt64(id, 16)).address = value;
                 Db.SaveChanges();
             }
             textBox.Text = value;

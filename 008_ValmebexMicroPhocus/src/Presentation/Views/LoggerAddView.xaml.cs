@@ -23,7 +23,6 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         {
             InitializeComponent();
             this.MapView = mapView;
-            this.LoggerSerial = LoggerSerial;
             this.pointLatLong = pointLatLong;
             this.DataContext = this;
             // The list offers only loggers that have no epoch at all. Both tables are loaded into

@@ -28,6 +28,8 @@ using p = Valmebex.MicroPhocus.Properties;
 
 namespace Valmebex.MicroPhocus.Presentation.Views
 {
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
     public partial class MapView : UserControl
     {
         private BusySpinner busySpinner = new BusySpinner();        
@@ -52,6 +54,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         {
             busySpinner.IsEnabled = true;
             this.IsEnabled = false;
+            m_context = SynchronizationContext.Current;
 
             Copy();
 
@@ -119,7 +122,6 @@ namespace Valmebex.MicroPhocus.Presentation.Views
 
 
 
-            SelectedDate.SelectedDateChanged += SelectedDate_SelectedDateChanged;
             this.Unloaded += MapView_Unloaded;
 
 
@@ -820,7 +822,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                         // Choosing a group narrows the loggers to that batch and posts its
                         // batch_id. With no group, -1 is posted instead so listeners clear their
                         // group selection.
-                        if (comboBoxGroup.SelectedValue != null && !comboBoxGroup.SelectedValue.Equals("Select"))
+                        if (comboBoxGroup.SelectedValue != null && !comboBoxGroup.SelectedValue.Equals(p.Resources.sSelectText))
                         {
                             try
                             {
@@ -932,7 +934,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
 
                     try
                     {
-                        if (comboBoxGroup.SelectedValue != null && comboBoxGroup.SelectedValue.ToString() != "Select")
+                        if (comboBoxGroup.SelectedValue != null && comboBoxGroup.SelectedValue.ToString() != p.Resources.sSelectText)
                         {
                             var batchDetail = ctx.BatchDetails.FirstOrDefault(g => g.description == comboBoxGroup.SelectedValue.ToString());
                             if (batchDetail != null)
@@ -1368,12 +1370,13 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                 try
                 {
                     int value = int.Parse(loggerSerial, System.Globalization.NumberStyles.HexNumber);
-                    var logger = ctx.Loggers.Find(value);
+                    var logger = ctx.Loggers.Find((long)value);
 
                     
                     // The chart spans every epoch of this logger, from the earliest start time to
                     // the latest.
                     ChartVM = new CNVChartViewModel(m_context, logger.SerialTitle, ctx.Epoches.Where(e => e.logger_serial == logger.serial).Min(e => e.start_date_time), ctx.Epoches.Where(e => e.logger_serial == logger.serial).Max(e => e.start_date_time));
+                    Mediator.PostMessage(MessageKeys.DisplayChartWindow, ChartVM);
                     ViewWindow = new RelayCommand((p) =>
                     {
                         Mediator.PostMessage(MessageKeys.DisplayChartWindow, ChartVM);
@@ -1394,7 +1397,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                 try
                 {
                     int value = int.Parse(loggerSerial, System.Globalization.NumberStyles.HexNumber);
-                    var logger = ctx.Loggers.Find(value);
+                    var logger = ctx.Loggers.Find((long)value);
                     if (logger != null)
                     {
 
