@@ -13,3 +13,7 @@ namespace MicroPhocus.Foundation { }
 namespace Valmebex.Hardware { }
 namespace Valmebex.MicroPhocus.Domains { }
 namespace ValmebexCore.MicroPhocus { }
+namespace Valmebex.MicroPhocus.Application.Reporting { }
+// Named only in using lines of MainMenu.cs.
+namespace Valmebex.MicroPhocus.Views_Dialogs { }
+namespace Valmebex.MicroPhocus.Application.Helpers { }
