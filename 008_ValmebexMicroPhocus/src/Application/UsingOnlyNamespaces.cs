@@ -7,3 +7,8 @@ namespace GMap.NET { }
 namespace MahApps.Metro.Controls { }
 namespace Firebase.Database { }
 namespace Firebase.Database.Query { }
+namespace Valmebex.MicroPhocus.Objects { }
+namespace Valmebex.MicroPhocus.Application.Views { }
+namespace Valmebex.MicroPhocus.Application.Commands { }
+namespace WpfApplication1.Communication_Uart { }
+namespace ValmebexCore.MicroPhocus { }

@@ -13,7 +13,6 @@ using System.Linq.Expressions;
 using System.Diagnostics;
 using Valmebex.MicroPhocus.Application.Views;
 using Valmebex.MVVM.Messaging;
-using Valmebex.MicroPhocus.Application.EventArgs;
 
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {

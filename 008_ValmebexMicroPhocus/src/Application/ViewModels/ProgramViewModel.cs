@@ -18,6 +18,7 @@ using Valmebex.MicroPhocus.Foundation;
 
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
     /// <summary>
     /// ViewModel for programming logger configurations.
     /// </summary>
