@@ -170,3 +170,7 @@ CREATE TABLE pipes (
 	diameter real,
 	location nvarchar
 );
+
+-- The default configuration (guid 0) that the programming page opens with: 15-minute recordings,
+-- threshold 20, no drive-by, no modem.
+INSERT INTO configurations (guid, name, duration, max_seconds_histogram, auto_readback, survey_mode, threshold) VALUES (0, 'Default', 900, 10, 0, 0, 20);
