@@ -7,6 +7,8 @@ using System.Linq;
 
 namespace Valmebex.MicroPhocus.Application
 {
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
     /// <summary>
     /// Builds a CSV of the quietest reading per logger per day, with serial, GPS, address and note
     /// columns switched on by the four flags.

@@ -12,3 +12,7 @@ namespace Valmebex.MicroPhocus.Application.Views { }
 namespace Valmebex.MicroPhocus.Application.Commands { }
 namespace WpfApplication1.Communication_Uart { }
 namespace ValmebexCore.MicroPhocus { }
+namespace Valmebex.MicroPhocus.Application.Service { }
+namespace Valmebex.MicroPhocus.Data.Services { }
+namespace Valmebex.MicroPhocus.UI.Screens.HistogramScreen.MVVM { }
+namespace Valmebex.Phocus.Usb { }

@@ -24,6 +24,8 @@ using OxyPlot.Series;
 using OxyPlot.Axes;
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
     /// <summary>
     /// 3D chart to show CNV values
     /// </summary>

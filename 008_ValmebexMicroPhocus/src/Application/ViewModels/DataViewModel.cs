@@ -24,6 +24,8 @@ using Valmebex.MicroPhocus.Presentation;
 
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
     /// <summary>
     /// View model for the daily noise table of the selected loggers. It builds a DataTable with a
     /// Serial column, an Address column and one CNVDisplay column per day, shows it one page at a
@@ -670,7 +672,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             {
                 // Find returns null for an unknown serial, and Last throws when there are no
                 // epochs. Both end up returning null.
-                var serialEpoches = context.Loggers.Find(Convert.ToInt32(serial, 16)).Epoches.OrderBy(t => t.start_date_time).ToList();
+                var serialEpoches = context.Loggers.Find(Convert.ToInt64(serial, 16)).Epoches.OrderBy(t => t.start_date_time).ToList();
                 return serialEpoches.Last();
             }
             catch
@@ -683,7 +685,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             try
             {
-                var serialEpoches = context.Loggers.Find(Convert.ToInt32(serial, 16)).Epoches.Where(e => e.start_date_time >= StartDate && e.start_date_time <= EndDate).ToList();
+                var serialEpoches = context.Loggers.Find(Convert.ToInt64(serial, 16)).Epoches.Where(e => e.start_date_time >= StartDate && e.start_date_time <= EndDate).ToList();
 
                 return serialEpoches;
             }
@@ -696,7 +698,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         private void AddAddress(string item, int rowIndex)
         {
             var column = LocalLoggerCollection.Columns[Properties.Resources.sAddress];
-            int serial = Convert.ToInt32(item, 16);
+            long serial = Convert.ToInt64(item, 16);
             var ep = context.Loggers.Find(serial);
 
             if (ep != null)
@@ -1081,7 +1083,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 HasSound = false
             };
 
-            if (ep.ReportCodeEnum == Epoch.ReportCode.LowTemperature)
+            if (ep.ReportCodeEnum == Epoch.ReportCode.LOG_EPOCH_RESULT_LOW_TEMP)
             {
                 result.HistogramButton.Description = Properties.Resources.sLowTemperatureWarning;
             }
