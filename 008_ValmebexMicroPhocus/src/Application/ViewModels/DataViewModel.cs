@@ -672,7 +672,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             {
                 // Find returns null for an unknown serial, and Last throws when there are no
                 // epochs. Both end up returning null.
-                var serialEpoches = context.Loggers.Find(Convert.ToInt64(serial, 16)).Epoches.OrderBy(t => t.start_date_time).ToList();
+                var serialEpoches = context.Loggers.Find(Convert.ToInt32(serial, 16)).Epoches.OrderBy(t => t.start_date_time).ToList();
                 return serialEpoches.Last();
             }
             catch
@@ -685,7 +685,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             try
             {
-                var serialEpoches = context.Loggers.Find(Convert.ToInt64(serial, 16)).Epoches.Where(e => e.start_date_time >= StartDate && e.start_date_time <= EndDate).ToList();
+                var serialEpoches = context.Loggers.Find(Convert.ToInt32(serial, 16)).Epoches.Where(e => e.start_date_time >= StartDate && e.start_date_time <= EndDate).ToList();
 
                 return serialEpoches;
             }
@@ -698,7 +698,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         private void AddAddress(string item, int rowIndex)
         {
             var column = LocalLoggerCollection.Columns[Properties.Resources.sAddress];
-            long serial = Convert.ToInt64(item, 16);
+            int serial = Convert.ToInt32(item, 16);
             var ep = context.Loggers.Find(serial);
 
             if (ep != null)

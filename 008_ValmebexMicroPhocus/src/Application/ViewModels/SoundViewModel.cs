@@ -418,7 +418,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                     };
 
                     // Only epochs with a non-empty sound file whose start lies within
-                    // StartDate..EndDate, both ends included, are listed, newest first.
+                    // StartDate..EndDate, both ends included, are listed;
+                    // the list is then ordered by the start time shown.
                     var EpochList = adapter.Epoches
                         .Where(p => p.logger_serial == Serial.serial && p.sound_file != null && p.sound_file != String.Empty && p.start_date_time >= StartDate && p.start_date_time <= EndDate)
                         .OrderByDescending(e => e.start_date_time);
@@ -448,7 +449,9 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                         LoggerData.EpochList.Add(epoch);
                     }
 
-                    LoggerData.EpochList.OrderBy(p => p.StartDate);
+                    var ordered = LoggerData.EpochList.OrderBy(p => p.StartDate).ToList();
+                    LoggerData.EpochList.Clear();
+                    LoggerData.EpochList.AddRange(ordered);
 
                     // Loggers with no playable epoch in the range are left out of the list.
                     if(LoggerData.EpochList.Any())
