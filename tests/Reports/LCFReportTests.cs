@@ -46,6 +46,8 @@ namespace MicroPhocus.Tests.Reports
                 a.Epoches.Add(NewEpoch(Day1.AddHours(4), 1, 35));
                 var last = NewEpoch(Day2.AddHours(2), 3, 50);
                 last.battery_percent_remaining = 5;
+                last.sound_file = Path.Combine(m_Folder, "epoch.wav");
+                File.WriteAllBytes(last.sound_file, new byte[44]);
                 a.Epoches.Add(last);
                 var b = new Logger { serial = 0x2B };
                 var e = NewEpoch(Day1.AddHours(2), 4, 60);
@@ -99,7 +101,10 @@ namespace MicroPhocus.Tests.Reports
             var cell = (CNVDisplay)Cell(table, a, Day1);
             Assert.Equal(1, cell.LCF);
             Assert.Equal(35, cell.CNV);
-            Assert.Equal(3, ((CNVDisplay)Cell(table, a, Day2)).LCF);
+            var withSound = (CNVDisplay)Cell(table, a, Day2);
+            Assert.Equal(3, withSound.LCF);
+            Assert.True(withSound.HasSound);
+            Assert.False(cell.HasSound);
             Assert.Equal(DBNull.Value, Cell(table, Row(table, "2B"), Day2));
             Assert.Equal(1, report.TotalPages);
 
