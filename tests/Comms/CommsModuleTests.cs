@@ -188,9 +188,10 @@ namespace MicroPhocus.Tests.Comms
                 Assert.Contains("cordatarange=0,280", device.Received);
                 // One report per page received, then 100.
                 Assert.Equal(Enumerable.Range(0, 280).Select(p => p / 280.0 * 100).Concat(new[] { 100.0 }), progress);
-                // The unpack that follows first waits on the WPF dispatcher, which Mono does not have.
+                // The unpack that follows first waits on the WPF dispatcher, which Mono does not have
+                // (the tests' PresentationFramework stand-in has no Application either).
                 if (error != null)
-                    Assert.Contains("PresentationFramework", Assert.IsType<FileNotFoundException>(error).Message);
+                    Assert.True(error is FileNotFoundException || error is TypeLoadException, error.ToString());
             }
         }
     }

@@ -14,6 +14,15 @@ namespace Valmebex.Hardware { }
 namespace Valmebex.MicroPhocus.Domains { }
 namespace ValmebexCore.MicroPhocus { }
 namespace Valmebex.MicroPhocus.Application.Reporting { }
+// Named only in using lines of the report, chart and sound view models.
+namespace Valmebex.MicroPhocus.Objects { }
+namespace Valmebex.MicroPhocus.Application.Views { }
+namespace Valmebex.MicroPhocus.Application.Commands { }
+namespace WpfApplication1.Communication_Uart { }
+namespace Valmebex.MicroPhocus.Application.Service { }
+namespace Valmebex.MicroPhocus.Data.Services { }
+namespace Valmebex.MicroPhocus.UI.Screens.HistogramScreen.MVVM { }
+namespace Valmebex.Phocus.Usb { }
 // Named only in using lines of MainMenu.cs.
 namespace Valmebex.MicroPhocus.Views_Dialogs { }
 namespace Valmebex.MicroPhocus.Application.Helpers { }

@@ -24,6 +24,8 @@ using Valmebex.MicroPhocus.Presentation;
 
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {
+    using Logger = Valmebex.MicroPhocus.MicroPhocusDatabase.Logger;
+
     /// <summary>
     /// View model for the daily noise table of the selected loggers. It builds a DataTable with a
     /// Serial column, an Address column and one CNVDisplay column per day, shows it one page at a
@@ -1081,7 +1083,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 HasSound = false
             };
 
-            if (ep.ReportCodeEnum == Epoch.ReportCode.LowTemperature)
+            if (ep.ReportCodeEnum == Epoch.ReportCode.LOG_EPOCH_RESULT_LOW_TEMP)
             {
                 result.HistogramButton.Description = Properties.Resources.sLowTemperatureWarning;
             }
