@@ -108,14 +108,18 @@ namespace MicroPhocus.Tests.DeviceLayer
         {
             var sink = new ConnectionSink();
             Mediator.Register(sink);
+            var menu = new Valmebex.MicroPhocus.Application.ViewModels.MainMenu(null);
             Environment.SetEnvironmentVariable("USBCLASS_DEVICE_DIR", Path.Combine(m_Folder, "usb"));
             Assert.True(Device.Manager.RegisterForDeviceChange(IntPtr.Zero));
             try
             {
                 m_Device = new StandInDevice();
                 Assert.True(StandInDevice.WaitFor(() => Device.Manager.ConnectedDevices.Count() == 1));
+                // The main menu's connected icon follows the messages.
+                Assert.True(StandInDevice.WaitFor(() => menu.IsDeviceConnected));
                 m_Device.Unplug();
                 Assert.True(StandInDevice.WaitFor(() => !Device.Manager.ConnectedDevices.Any()));
+                Assert.True(StandInDevice.WaitFor(() => !menu.IsDeviceConnected));
 
                 Assert.Equal(new[] { "+" + StandInDevice.Serial, "-" + StandInDevice.Serial }, sink.Posted.ToArray());
             }
