@@ -273,7 +273,7 @@ def install(commands, device_class, error_class):
             fail(103)
         self.phocus.scripts[int(values[0])] = data.decode("latin-1")
 
-    def reset(self, command):
+    def reset(command):
         def handler(self, arg):
             self.phocus.settings.pop(command, None)
         return handler
