@@ -72,12 +72,20 @@ namespace Valmebex.Phocus.PhocusCore
             m_Module.CloseCOM();
         }
 
+        /// <summary>
+        /// One command and its reply at a time: callers that do not hold DeviceLock (the version
+        /// checks) may send while a routine runs, and their exchanges must not interleave.
+        /// </summary>
         private CommsResult Execute(PhocusCommand command, string text)
         {
             byte[] payload = command.Payload;
-            CommsResult result = payload == null
-                ? m_Module.ExecuteCommand(text)
-                : m_Module.ExecuteCommand(text, CommsModule.DEFAULT_TIMEOUT_MS, payload, 0, payload.Length);
+            CommsResult result;
+            lock (m_Module)
+            {
+                result = payload == null
+                    ? m_Module.ExecuteCommand(text)
+                    : m_Module.ExecuteCommand(text, CommsModule.DEFAULT_TIMEOUT_MS, payload, 0, payload.Length);
+            }
             if (result.Success)
             {
                 command.Parse(result.line, result.ResultData);

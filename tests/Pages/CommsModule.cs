@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Valmebex.MicroPhocus.Application;
+
+namespace MicroPhocus.Tests.Pages
+{
+    /// <summary>
+    /// Runs the comms module stand-in (stubs/CommsDevice/commsdevice.py) with a given state,
+    /// published in a folder of its own that the USB stand-in reads (USBCLASS_DEVICE_DIR), and
+    /// keeps the commands it received. The test process must run with LD_PRELOAD of
+    /// stubs/CommsDevice/bin/libptyshim.so for Mono to open the pseudo-terminal.
+    /// </summary>
+    public sealed class CommsModule : IDisposable
+    {
+        private readonly Process m_Process;
+        private readonly StringBuilder m_Trace = new StringBuilder();
+        public string Folder { get; }
+
+        public CommsModule(string stateJson)
+        {
+            Folder = Path.Combine(Path.GetTempPath(), "mpcomms-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Folder);
+            string state = Path.Combine(Folder, "state.json");
+            File.WriteAllText(state, stateJson);
+            Environment.SetEnvironmentVariable("USBCLASS_DEVICE_DIR", Folder);
+            string script = Path.Combine(RepoRoot(), "stubs", "CommsDevice", "commsdevice.py");
+            m_Process = Process.Start(new ProcessStartInfo("python3",
+                string.Format("\"{0}\" --publish \"{1}\" --state \"{2}\"", script, Folder, state))
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+            });
+            m_Process.ErrorDataReceived += (s, e) => { lock (m_Trace) m_Trace.AppendLine(e.Data); };
+            m_Process.BeginErrorReadLine();
+            m_Process.StandardOutput.ReadLine();
+        }
+
+        /// <summary>
+        /// The commands the module received so far, one "&lt; COMMAND" line each.
+        /// </summary>
+        public string Trace
+        {
+            get { lock (m_Trace) return m_Trace.ToString(); }
+        }
+
+        /// <summary>
+        /// Has the device manager find the module (as the program's start does).
+        /// </summary>
+        public void Connect()
+        {
+            Device.Manager.Start();
+            Assert(() => Device.Manager.isDeviceConnected, "the module was not found");
+        }
+
+        /// <summary>
+        /// Waits up to 20 s for a condition.
+        /// </summary>
+        public static void Assert(Func<bool> condition, string message)
+        {
+            Stopwatch sw = Stopwatch.StartNew();
+            while (!condition())
+            {
+                if (sw.Elapsed > TimeSpan.FromSeconds(20))
+                    throw new TimeoutException(message);
+                Thread.Sleep(50);
+            }
+        }
+
+        public static string RepoRoot()
+        {
+            string dir = AppDomain.CurrentDomain.BaseDirectory;
+            while (!Directory.Exists(Path.Combine(dir, "stubs", "CommsDevice")))
+                dir = Path.GetDirectoryName(dir.TrimEnd('/', '\\'));
+            return dir;
+        }
+
+        public void Dispose()
+        {
+            Device.Manager.Stop(true);
+            Assert(() => !Device.Manager.isDeviceConnected, "the module was not closed");
+            m_Process.StandardInput.Close();
+            if (!m_Process.WaitForExit(5000))
+                m_Process.Kill();
+            m_Process.Dispose();
+            Environment.SetEnvironmentVariable("USBCLASS_DEVICE_DIR", null);
+            Directory.Delete(Folder, true);
+        }
+    }
+}

@@ -1,0 +1,163 @@
+using System;
+using System.Linq;
+using System.Threading;
+using Valmebex.MicroPhocus.Application;
+using Valmebex.MicroPhocus.Application.ViewModels;
+using Valmebex.MicroPhocus.MicroPhocusDatabase;
+using Valmebex.MVVM.Messaging;
+using Xunit;
+using Resources = Valmebex.MicroPhocus.Properties.Resources;
+
+namespace MicroPhocus.Tests.Pages
+{
+    /// <summary>
+    /// The readback page against the comms module stand-in: the module holds one record of logger
+    /// 1A2B, logger 3C4D is in radio range with one record, 5E6F is not.
+    /// </summary>
+    public class ReadbackTests : PageDatabase
+    {
+        private const string State = @"{""records"": [{""REC LOGGER ID"": ""1A2B"", ""EPOCH TIME"": ""01/03/24 02:00:00"", ""TYPE"": ""1"", ""CNV"": ""25"", ""LCF"": ""40"", ""LENGTH"": ""900"", ""CONFIG GUID"": ""0""}],
+            ""loggers"": [{""serial"": ""3C4D"", ""records"": [{""REC LOGGER ID"": ""3C4D"", ""EPOCH TIME"": ""01/03/24 02:00:00"", ""TYPE"": ""1"", ""CNV"": ""30"", ""LCF"": ""50"", ""LENGTH"": ""900"", ""CONFIG GUID"": ""0""}]},
+                          {""serial"": ""5E6F"", ""in_range"": false}]}";
+
+        private static bool HasEpoch(long serial)
+        {
+            using (var db = DbAdapter.GetNewAdapter())
+                return db.Epoches.Any(e => e.logger_serial == serial);
+        }
+
+        /// <summary>
+        /// Runs the readback command of the page (one per process, as the main menu opens it)
+        /// with the given group selected and waits for it.
+        /// </summary>
+        private static ReadbackCommsViewModel ReadBack(string group)
+        {
+            var page = ReadbackCommsViewModel.GetPage(null);
+            foreach (var batch in page.BatchContext.Batches.Where(b => b.DisplayName == group))
+                batch.IsSelected = true;
+            page.ReadBackCommand.Execute(null);
+            CommsModule.Assert(() => page.ReadBackFinished && page.ReadbackResults, "readback did not finish");
+            return page;
+        }
+
+        [Fact]
+        public void ReadbackCommandReadsTheModuleAndTheGroupsLoggersIntoTheDatabase()
+        {
+            AddLoggers("North", 0x3C4D);
+            using (var module = new CommsModule(State))
+            {
+                module.Connect();
+                var page = ReadBack("North");
+
+                Assert.Equal(new[] { Resources.sReadbackSuccess }, page.FailedMessageList);
+                CommsModule.Assert(() => HasEpoch(0x1A2B) && HasEpoch(0x3C4D), "the records were not stored");
+                Assert.Contains("< /TARGET=3C4D", module.Trace);
+            }
+        }
+
+        [Fact]
+        public void ALoggerOutOfRangeIsListedAsFailed()
+        {
+            AddLoggers("South", 0x3C4D, 0x5E6F);
+            using (var module = new CommsModule(State))
+            {
+                module.Connect();
+                var page = ReadBack("South");
+
+                Assert.Equal(new[] { Resources.sReadbackFailedLoggers, "5E6F: " + Resources.sLoggerNotInRange, " " }, page.FailedMessageList);
+                Assert.False(page.ShowMessagePrompt);
+                CommsModule.Assert(() => HasEpoch(0x3C4D), "the logger in range was not stored");
+            }
+        }
+
+        [Fact]
+        public void ConnectingTheModuleReadsItBackAutomatically()
+        {
+            AddLoggers(null, 0x3C4D);
+            var page = ReadbackCommsViewModel.GetPage(null);
+            page.ReadbackResults = false;
+            Device.Manager.RegisterForDeviceChange(IntPtr.Zero);
+            try
+            {
+                using (var module = new CommsModule(State))
+                {
+                    CommsModule.Assert(() => page.ReadbackResults, "no readback on connection");
+                    Assert.Equal(new[] { Resources.sReadbackSuccess }, page.FailedMessageList);
+                    CommsModule.Assert(() => HasEpoch(0x1A2B) && HasEpoch(0x3C4D), "the records were not stored");
+                    Assert.True(page.ConnectedDevice);
+                }
+            }
+            finally
+            {
+                Device.Manager.ClearDeviceHandlers();
+            }
+        }
+
+        [Fact]
+        public void YesClearsTheModuleSoTheNextReadbackFindsNoData()
+        {
+            using (var module = new CommsModule(State))
+            {
+                module.Connect();
+                var page = ReadBack(null);
+                Assert.Equal(new[] { Resources.sReadbackSuccess }, page.FailedMessageList);
+
+                // The page asks whether to clear the module (a Windows message box); Yes runs this.
+                page.YesDeleteCommand.Command.Execute(null);
+                Assert.False(page.ShowMessagePrompt);
+                CommsModule.Assert(() => module.Trace.Contains("< /FSCLEAR"), "the module was not cleared");
+
+                page = ReadBack(null);
+                Assert.Equal(new[] { Resources.sNoDataToReadback }, page.FailedMessageList);
+            }
+        }
+
+        [Fact]
+        public void CancelStopsTheReadbackBeforeTheRemainingLoggers()
+        {
+            // Five loggers in range with 300 records each, so the readback takes a while.
+            long[] serials = Enumerable.Range(0x100, 5).Select(s => (long)s).ToArray();
+            AddLoggers("Far", serials);
+            string records = string.Join(",", Enumerable.Repeat(@"{""REC LOGGER ID"": ""100""}", 300));
+            string loggers = string.Join(",", serials.Select(s => string.Format(@"{{""serial"": ""{0:X}"", ""records"": [{1}]}}", s, records)));
+            using (var module = new CommsModule(@"{""loggers"": [" + loggers + "]}"))
+            {
+                module.Connect();
+                var page = ReadbackCommsViewModel.GetPage(null);
+                page.BatchContext.Batches.Single().IsSelected = true;
+                page.ReadBackCommand.Execute(null);
+                CommsModule.Assert(() => module.Trace.Contains("< /TARGET=100"), "the loggers were not reached");
+                page.CancelReadbackCommand.Execute(null);
+                CommsModule.Assert(() => page.ReadBackFinished, "readback did not finish");
+
+                int targeted = module.Trace.Split('\n').Count(l => l.StartsWith("< /TARGET="));
+                Assert.InRange(targeted, 1, serials.Length - 1);
+            }
+        }
+
+        [Fact]
+        public void ProgramCommandOpensProgrammingForTheSelectedLoggers()
+        {
+            AddLoggers("East", 0x3C4D);
+            var shell = new ShellViewModel(new NoWindow());
+            using (var module = new CommsModule(State))
+            {
+                module.Connect();
+                var page = ReadbackCommsViewModel.GetPage(null);
+                page.BatchContext.Batches.Single().IsSelected = true;
+
+                page.ProgramCommand.Command.Execute(null);
+
+                var program = Assert.IsType<ProgramCommsViewModel>(shell.CurrentPage);
+                Assert.Equal(0x3C4D, program.LoggerProgramList.Single().serial);
+                Assert.Equal(0, program.SelectedConfig.guid);
+            }
+        }
+
+        internal class NoWindow : IShellView
+        {
+            public SynchronizationContext Context { get { return null; } }
+            public void Close() { }
+        }
+    }
+}
