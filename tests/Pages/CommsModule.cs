@@ -91,4 +91,18 @@ namespace MicroPhocus.Tests.Pages
             Directory.Delete(Folder, true);
         }
     }
+
+    /// <summary>
+    /// A test that talks to the comms module stand-in: it runs only when the process was started
+    /// with the pty shim preloaded (LD_PRELOAD=.../stubs/CommsDevice/bin/libptyshim.so), which Mono
+    /// needs to open the stand-in's pseudo-terminal; otherwise it is reported as skipped.
+    /// </summary>
+    public sealed class CommsFactAttribute : Xunit.FactAttribute
+    {
+        public CommsFactAttribute()
+        {
+            if (!(Environment.GetEnvironmentVariable("LD_PRELOAD") ?? "").Contains("libptyshim"))
+                Skip = "needs LD_PRELOAD=stubs/CommsDevice/bin/libptyshim.so";
+        }
+    }
 }

@@ -21,7 +21,7 @@ namespace MicroPhocus.Tests.Pages
             CommsModule.Assert(() => page.DisplayCommsStatus, "programming did not finish");
         }
 
-        [Fact]
+        [CommsFact]
         public void ProgramSendsTheConfigurationAndLoadReadsItBack()
         {
             using (var module = new CommsModule(State))
@@ -45,7 +45,7 @@ namespace MicroPhocus.Tests.Pages
             }
         }
 
-        [Fact]
+        [CommsFact]
         public void ProgramWithLoggersProgramsTheModuleAndThen()
         {
             AddLoggers(null, 0x3C4D);

@@ -40,7 +40,7 @@ namespace MicroPhocus.Tests.Pages
             return page;
         }
 
-        [Fact]
+        [CommsFact]
         public void ReadbackCommandReadsTheModuleAndTheGroupsLoggersIntoTheDatabase()
         {
             AddLoggers("North", 0x3C4D);
@@ -55,7 +55,7 @@ namespace MicroPhocus.Tests.Pages
             }
         }
 
-        [Fact]
+        [CommsFact]
         public void ALoggerOutOfRangeIsListedAsFailed()
         {
             AddLoggers("South", 0x3C4D, 0x5E6F);
@@ -70,7 +70,34 @@ namespace MicroPhocus.Tests.Pages
             }
         }
 
-        [Fact]
+        [CommsFact]
+        public void FoundLoggersAreReadBackWhenSelected()
+        {
+            using (var module = new CommsModule(State))
+            {
+                module.Connect();
+                var page = ReadbackCommsViewModel.GetPage(null);
+                try
+                {
+                    page.BatchContext.FindLoggersCommand.Execute(null);
+                    CommsModule.Assert(() => page.BatchContext.FoundLoggerCollection.Count > 0, "no logger found");
+                    var found = Assert.Single(page.BatchContext.FoundLoggerCollection);
+                    Assert.Equal(0x3C4D, found.Serial);
+
+                    found.IsSelected = true;
+                    page.ReadBackCommand.Execute(null);
+                    CommsModule.Assert(() => page.ReadBackFinished && page.ReadbackResults, "readback did not finish");
+                    CommsModule.Assert(() => HasEpoch(0x3C4D), "the found logger was not stored");
+                }
+                finally
+                {
+                    // The page is one per process: the next test opens it with no logger found.
+                    page.BatchContext.FoundLoggerCollection.Clear();
+                }
+            }
+        }
+
+        [CommsFact]
         public void ConnectingTheModuleReadsItBackAutomatically()
         {
             AddLoggers(null, 0x3C4D);
@@ -93,7 +120,7 @@ namespace MicroPhocus.Tests.Pages
             }
         }
 
-        [Fact]
+        [CommsFact]
         public void YesClearsTheModuleSoTheNextReadbackFindsNoData()
         {
             using (var module = new CommsModule(State))
@@ -112,7 +139,7 @@ namespace MicroPhocus.Tests.Pages
             }
         }
 
-        [Fact]
+        [CommsFact]
         public void CancelStopsTheReadbackBeforeTheRemainingLoggers()
         {
             // Five loggers in range with 300 records each, so the readback takes a while.
@@ -135,7 +162,7 @@ namespace MicroPhocus.Tests.Pages
             }
         }
 
-        [Fact]
+        [CommsFact]
         public void ProgramCommandOpensProgrammingForTheSelectedLoggers()
         {
             AddLoggers("East", 0x3C4D);
