@@ -20,10 +20,17 @@ namespace MicroPhocus.Tests.Pages
             ""loggers"": [{""serial"": ""3C4D"", ""records"": [{""REC LOGGER ID"": ""3C4D"", ""EPOCH TIME"": ""01/03/24 02:00:00"", ""TYPE"": ""1"", ""CNV"": ""30"", ""LCF"": ""50"", ""LENGTH"": ""900"", ""CONFIG GUID"": ""0""}]},
                           {""serial"": ""5E6F"", ""in_range"": false}]}";
 
-        private static bool HasEpoch(long serial)
+        /// <summary>
+        /// Waits until the epochs of these loggers are stored (each record is stored on a task of
+        /// its own, which must end before the next test points the database elsewhere).
+        /// </summary>
+        private static void WaitStored(params long[] serials)
         {
-            using (var db = DbAdapter.GetNewAdapter())
-                return db.Epoches.Any(e => e.logger_serial == serial);
+            CommsModule.Assert(() =>
+            {
+                using (var db = DbAdapter.GetNewAdapter())
+                    return serials.All(s => db.Epoches.Any(e => e.logger_serial == s));
+            }, "the records were not stored");
         }
 
         /// <summary>
@@ -50,7 +57,7 @@ namespace MicroPhocus.Tests.Pages
                 var page = ReadBack("North");
 
                 Assert.Equal(new[] { Resources.sReadbackSuccess }, page.FailedMessageList);
-                CommsModule.Assert(() => HasEpoch(0x1A2B) && HasEpoch(0x3C4D), "the records were not stored");
+                WaitStored(0x1A2B, 0x3C4D);
                 Assert.Contains("< /TARGET=3C4D", module.Trace);
             }
         }
@@ -66,7 +73,7 @@ namespace MicroPhocus.Tests.Pages
 
                 Assert.Equal(new[] { Resources.sReadbackFailedLoggers, "5E6F: " + Resources.sLoggerNotInRange, " " }, page.FailedMessageList);
                 Assert.False(page.ShowMessagePrompt);
-                CommsModule.Assert(() => HasEpoch(0x3C4D), "the logger in range was not stored");
+                WaitStored(0x1A2B, 0x3C4D);
             }
         }
 
@@ -87,7 +94,7 @@ namespace MicroPhocus.Tests.Pages
                     found.IsSelected = true;
                     page.ReadBackCommand.Execute(null);
                     CommsModule.Assert(() => page.ReadBackFinished && page.ReadbackResults, "readback did not finish");
-                    CommsModule.Assert(() => HasEpoch(0x3C4D), "the found logger was not stored");
+                    WaitStored(0x1A2B, 0x3C4D);
                 }
                 finally
                 {
@@ -110,7 +117,7 @@ namespace MicroPhocus.Tests.Pages
                 {
                     CommsModule.Assert(() => page.ReadbackResults, "no readback on connection");
                     Assert.Equal(new[] { Resources.sReadbackSuccess }, page.FailedMessageList);
-                    CommsModule.Assert(() => HasEpoch(0x1A2B) && HasEpoch(0x3C4D), "the records were not stored");
+                    WaitStored(0x1A2B, 0x3C4D);
                     Assert.True(page.ConnectedDevice);
                 }
             }
@@ -128,6 +135,7 @@ namespace MicroPhocus.Tests.Pages
                 module.Connect();
                 var page = ReadBack(null);
                 Assert.Equal(new[] { Resources.sReadbackSuccess }, page.FailedMessageList);
+                WaitStored(0x1A2B);
 
                 // The page asks whether to clear the module (a Windows message box); Yes runs this.
                 page.YesDeleteCommand.Command.Execute(null);
@@ -142,10 +150,11 @@ namespace MicroPhocus.Tests.Pages
         [CommsFact]
         public void CancelStopsTheReadbackBeforeTheRemainingLoggers()
         {
-            // Five loggers in range with 300 records each, so the readback takes a while.
+            // Five loggers in range with 300 records each, so the readback takes a while (records
+            // of no logger, which store nothing).
             long[] serials = Enumerable.Range(0x100, 5).Select(s => (long)s).ToArray();
             AddLoggers("Far", serials);
-            string records = string.Join(",", Enumerable.Repeat(@"{""REC LOGGER ID"": ""100""}", 300));
+            string records = string.Join(",", Enumerable.Repeat(@"{""REC LOGGER ID"": ""0""}", 300));
             string loggers = string.Join(",", serials.Select(s => string.Format(@"{{""serial"": ""{0:X}"", ""records"": [{1}]}}", s, records)));
             using (var module = new CommsModule(@"{""loggers"": [" + loggers + "]}"))
             {
