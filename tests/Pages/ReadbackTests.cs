@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using Valmebex.MicroPhocus.Application;
@@ -150,12 +151,12 @@ namespace MicroPhocus.Tests.Pages
         [CommsFact]
         public void CancelStopsTheReadbackBeforeTheRemainingLoggers()
         {
-            // Five loggers in range with 300 records each, so the readback takes a while (records
-            // of no logger, which store nothing).
+            // Five loggers in range with 300 epochs each, so the readback takes a while.
             long[] serials = Enumerable.Range(0x100, 5).Select(s => (long)s).ToArray();
             AddLoggers("Far", serials);
-            string records = string.Join(",", Enumerable.Repeat(@"{""REC LOGGER ID"": ""0""}", 300));
-            string loggers = string.Join(",", serials.Select(s => string.Format(@"{{""serial"": ""{0:X}"", ""records"": [{1}]}}", s, records)));
+            string loggers = string.Join(",", serials.Select(s => string.Format(@"{{""serial"": ""{0:X}"", ""records"": [{1}]}}", s,
+                string.Join(",", Enumerable.Range(0, 300).Select(i => string.Format(CultureInfo.InvariantCulture,
+                    @"{{""REC LOGGER ID"": ""{0:X}"", ""EPOCH TIME"": ""{1:dd/MM/yy HH:mm:ss}"", ""TYPE"": ""1""}}", s, new DateTime(2024, 3, 1).AddMinutes(i)))))));
             using (var module = new CommsModule(@"{""loggers"": [" + loggers + "]}"))
             {
                 module.Connect();
@@ -168,6 +169,20 @@ namespace MicroPhocus.Tests.Pages
 
                 int targeted = module.Trace.Split('\n').Count(l => l.StartsWith("< /TARGET="));
                 Assert.InRange(targeted, 1, serials.Length - 1);
+
+                // The epochs read before the cancel are stored one by one: wait until a second
+                // passes with none added.
+                int last = -1, same = 0;
+                CommsModule.Assert(() =>
+                {
+                    using (var db = DbAdapter.GetNewAdapter())
+                    {
+                        int stored = db.Epoches.Count();
+                        same = stored == last ? same + 1 : 0;
+                        last = stored;
+                    }
+                    return same >= 20;
+                }, "the epochs were still being stored");
             }
         }
 
