@@ -24,7 +24,8 @@ fi
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe 2>/dev/null)
 log=$(mktemp)
 # The serial-port tests open the comms device stand-in's pseudo-terminal: Mono needs the pty shim.
-xvfb-run -a env LD_PRELOAD="$PWD/stubs/CommsDevice/bin/libptyshim.so" mono "$runner" tests/bin/Release/net48/MicroPhocus.Tests.dll -noshadow -parallel none 2>&1 | tee "$log"
+# A test that hangs fails the run after 25 minutes instead of holding it.
+timeout 1500 xvfb-run -a env LD_PRELOAD="$PWD/stubs/CommsDevice/bin/libptyshim.so" mono "$runner" tests/bin/Release/net48/MicroPhocus.Tests.dll -noshadow -parallel none 2>&1 | tee "$log"
 line=$(grep -E 'Total: [0-9]+, Errors: [0-9]+, Failed: [0-9]+, Skipped: [0-9]+' "$log" | tail -1)
 if [ -z "$line" ]; then echo "no test summary"; echo "0 passed, 1 failed"; exit 1; fi
 total=$(sed -E 's/.*Total: ([0-9]+).*/\1/' <<<"$line")

@@ -110,6 +110,9 @@ namespace MicroPhocus.Tests.Pages
         {
             AddLoggers(null, 0x3C4D);
             var page = ReadbackCommsViewModel.GetPage(null);
+            // A readback that another test's connection started must end first: the page reads
+            // back once at a time.
+            CommsModule.Assert(() => !page.Reading, "an earlier readback is still running");
             page.ReadbackResults = false;
             Device.Manager.RegisterForDeviceChange(IntPtr.Zero);
             try
@@ -119,6 +122,8 @@ namespace MicroPhocus.Tests.Pages
                     CommsModule.Assert(() => page.ReadbackResults, "no readback on connection");
                     Assert.Equal(new[] { Resources.sReadbackSuccess }, page.FailedMessageList);
                     WaitStored(0x1A2B, 0x3C4D);
+                    // The readback's last step asks the module again; it ends before the module goes.
+                    CommsModule.Assert(() => page.BatchContext.DeviceConnected, "the readback did not end");
                     Assert.True(page.ConnectedDevice);
                 }
             }
