@@ -172,6 +172,8 @@ class Handler(BaseHTTPRequestHandler):
         self.send_response(status)
         self.send_header("Content-Type", content_type)
         self.send_header("Content-Length", str(len(data)))
+        # Each connection serves one request; said outright, so that a client does not reuse it.
+        self.send_header("Connection", "close")
         self.end_headers()
         self.wfile.write(data)
 
