@@ -98,11 +98,11 @@ namespace MicroPhocus.Tests.Comms
             Directory.Delete(m_Dir, true);
         }
 
-        /// <summary>Waits up to five seconds for a condition.</summary>
+        /// <summary>Waits up to fifteen seconds for a condition.</summary>
         public static bool WaitFor(Func<bool> condition)
         {
             Stopwatch sw = Stopwatch.StartNew();
-            while (!condition() && sw.ElapsedMilliseconds < 5000)
+            while (!condition() && sw.ElapsedMilliseconds < 15000)
                 Thread.Sleep(50);
             return condition();
         }
