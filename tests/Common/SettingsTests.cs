@@ -7,6 +7,7 @@ using GeneralSettings;
 using Valmebex.Utilities;
 using Valmebex.Utilities.LanguageFormat;
 using Xunit;
+using ObjectType = DalleRex.CommonData.BaseNode.NodeType;
 
 namespace MicroPhocus.Tests.Common
 {
