@@ -143,7 +143,7 @@ namespace DalleRex.CommonData
       //format = "00/00/0000 00:00:00";
       int intDay = System.Convert.ToInt32(a_strDataTime.Substring(0, 2));
       int intMonth = System.Convert.ToInt32(a_strDataTime.Substring(3, 2));
-      int intYear = System.Convert.ToInt32(a_strDataTime.Substring(6, 2));
+      int intYear = System.Convert.ToInt32(a_strDataTime.Substring(6, 4));
 
       if (intYear < 1900)
         if (intYear < 76)
@@ -199,9 +199,7 @@ namespace DalleRex.CommonData
       
       intDays += System.Convert.ToInt32(objDateNow.Day - 1);
 
-      // intDays << 17 is computed in int, so days must stay below 2^14 for the value to stay
-      // positive before conversion (about 44 years).
-      minutes =  System.Convert.ToUInt32(intDays << 17);
+      minutes =  System.Convert.ToUInt32(intDays) << 17;
       minutes += System.Convert.ToUInt32(intJulian);
 
       return minutes;
@@ -212,7 +210,7 @@ namespace DalleRex.CommonData
       uint days;
       // Example: 90061 seconds gives day 1 and 3661 seconds, which packs to (1<<17)+3661 = 134733.
       int intJul = System.Convert.ToInt32(a_lngJulTime / 86400);
-      days = System.Convert.ToUInt32(intJul << 17);
+      days = System.Convert.ToUInt32(intJul) << 17;
       days += System.Convert.ToUInt32(a_lngJulTime % 86400);
 
       return days;

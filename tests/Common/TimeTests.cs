@@ -18,8 +18,8 @@ namespace MicroPhocus.Tests.Common
 
 			Assert.Equal(lSecs, objJulian.StrToJulSecs("30/01/2004 12:30:00"));
 			Assert.Equal(dt, objJulian.JulianToDateTime(lSecs));
-			// Date only: day, month and year at offsets 0, 3 and 6 like its siblings.
-			Assert.Equal(objJulian.DateTimeToJulSecs(dt.Date), objJulian.DateStrToJulSecs("30/01/04 00:00:00"));
+			// Date only: day, month and four-digit year at offsets 0, 3 and 6 like its siblings.
+			Assert.Equal(objJulian.DateTimeToJulSecs(dt.Date), objJulian.DateStrToJulSecs("30/01/2004 00:00:00"));
 			Assert.Equal(objJulian.DateTimeToJulSecs(dt.Date), objJulian.StrToJulSecsShort("30/01/2004"));
 		}
 
@@ -27,8 +27,10 @@ namespace MicroPhocus.Tests.Common
 		public void JulianConversion_LoggerWordRoundTrip()
 		{
 			JulianConversion objJulian = new JulianConversion();
-			long lSecs = objJulian.DateTimeToJulSecs(new DateTime(2010, 6, 15, 23, 59, 0));
+			// Days since 1976 reach bit 31 of the word from November 2020 on.
+			long lSecs = objJulian.DateTimeToJulSecs(new DateTime(2024, 6, 15, 23, 59, 0));
 			Assert.Equal(lSecs, objJulian.LoggerTimeToJulian(objJulian.GetTimeLoggerFormat(lSecs)));
+			Assert.Equal((uint)(objJulian.DateTimeToJulSecs(DateTime.Now.Date) / 86400), objJulian.GetCurTimeLoggerFormat(0) >> 17);
 		}
 
 		[Theory]
