@@ -356,7 +356,7 @@ namespace DalleRex.CommonData
                     }	
                 case LoggingFunctionEnum.pH:
                     {
-                        strDescription = resourceManager.GetString("srpH");
+                        strDescription = resourceManager.GetString("srPH");
                         break;
                     }	
                 case LoggingFunctionEnum.Pressure:

@@ -44,5 +44,12 @@ namespace MicroPhocus.Tests.Common
 			Assert.False(string.IsNullOrEmpty(objType.ToString()));
 			Assert.Equal(LoggingFunctionEnum.Pressure, LoggingFunctionType.Parse(objType.ToString()));
 		}
+
+		[Fact]
+		public void ChannelConfig_pH_HasDescription()
+		{
+			ChannelConfig objChannel = new ChannelConfig { LoggingFunction = LoggingFunctionEnum.pH };
+			Assert.Equal("pH", objChannel.LoggingFunctionDescription);
+		}
 	}
 }
