@@ -83,6 +83,7 @@ namespace CommonExample
 				}
 				m_cboFrom.SelectedIndex = m_cboTo.SelectedIndex = 0;
 			};
+			m_cboFrom.DropDownStyle = m_cboTo.DropDownStyle = ComboBoxStyle.DropDownList;
 			m_cboFunction.SelectedIndex = 0;
 			m_txtValue.Text = "1";
 			Control[] arr = { m_cboFunction, m_txtValue, m_cboFrom, m_cboTo };
@@ -97,7 +98,7 @@ namespace CommonExample
 				Run(m_txtValue.Text + " " + m_cboFrom.Text, delegate
 				{
 					DataUnitsEnum eFrom = (DataUnitsType)m_cboFrom.SelectedItem, eTo = (DataUnitsType)m_cboTo.SelectedItem;
-					decimal mResult = DataUnitsType.ConvertUnits(decimal.Parse(m_txtValue.Text, LoggerCulture.Instance), eFrom, eTo);
+					decimal mResult = DataUnitsType.ConvertUnits(decimal.Parse(m_txtValue.Text, System.Globalization.CultureInfo.CurrentCulture), eFrom, eTo);
 					return mResult.ToString("0.####", LoggerCulture.Instance) + " " + DataUnitsType.GetDescription(eTo);
 				});
 			};
