@@ -35,9 +35,15 @@ namespace DeltaSeriesExample
             CommandFormatErrorReport report;
             if (error.VerifyResponse(args[0]))
             {
-                error.Parse(args[0]);
-                LoggerErrorReport loggerError = new LoggerErrorReport(setClock.CommandPrefix, setClock.ToString(CommandFormat.Normal), error);
-                Console.WriteLine(loggerError.ErrorCategory + ": " + loggerError.ReportText);
+                if (error.Parse(args[0], out report) && report is ValidCommandReport)
+                {
+                    LoggerErrorReport loggerError = new LoggerErrorReport(setClock.CommandPrefix, setClock.ToString(CommandFormat.Normal), error);
+                    Console.WriteLine(loggerError.ErrorCategory + ": " + loggerError.ReportText);
+                }
+                else
+                {
+                    Console.WriteLine(report.ErrorCategory + ": " + report.ReportText);
+                }
             }
             else if (reply.Parse(args[0], out report) && report is ValidCommandReport)
             {
