@@ -16,7 +16,8 @@ namespace MicroPhocus.Tests.Reports
     /// <summary>
     /// The LCF report as the main menu opens it (DataViewModel with the shell answering the
     /// selected group), its group filter, its serial cell opening the CNV chart, and the chart's
-    /// threshold update and reset. Runs under Mono with the WPF stand-ins beside the tests.
+    /// threshold update and reset, and its row buttons acting on their own row's logger. Runs
+    /// under Mono with the WPF stand-ins beside the tests.
     /// </summary>
     public class LCFReportTests : ReportDatabase
     {
@@ -143,6 +144,21 @@ namespace MicroPhocus.Tests.Reports
                 Assert.Equal(3, logger.Epoches.Single().lcf);
             }
             Assert.Equal(20, chart.CNVThreshold);
+        }
+
+        [Fact]
+        public void SerialCellAndNoteButtonActOnTheirOwnRowsLogger()
+        {
+            var report = new DataViewModel(null, "");
+            var row = Row(report.LoggerCollection, "1A");
+            ((DataTableSerialCellModel)row[0]).Command.Execute(null);
+            Assert.StartsWith(Resources.sLogger + ": 1A ", Assert.IsType<CNVChartViewModel>(m_Shell.CurrentPage).LoggerSerielDisplay);
+
+            // The note is saved before the comment window opens; that window needs WPF, which Mono
+            // lacks.
+            Assert.IsType<TypeLoadException>(Record.Exception(() => ((CNVDisplay)Cell(report.LoggerCollection, row, Day2)).NoteButton.Command.Execute(null)));
+            using (var db = DbAdapter.GetNewAdapter())
+                Assert.Equal(0x1AL, db.Comments.Single(c => c.timestamp == Day2).logger_serial);
         }
 
         [Fact]

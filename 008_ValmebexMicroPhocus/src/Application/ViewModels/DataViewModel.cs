@@ -656,9 +656,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 Description = hasData != null && hasData.Any() ? Properties.Resources.sViewChart + " - " + serial + low : "No Data - " + serial + low,
                 Command = new RelayCommand(p =>
                 {
-                    // The chart opens for m_SerialString at click time, which the last selected
-                    // cell or the last row built has set.
-                    Nav.Service.NavigateTo(new CNVChartViewModel(m_context, m_SerialString.ToString(), StartDate, EndDate), true);
+                    // The chart opens for this row's serial.
+                    Nav.Service.NavigateTo(new CNVChartViewModel(m_context, serial, StartDate, EndDate), true);
                 }),
                 LowBattery = lowBattery
             };
@@ -947,9 +946,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             foreach (STableData item in displayData.Skip(currIndex).Take(EntriesPerPage))
             {
                 var commentList = context.Comments.Where(n => n.logger_serial == item.serial).ToList();
-                // m_SerialString is overwritten for every row. Serial, histogram and note commands
-                // built here read the field when they are clicked, not when they are built, so
-                // they use whatever serial was written last.
+                // m_SerialString holds the serial of the row being built. The histogram and note
+                // commands take it when they are built.
                 m_SerialString = item.DisplayName;
 
                 LocalLoggerCollection.Rows.Add();
@@ -1063,6 +1061,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
         private CNVDisplay CreateCNVDisplay(Epoch ep, List<Comment> notes, bool hasMoved)
         {
+            string serial = m_SerialString;
             var result = new CNVDisplay
             {
                 CNV = ep.cnv.Value,
@@ -1070,13 +1069,13 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 HistogramButton = new CommandViewModel
                 {
                     DisplayName = ep.cnv.ToString(),
-                    Command = new RelayCommand(p => OpenHistogram(m_SerialString, ep.start_date_time)),
+                    Command = new RelayCommand(p => OpenHistogram(serial, ep.start_date_time)),
                     Description = Properties.Resources.sHistogramdescription
                 },
                 NoteButton = new CommandViewModel()
                 {
                     DisplayName = "N",
-                    Command = new RelayCommand(p => OpenComments(m_SerialString, ep.start_date_time)),
+                    Command = new RelayCommand(p => OpenComments(serial, ep.start_date_time)),
                     Description = Properties.Resources.sNoteDecsription
                 },
                 HasMoved = hasMoved,
@@ -1652,9 +1651,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
                         RelayCommand ViewReport = new RelayCommand(p =>
                         {
-                            // Navigation uses m_SerialString at click time, not the SerialString
-                            // argument.
-                            Nav.Service.NavigateTo(new HistogramViewModel(m_context, m_SerialString, date), true);
+                            Nav.Service.NavigateTo(new HistogramViewModel(m_context, SerialString, date), true);
                         });
                         var command = new CommandViewModel { Command = ViewReport };
                         command.Command.Execute(this);
