@@ -53,7 +53,7 @@ namespace MicroPhocus.Tests.Reports
                 var b = new Logger { serial = 0x2B };
                 var e = NewEpoch(Day1.AddHours(2), 4, 60);
                 e.outlier_thresh = 0;
-                e.TH2 = 20;
+                e.TH2 = 25;
                 var bins = new int[100];
                 bins[10] = 400;
                 bins[30] = 500;
@@ -123,10 +123,10 @@ namespace MicroPhocus.Tests.Reports
             var serialCell = (DataTableSerialCellModel)Row(report.LoggerCollection, "2B")[0];
             serialCell.Command.Execute(null);
             var chart = Assert.IsType<CNVChartViewModel>(m_Shell.CurrentPage);
-            Assert.Equal(20, chart.CNVThreshold);
+            Assert.Equal(25, chart.CNVThreshold);
             Assert.NotNull(chart.CNVChartPlot);
 
-            // 500 of the 900 seconds are at 30 dB: none reach 40 dB, more than half reach 20 dB.
+            // 500 of the 900 seconds are at 30 dB: none reach 40 dB, more than half reach 25 dB.
             chart.CNVThreshold = 40;
             chart.UpdateThreshold.Command.Execute(null);
             using (var db = DbAdapter.GetNewAdapter())
@@ -143,7 +143,7 @@ namespace MicroPhocus.Tests.Reports
                 Assert.Null(logger.custom_threshold);
                 Assert.Equal(3, logger.Epoches.Single().lcf);
             }
-            Assert.Equal(20, chart.CNVThreshold);
+            Assert.Equal(25, chart.CNVThreshold);
         }
 
         [Fact]

@@ -317,7 +317,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 {//if this fails for whatever reason grab the default value
                     // This falls back to the TH2 of the last epoch in the query, and then to 20.
                     // The box therefore always holds a number the user can submit.
-                    try { CNVThreshold = epoches.Last().TH2.Value; }
+                    try { CNVThreshold = epoches.AsEnumerable().Last().TH2.Value; }
                     catch { CNVThreshold = 20; } //if that doesnt even work fall back to 20 so that they can update the threshold
                 }
                 #region Initilize Commands
