@@ -16,8 +16,8 @@ namespace MicroPhocus.Tests.Reports
     /// <summary>
     /// The LCF report as the main menu opens it (DataViewModel with the shell answering the
     /// selected group), its group filter, its serial cell opening the CNV chart, and the chart's
-    /// threshold update and reset, and its row buttons acting on their own row's logger. Runs
-    /// under Mono with the WPF stand-ins beside the tests.
+    /// threshold update and reset, its row buttons acting on their own row's logger and its
+    /// refresh after a saved comment. Runs under Mono with the WPF stand-ins beside the tests.
     /// </summary>
     public class LCFReportTests : ReportDatabase
     {
@@ -64,6 +64,7 @@ namespace MicroPhocus.Tests.Reports
                 var group = new BatchDetail { description = "North" };
                 group.Loggers.Add(b);
                 db.BatchDetails.Add(group);
+                db.Comments.Add(new Comment { logger_serial = 0x1A, timestamp = Day1, comment_text = "Hiss" });
                 db.SaveChanges();
             }
             m_Shell = new ShellViewModel(new Window());
@@ -159,6 +160,20 @@ namespace MicroPhocus.Tests.Reports
             Assert.IsType<TypeLoadException>(Record.Exception(() => ((CNVDisplay)Cell(report.LoggerCollection, row, Day2)).NoteButton.Command.Execute(null)));
             using (var db = DbAdapter.GetNewAdapter())
                 Assert.Equal(0x1AL, db.Comments.Single(c => c.timestamp == Day2).logger_serial);
+        }
+
+        [Fact]
+        public void CommentSavedByTheCommentWindowShowsOnTheOpenReport()
+        {
+            var report = new DataViewModel(null, "");
+            using (var db = DbAdapter.GetNewAdapter())
+            {
+                db.Comments.Single().comment_text = "Hiss by the valve";
+                db.SaveChanges();
+            }
+            Mediator.PostMessage(MessageKeys.UpdateCommentToolTip);
+            var cell = (CNVDisplay)Cell(report.LoggerCollection, Row(report.LoggerCollection, "1A"), Day1);
+            Assert.Equal("Hiss by the valve", cell.CommentText);
         }
 
         [Fact]

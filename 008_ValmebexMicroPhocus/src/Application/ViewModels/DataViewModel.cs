@@ -945,7 +945,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             // page, offset 50 shows rows 51 to 75.
             foreach (STableData item in displayData.Skip(currIndex).Take(EntriesPerPage))
             {
-                var commentList = context.Comments.Where(n => n.logger_serial == item.serial).ToList();
+                // Read untracked, so a comment saved elsewhere shows its new text.
+                var commentList = context.Comments.AsNoTracking().Where(n => n.logger_serial == item.serial).ToList();
                 // m_SerialString holds the serial of the row being built. The histogram and note
                 // commands take it when they are built.
                 m_SerialString = item.DisplayName;
