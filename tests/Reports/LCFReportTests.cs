@@ -16,7 +16,8 @@ namespace MicroPhocus.Tests.Reports
     /// <summary>
     /// The LCF report as the main menu opens it (DataViewModel with the shell answering the
     /// selected group), its group filter, its serial cell opening the CNV chart, and the chart's
-    /// threshold update and reset. Runs under Mono with the WPF stand-ins beside the tests.
+    /// threshold update and reset, its row buttons acting on their own row's logger and its
+    /// refresh after a saved comment. Runs under Mono with the WPF stand-ins beside the tests.
     /// </summary>
     public class LCFReportTests : ReportDatabase
     {
@@ -52,7 +53,7 @@ namespace MicroPhocus.Tests.Reports
                 var b = new Logger { serial = 0x2B };
                 var e = NewEpoch(Day1.AddHours(2), 4, 60);
                 e.outlier_thresh = 0;
-                e.TH2 = 20;
+                e.TH2 = 25;
                 var bins = new int[100];
                 bins[10] = 400;
                 bins[30] = 500;
@@ -63,6 +64,7 @@ namespace MicroPhocus.Tests.Reports
                 var group = new BatchDetail { description = "North" };
                 group.Loggers.Add(b);
                 db.BatchDetails.Add(group);
+                db.Comments.Add(new Comment { logger_serial = 0x1A, timestamp = Day1, comment_text = "Hiss" });
                 db.SaveChanges();
             }
             m_Shell = new ShellViewModel(new Window());
@@ -122,10 +124,10 @@ namespace MicroPhocus.Tests.Reports
             var serialCell = (DataTableSerialCellModel)Row(report.LoggerCollection, "2B")[0];
             serialCell.Command.Execute(null);
             var chart = Assert.IsType<CNVChartViewModel>(m_Shell.CurrentPage);
-            Assert.Equal(20, chart.CNVThreshold);
+            Assert.Equal(25, chart.CNVThreshold);
             Assert.NotNull(chart.CNVChartPlot);
 
-            // 500 of the 900 seconds are at 30 dB: none reach 40 dB, more than half reach 20 dB.
+            // 500 of the 900 seconds are at 30 dB: none reach 40 dB, more than half reach 25 dB.
             chart.CNVThreshold = 40;
             chart.UpdateThreshold.Command.Execute(null);
             using (var db = DbAdapter.GetNewAdapter())
@@ -142,7 +144,36 @@ namespace MicroPhocus.Tests.Reports
                 Assert.Null(logger.custom_threshold);
                 Assert.Equal(3, logger.Epoches.Single().lcf);
             }
-            Assert.Equal(20, chart.CNVThreshold);
+            Assert.Equal(25, chart.CNVThreshold);
+        }
+
+        [Fact]
+        public void SerialCellAndNoteButtonActOnTheirOwnRowsLogger()
+        {
+            var report = new DataViewModel(null, "");
+            var row = Row(report.LoggerCollection, "1A");
+            ((DataTableSerialCellModel)row[0]).Command.Execute(null);
+            Assert.StartsWith(Resources.sLogger + ": 1A ", Assert.IsType<CNVChartViewModel>(m_Shell.CurrentPage).LoggerSerielDisplay);
+
+            // The note is saved before the comment window opens; that window needs WPF, which Mono
+            // lacks.
+            Assert.IsType<TypeLoadException>(Record.Exception(() => ((CNVDisplay)Cell(report.LoggerCollection, row, Day2)).NoteButton.Command.Execute(null)));
+            using (var db = DbAdapter.GetNewAdapter())
+                Assert.Equal(0x1AL, db.Comments.Single(c => c.timestamp == Day2).logger_serial);
+        }
+
+        [Fact]
+        public void CommentSavedByTheCommentWindowShowsOnTheOpenReport()
+        {
+            var report = new DataViewModel(null, "");
+            using (var db = DbAdapter.GetNewAdapter())
+            {
+                db.Comments.Single().comment_text = "Hiss by the valve";
+                db.SaveChanges();
+            }
+            Mediator.PostMessage(MessageKeys.UpdateCommentToolTip);
+            var cell = (CNVDisplay)Cell(report.LoggerCollection, Row(report.LoggerCollection, "1A"), Day1);
+            Assert.Equal("Hiss by the valve", cell.CommentText);
         }
 
         [Fact]
