@@ -5,6 +5,7 @@ using System.Threading;
 using Valmebex.MicroPhocus.Application;
 using Valmebex.MicroPhocus.Application.ViewModels;
 using Valmebex.MicroPhocus.MicroPhocusDatabase;
+using Valmebex.MicroPhocus.Properties;
 using Xunit;
 
 namespace MicroPhocus.Tests.Application
@@ -49,6 +50,20 @@ namespace MicroPhocus.Tests.Application
 
             shell.MainMenu.About.Execute(null);
             Assert.IsType<AboutViewModel>(shell.CurrentPage);
+        }
+
+        [Fact]
+        public void MenuAndHomePageTextsAreInTheResources()
+        {
+            // The labels and tooltips MainMenuView and HomePageView show.
+            string[] texts =
+            {
+                Resources.sCommsDevice_Label, Resources.sCommsDeviceDescription, Resources.sCreateDataView_Label,
+                Resources.sCreateDataViewDescription, Resources.sGroup, Resources.sViewMap_Label,
+                Resources.sViewMapDescription, Resources.sSound_Label, Resources.sSound_Description, Resources.sRemote,
+                Resources.sSettings, Resources.sAbout_Label, Resources.sHome, Resources.sHomeMessage
+            };
+            Assert.All(texts, text => Assert.False(string.IsNullOrEmpty(text)));
         }
     }
 }
