@@ -4,15 +4,20 @@ using System.Windows.Input;
 namespace Valmebex.MVVM
 {
     /// <summary>
-    /// An ICommand over a delegate and an optional predicate. It does not use CommandManager, so it
-    /// loads where WPF is absent; RaiseCanExecuteChanged tells bound controls to ask again.
+    /// An ICommand over a delegate and an optional predicate. Bound controls ask CanExecute again
+    /// whenever CommandManager suggests a requery; only subscribing and RaiseCanExecuteChanged
+    /// touch CommandManager, so the class loads where WPF is absent.
     /// </summary>
     public class RelayCommand : ICommand
     {
         private readonly Action<object> m_Execute;
         private readonly Predicate<object> m_CanExecute;
 
-        public event EventHandler CanExecuteChanged;
+        public event EventHandler CanExecuteChanged
+        {
+            add { CommandManager.RequerySuggested += value; }
+            remove { CommandManager.RequerySuggested -= value; }
+        }
 
         public RelayCommand(Action<object> execute)
             : this(execute, null)
@@ -47,11 +52,7 @@ namespace Valmebex.MVVM
 
         public void RaiseCanExecuteChanged()
         {
-            var handler = CanExecuteChanged;
-            if (handler != null)
-            {
-                handler(this, EventArgs.Empty);
-            }
+            CommandManager.InvalidateRequerySuggested();
         }
     }
 }
