@@ -8,6 +8,7 @@ using Valmebex.MicroPhocus.Application;
 using Valmebex.MicroPhocus.Application.ViewModels;
 using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MicroPhocus.Properties;
+using Valmebex.MVVM;
 using Valmebex.MVVM.Messaging;
 using Xunit;
 
@@ -159,6 +160,16 @@ namespace MicroPhocus.Tests.Reports
             Assert.Contains("<th>" + days[1].Substring(0, 5) + "</th>", html);
             Assert.Contains(" <td class =\"LoggerDataCell LCF0\">1 Main Rd</td>\r\n <td class =\"LoggerDataCell LCF1\">35</td>\r\n <td class =\"LoggerDataCell LCF3\">50</td>", html);
             Assert.Contains(" <td class =\"LoggerDataCell LCF4\">60</td>\r\n <td class =\"LoggerDataCell LCF0\">-</td>", html);
+        }
+
+        [Fact]
+        public void CommentWindowIsTitledWithTheCommentsTitle()
+        {
+            // The report's note button makes the comment view model so; the shell titles the
+            // comment window with its DisplayName (the window itself is WPF only).
+            Type type = typeof(DataViewModel).Assembly.GetType("Valmebex.MicroPhocus.Application.ViewModels.CommentViewModel");
+            var comment = (ViewModel)Activator.CreateInstance(type, null, "2B - 04-03-2024", "", 0x2BL, Day1, 1);
+            Assert.Equal("2B - 04-03-2024", comment.DisplayName);
         }
     }
 }

@@ -66,6 +66,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             LabelText = Properties.Resources.sComments;
             CommentTitle = Title;
+            DisplayName = Title;
             CommentText = Comment;
             Serial = serial;
             Date = date;
