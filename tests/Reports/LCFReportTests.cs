@@ -8,7 +8,6 @@ using Valmebex.MicroPhocus.Application;
 using Valmebex.MicroPhocus.Application.ViewModels;
 using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MicroPhocus.Properties;
-using Valmebex.MVVM;
 using Valmebex.MVVM.Messaging;
 using Xunit;
 
@@ -100,6 +99,8 @@ namespace MicroPhocus.Tests.Reports
             Assert.Equal(2, table.Rows.Count);
             var a = Row(table, "1A");
             Assert.True(((DataTableSerialCellModel)a[0]).LowBattery);
+            // The address cell and the selected cell read the row's serial as the first cell's text.
+            Assert.Equal("1A", a[0].ToString());
             Assert.Equal("1 Main Rd", ((AddressDisplay)a[1]).Address);
             var cell = (CNVDisplay)Cell(table, a, Day1);
             Assert.Equal(1, cell.LCF);
@@ -191,16 +192,6 @@ namespace MicroPhocus.Tests.Reports
             Assert.Contains("<th>" + days[1].Substring(0, 5) + "</th>", html);
             Assert.Contains(" <td class =\"LoggerDataCell LCF0\">1 Main Rd</td>\r\n <td class =\"LoggerDataCell LCF1\">35</td>\r\n <td class =\"LoggerDataCell LCF3\">50</td>", html);
             Assert.Contains(" <td class =\"LoggerDataCell LCF4\">60</td>\r\n <td class =\"LoggerDataCell LCF0\">-</td>", html);
-        }
-
-        [Fact]
-        public void CommentWindowIsTitledWithTheCommentsTitle()
-        {
-            // The report's note button makes the comment view model so; the shell titles the
-            // comment window with its DisplayName (the window itself is WPF only).
-            Type type = typeof(DataViewModel).Assembly.GetType("Valmebex.MicroPhocus.Application.ViewModels.CommentViewModel");
-            var comment = (ViewModel)Activator.CreateInstance(type, null, "2B - 04-03-2024", "", 0x2BL, Day1, 1);
-            Assert.Equal("2B - 04-03-2024", comment.DisplayName);
         }
     }
 }

@@ -15,5 +15,13 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             get { return m_LowBattery; }
             set { m_LowBattery = value; OnPropertyChanged(() => LowBattery); }
         }
+
+        /// <summary>
+        /// The logger's serial as hexadecimal text, which the report reads from the row's first cell.
+        /// </summary>
+        public override string ToString()
+        {
+            return DisplayName;
+        }
     }
 }
