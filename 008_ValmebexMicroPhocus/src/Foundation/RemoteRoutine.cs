@@ -56,11 +56,14 @@ namespace Valmebex.MicroPhocus.Foundation
                 var conf = ServiceHelper.Convert(config, id);
 
                 // Each logger gets the converted configuration through the service; a refused
-                // upload is reported for that serial.
+                // upload is reported for that serial and fails the programming.
                 foreach (var Serial in LoggerSerials)
                 {
                   if (!c.UploadConfig(Serial, conf))
+                  {
                     result.AddMessage(Serial.ToString(), Resources.sConfigFailed);
+                    success = false;
+                  }
                 }
               }
               catch (Exception ex)
@@ -73,11 +76,12 @@ namespace Valmebex.MicroPhocus.Foundation
             else
             {
               result.AddMessage(Resources.sLogIn, Resources.sFailedLogin);
+              success = false;
             }
           }
         }
       }
-      // True unless the config conversion throws; a failed login or connection still returns true.
+      // False when the login or an upload is refused or the config conversion throws.
       return success;
     }
 
