@@ -480,6 +480,11 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
 		private void Program()
 		{
+			// Remote programming logs in with the stored credentials, so those typed on the page
+			// are stored first.
+			Settings.Default.RemoteUsername = Username;
+			Settings.Default.RemotePassword = Password;
+			Settings.Default.Save();
 			Nav.Service.NavigateTo(new ProgramRemoteViewModel(m_context, null, SelectedGroupLoggers.ToList()), true);
 		}
 
@@ -726,6 +731,10 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 				// With no DMA setting, DMANames stays empty and SelectedDMA is left unset.
 				if (!string.IsNullOrEmpty(Settings.Default.DMA))
 				{
+					// The lookup logs in with the stored credentials: those of the page.
+					Settings.Default.RemoteUsername = Username;
+					Settings.Default.RemotePassword = Password;
+					Settings.Default.Save();
 					DMAModel dmas = await ServiceHelper.GetDmaNames(Settings.Default.DMA);
 					if (dmas != null)
 					{
