@@ -172,7 +172,9 @@ CREATE TABLE pipes (
 );
 
 -- The default configuration (guid 0) that the programming page opens with: 15-minute recordings,
--- threshold 20, no modem, and drive-by configuration 1 (off, 08:00 to 12:00 every 5 s, no days)
--- that new configurations name too.
+-- threshold 20, no modem, drive-by configuration 1 (off, 08:00 to 12:00 every 5 s, no days)
+-- that new configurations name too, and epoch 1 at 00:06 (the earliest start the page allows)
+-- with threshold 20.
 INSERT INTO driveby_configurations (id, start_time, end_time, interval, days, enabled) VALUES (1, '2000-01-01 08:00:00', '2000-01-01 12:00:00', 5, 0, 0);
 INSERT INTO configurations (guid, name, duration, max_seconds_histogram, driveby_id, auto_readback, survey_mode, threshold) VALUES (0, 'Default', 900, 10, 1, 0, 0, 20);
+INSERT INTO epoch_configurations (id, start_time, config_guid, Threshold) VALUES (1, '2000-01-01 00:06:00', 0, 20);
