@@ -81,11 +81,13 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
         /// <summary>
         /// Stores the settings. A changed data path is stored and the database opened there (made
-        /// or upgraded as needed) only while the path may change; otherwise it is put back.
+        /// or upgraded as needed) only while the path may change; otherwise it is put back, and
+        /// "Settings saved" is said only when a proxy setting changed.
         /// </summary>
         public void Save()
         {
             string current = LocationSettings.GetCurrentPhocusDBPath();
+            bool saved = true;
             if (!string.IsNullOrWhiteSpace(DataPath) && DataPath != current)
             {
                 if (CanUpdateDataPath)
@@ -96,13 +98,15 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 else
                 {
                     DataPath = current;
+                    saved = ProxyAuto != Settings.Default.ProxyAuto || ProxyDomain != Settings.Default.ProxyDomain || ProxyPort != Settings.Default.ProxyPort;
                 }
             }
             Settings.Default.ProxyAuto = ProxyAuto;
             Settings.Default.ProxyDomain = ProxyDomain;
             Settings.Default.ProxyPort = ProxyPort;
             Settings.Default.Save();
-            Mediator.PostMessage(MessageKeys.ShowToast, new Toast { DisplayName = Resources.sSettingsSaved });
+            if (saved)
+                Mediator.PostMessage(MessageKeys.ShowToast, new Toast { DisplayName = Resources.sSettingsSaved });
         }
 
         #endregion Methods
