@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GeneralSettings;
@@ -7,6 +8,7 @@ using Valmebex.MicroPhocus.Application.ViewModels;
 using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MVVM.Messaging;
 using Xunit;
+using Resources = Valmebex.MicroPhocus.Properties.Resources;
 
 namespace MicroPhocus.Tests.Pages
 {
@@ -51,10 +53,9 @@ namespace MicroPhocus.Tests.Pages
         [Fact]
         public void SettingsMoveTheDataPathOnlyWhileNothingHoldsIt()
         {
-            // Saving writes the user's settings files (under Mono, settings never read are written
-            // blank); they are put back as they were afterwards.
-            string root = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-            var before = UserConfigs(root).ToDictionary(f => f, File.ReadAllText);
+            // Saving writes the user's settings files; they are put back as they were afterwards.
+            var files = new UserSettingsFiles();
+            var toasts = new Toasts();
             string saved = LocationSettings.GetCurrentPhocusDBPath();
             string other = Path.Combine(m_Folder, "moved");
             try
@@ -65,11 +66,13 @@ namespace MicroPhocus.Tests.Pages
                 page.SaveCommand.Command.Execute(null);
                 Assert.Equal(saved, LocationSettings.GetCurrentPhocusDBPath());
                 Assert.Equal(saved, page.DataPath);
+                Assert.Empty(toasts.Shown);
 
                 Mediator.PostMessage(MessageKeys.CanUpdateDataPath);
                 page.DataPath = other;
                 page.SaveCommand.Command.Execute(null);
                 Assert.Equal(other, LocationSettings.GetCurrentPhocusDBPath());
+                Assert.Equal(new[] { Resources.sSettingsSaved }, toasts.Shown);
                 using (var db = DbAdapter.GetNewAdapter())
                     Assert.Equal(0, db.Loggers.Count());
                 Assert.True(File.Exists(Path.Combine(other, "MicroPhocusDB.sl3")));
@@ -78,20 +81,20 @@ namespace MicroPhocus.Tests.Pages
             {
                 Mediator.PostMessage(MessageKeys.CanUpdateDataPath);
                 LocationSettings.SetDBPath(saved);
-                foreach (string file in UserConfigs(root))
-                {
-                    if (before.ContainsKey(file))
-                        File.WriteAllText(file, before[file]);
-                    else
-                        File.Delete(file);
-                }
+                files.Dispose();
                 Valmebex.MicroPhocus.Properties.Settings.Default.Reload();
             }
         }
 
-        private static string[] UserConfigs(string root)
+        /// <summary>
+        /// The toasts shown while it lives.
+        /// </summary>
+        private class Toasts
         {
-            return Directory.Exists(root) ? Directory.GetFiles(root, "user.config", SearchOption.AllDirectories) : new string[0];
+            public readonly List<string> Shown = new List<string>();
+            public Toasts() { Mediator.Register(this); }
+            [MediatorMessageSink(MessageKeys.ShowToast)]
+            public void ShowToast(Toast toast) { Shown.Add(toast.DisplayName); }
         }
 
         [Fact]

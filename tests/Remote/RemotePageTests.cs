@@ -15,6 +15,7 @@ using Valmebex.MicroPhocus.Foundation.TransferModels;
 using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Valmebex.MicroPhocus.Properties;
 using Valmebex.MVVM.Messaging;
+using MicroPhocus.Tests.Pages;
 using Xunit;
 
 namespace MicroPhocus.Tests.Remote
@@ -32,6 +33,7 @@ namespace MicroPhocus.Tests.Remote
         private readonly RemoteServiceFixture m_service;
         private readonly string m_temp = Path.Combine(Path.GetTempPath(), "RemoteTests-" + Guid.NewGuid().ToString("N"));
         private readonly string m_oldDbPath = LocationSettings.GetCurrentPhocusDBPath();
+        private readonly UserSettingsFiles m_settingsFiles = new UserSettingsFiles();
 
         public RemotePageTests(RemoteServiceFixture service)
         {
@@ -42,7 +44,10 @@ namespace MicroPhocus.Tests.Remote
         public void Dispose()
         {
             Settings.Default["DMA"] = "";
+            Settings.Default["RemoteUsername"] = m_service.Username;
+            Settings.Default["RemotePassword"] = m_service.Password;
             LocationSettings.SetDBPath(m_oldDbPath);
+            m_settingsFiles.Dispose();
             Directory.Delete(m_temp, true);
         }
 
@@ -187,29 +192,57 @@ namespace MicroPhocus.Tests.Remote
             Assert.Contains(result.Messages, m => m.Key == Resources.sLogIn && m.Value?.ToString() == Resources.sFailedLogin);
         }
 
-        [Fact]
-        public void ProgramRemotely_SendsTheConfigurationForEachLogger()
+        /// <summary>
+        /// A group of the serials in the current database, programmed from the remote page with the
+        /// typed password, through the remote programming page its Program command opens.
+        /// </summary>
+        private ProgramRemoteViewModel ProgramFromThePage(string password, params long[] serials)
         {
-            UseDatabase("E");
-            // The page opens on the default configuration (guid 0), added where the blank
-            // database lacks it.
             using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
             {
-                if (!db.Configurations.Any(c => c.guid == 0))
-                    db.Configurations.Add(new Configuration { guid = 0, name = "Default", duration = 900, max_seconds_histogram = 30, survey_mode = false, threshold = 12 });
+                BatchDetail group = new BatchDetail { description = "Program" };
+                foreach (long serial in serials)
+                    group.Loggers.Add(new Logger { serial = serial });
+                db.BatchDetails.Add(group);
                 db.SaveChanges();
             }
-            ProgramRemoteViewModel page = new ProgramRemoteViewModel(null, null,
-                new List<LoggerViewModel> { new LoggerViewModel { Serial = 0x1E01 }, new LoggerViewModel { Serial = 0x1E02 } });
-            page.Epoch1StartDate = new DateTime(2000, 1, 1, 2, 30, 0);
-            JobEnd program = new JobEnd();
-            page.Program();
-            program.Wait();
+            RemoteViewModel page = OpenPage("Program");
+            page.Password = password;
+            page.ProgramCommand.Command.Execute(null);
+            ProgramRemoteViewModel program = Assert.IsType<ProgramRemoteViewModel>(Nav.Service.CurrentPage);
+            program.Epoch1StartDate = new DateTime(2000, 1, 1, 2, 30, 0);
+            JobEnd end = new JobEnd();
+            program.Program();
+            end.Wait();
+            return program;
+        }
+
+        [Fact]
+        public void ProgramRemotely_SendsTheDefaultConfigurationForEachLogger_WithTheTypedCredentials()
+        {
+            UseDatabase("E");
+            // Only the page holds the password.
+            Settings.Default["RemotePassword"] = "";
+            ProgramRemoteViewModel page = ProgramFromThePage(m_service.Password, 0x1E01, 0x1E02);
             Assert.StartsWith(Resources.sConfigProgrammingSuccess, page.ProgramStatusMessage);
             Assert.EndsWith("02H30", page.ConfigName);
             using (HttpClient client = new HttpClient())
                 foreach (int serial in new[] { 0x1E01, 0x1E02 })
-                    Assert.Contains("\"" + page.ConfigName + "\"", client.GetStringAsync(m_service.BaseUrl + "/configs/" + serial + ".json").Result);
+                {
+                    string sent = client.GetStringAsync(m_service.BaseUrl + "/configs/" + serial + ".json").Result;
+                    Assert.Contains("\"" + page.ConfigName + "\"", sent);
+                    // The blank database's default epoch threshold.
+                    Assert.Contains("\"Threshold\": \"20\"", sent);
+                }
+        }
+
+        [Fact]
+        public void ProgramRemotely_WithAWrongPassword_Fails()
+        {
+            UseDatabase("G");
+            ProgramRemoteViewModel page = ProgramFromThePage("wrong", 0x1F01);
+            Assert.StartsWith(Resources.sConfigProgrammingFailed, page.ProgramStatusMessage);
+            Assert.Contains(Resources.sLogIn + "-" + Resources.sFailedLogin, page.ProgramStatusMessage);
         }
 
         [Fact]
