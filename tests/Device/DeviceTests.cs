@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using GeneralSettings;
 using MicroPhocus.Tests.Comms;
 using Valmebex.Data;
@@ -139,7 +141,6 @@ namespace MicroPhocus.Tests.DeviceLayer
 
             Assert.True(result.Success, string.Join("; ", result.Messages.Select(m => m.Key + ": " + m.Value)));
             Assert.Equal(DeviceReadBackResultsCode.SuccessWithLog, Device.ReadBackResultsCode);
-            // Records are saved on tasks of their own, so the database catches up a little later.
             Assert.True(StandInDevice.WaitFor(() => Epochs(First).Count == 2 && Epochs(Second).Count == 1));
             Epoch epoch = Epochs(First)[0];
             Assert.Equal(new DateTime(2026, 3, 1, 2, 0, 0), epoch.start_date_time);
@@ -185,6 +186,24 @@ namespace MicroPhocus.Tests.DeviceLayer
             Assert.Equal(Path.Combine(LocationSettings.GetPhocusAudioPath(), First.ToString(), epoch.id + " 01-03-26 02-00-00.wav"), epoch.sound_file);
             Assert.Equal(44 + 6, new FileInfo(epoch.sound_file).Length);
             Assert.Equal(44 + 2, new FileInfo(epoch.radio_sound_file).Length);
+        }
+
+        [Fact]
+        public void ReadBackSound_SavesTheRecordingOfALoggerReadForTheFirstTime()
+        {
+            Connect(Logger(First, true, Record("01/03/26 02:00:00", 12, 34), "{\"time\":\"01/03/26 02:20:00\",\"sample_rate\":4000,\"noise\":[1,-2,3],\"radio\":[7]}"));
+
+            // Another writer holds the database for a moment, so the record's save waits.
+            Task<RoutineResult> readBack;
+            using (var db = DbAdapter.GetNewAdapter())
+            using (db.Database.BeginTransaction())
+            {
+                readBack = Task.Run(() => Device.ReadBack(new List<int> { First }, true));
+                Thread.Sleep(500);
+            }
+
+            Assert.True(readBack.Result.Success);
+            Assert.Equal(44 + 6, new FileInfo(Epochs(First).Single().sound_file).Length);
         }
 
         [Fact]

@@ -420,6 +420,7 @@ namespace Valmebex.MicroPhocus.Application
             bool success = true;
             try
             {
+                List<Task> saves = new List<Task>();
                 Stopwatch sw = new Stopwatch();
                 sw.Restart();
                 Log.Message(TAG, "Readback has started");
@@ -456,9 +457,9 @@ namespace Valmebex.MicroPhocus.Application
                         // Each record is saved on its own task so the radio link keeps reading
                         // while the database writes. Save takes m_DatabaseLock, so those tasks
                         // write one at a time. A new RecRead is made on every pass, so each task's
-                        // closure holds only its own record.
+                        // closure holds only its own record. The readback ends when they have.
                         if (readback.LoggerData != null)
-                            new Task(() => { Save(readback.LoggerData); }).Start();
+                            saves.Add(Task.Run(() => { Save(readback.LoggerData); }));
 
                         // The loop stops on the first unsuccessful result, whatever its code. A
                         // record that came back with that last result is still handed to Save
@@ -500,6 +501,9 @@ namespace Valmebex.MicroPhocus.Application
                 // The delay of 5 makes ConfigureCommsDevices keep whatever commissioning delay the
                 // module already holds. See the check on CommissionDelay == 5 there.
                 ConfigureCommsDevices(connectedDevice, firstReadback, ref result, 5);
+
+                // The sound read next looks up the loggers and epochs these records hold.
+                Task.WaitAll(saves.ToArray());
             }
             catch (Exception ex)
             {
