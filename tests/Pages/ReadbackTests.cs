@@ -134,6 +134,30 @@ namespace MicroPhocus.Tests.Pages
         }
 
         [CommsFact]
+        public void ConnectingReadsBackTheLoggersStoredSinceThePageListedThem()
+        {
+            var page = ReadbackCommsViewModel.GetPage(null);
+            CommsModule.Assert(() => !page.Reading, "an earlier readback is still running");
+            // Stored after the page loaded its list, as the saves of an earlier readback are.
+            AddLoggers(null, 0x3C4D);
+            page.ReadbackResults = false;
+            Device.Manager.RegisterForDeviceChange(IntPtr.Zero);
+            try
+            {
+                using (var module = new CommsModule(State))
+                {
+                    CommsModule.Assert(() => page.ReadbackResults, "no readback on connection");
+                    Assert.Contains("< /TARGET=3C4D", module.Trace);
+                    CommsModule.Assert(() => page.BatchContext.DeviceConnected, "the readback did not end");
+                }
+            }
+            finally
+            {
+                Device.Manager.ClearDeviceHandlers();
+            }
+        }
+
+        [CommsFact]
         public void YesClearsTheModuleSoTheNextReadbackFindsNoData()
         {
             using (var module = new CommsModule(State))

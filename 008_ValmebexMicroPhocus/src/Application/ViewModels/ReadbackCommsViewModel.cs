@@ -497,6 +497,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                     FailedMessageList = new List<string>();
                     List<int> loggerSerials = new List<int>();
 
+                    // Reloaded so the loggers stored since the list was last loaded are read too.
+                    BatchContext.UpdateLoggerList();
                     foreach (LoggerViewModel logger in BatchContext.LoggerCollection)
                     {
                         loggerSerials.Add((int)logger.Serial);
