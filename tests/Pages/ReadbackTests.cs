@@ -198,6 +198,9 @@ namespace MicroPhocus.Tests.Pages
 
                 int targeted = module.Trace.Split('\n').Count(l => l.StartsWith("< /TARGET="));
                 Assert.InRange(targeted, 1, serials.Length - 1);
+                // Records are left on the module: no success, no offer to clear it.
+                Assert.Equal(new[] { Resources.sReadbackFailedLoggers, Resources.sDevice + ": " + Resources.sCancel, " " }, page.FailedMessageList);
+                Assert.False(page.ShowMessagePrompt);
 
                 // The epochs read before the cancel are stored one by one: wait until a second
                 // passes with none added.

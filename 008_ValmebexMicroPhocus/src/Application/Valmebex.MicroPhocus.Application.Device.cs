@@ -273,6 +273,13 @@ namespace Valmebex.MicroPhocus.Application
                 ReadbackDevice(connectedDevice, ref result, loggerSerials, ReadBackSound);
             }
 
+            // A cancelled readback leaves records unread on the module, so it is no success.
+            if (!m_IsRunningReadback)
+            {
+                result.AddMessage(Resources.sDevice, Resources.sCancel);
+                result.Success = false;
+            }
+
             // With no module connected, Success stays true and only the message reports it.
             if (Manager.ConnectedDevices.Count() == 0)
             {
