@@ -15,6 +15,7 @@ CORDL, CORDUMP, CORMETA, CFG (summary), CFGRESET, CFGCLEAR (also every product),
 CFGEPOCH, CFGSCHED, CFGMISC, CFGCOR, CFGDRIVEBY, CFGWEEK, COMMSCFG, CFGMDM, CFGMDMSCH, CFGMDMRETRY,
 CFGREPORT, CFGHTTP, CFGSYNC, CFGMDMRESET, CFGHTTPRESET, SCRIPTLOAD (takes the script as payload),
 CFGWRITE without arguments (writes the settings to the targeted logger), RESET.
+CORDUMP sends the samples as hex in "DATA n" lines, at most 120 of them (the client's limit).
 Failures: *155 when the targeted logger does not wake, *153 when a relayed command gets no answer.
 """
 import datetime
@@ -253,8 +254,11 @@ def install(commands, device_class, error_class):
     def cordump(self, arg):
         f = stored(self, arg)
         data = b"".join(int(s).to_bytes(2, "little", signed=True) for s in f[3] + f[4]).hex().upper()
-        for line, start in enumerate(range(0, len(data), 256)):
-            self.reply("DATA %d: %s" % (line, data[start:start + 256]))
+        # Lines of 64 samples, or longer ones for a longer recording: the client takes at most
+        # 120 lines in one reply.
+        size = max(256, -(-len(data) // 480) * 4)
+        for line, start in enumerate(range(0, len(data), size)):
+            self.reply("DATA %d: %s" % (line, data[start:start + size]))
 
     def cormeta(self, arg):
         f = stored(self, arg)

@@ -178,13 +178,15 @@ namespace MicroPhocus.Tests.DeviceLayer
                 db.Epoches.Add(new Epoch { logger_serial = First, start_date_time = new DateTime(2026, 3, 1, 2, 0, 0), duration = 900 });
                 db.SaveChanges();
             }
-            Connect(Logger(First, true, "", "{\"time\":\"01/03/26 02:20:00\",\"sample_rate\":4000,\"noise\":[1,-2,3],\"radio\":[7]}"));
+            // Three seconds of noise: more than a reply of 120 lines of 64 samples holds.
+            string noise = string.Join(",", Enumerable.Range(0, 12000).Select(i => i % 200 - 100));
+            Connect(Logger(First, true, "", "{\"time\":\"01/03/26 02:20:00\",\"sample_rate\":4000,\"noise\":[" + noise + "],\"radio\":[7]}"));
 
             Assert.True(Device.ReadBack(new List<int> { First }, true).Success);
 
             Epoch epoch = Epochs(First).Single();
             Assert.Equal(Path.Combine(LocationSettings.GetPhocusAudioPath(), First.ToString(), epoch.id + " 01-03-26 02-00-00.wav"), epoch.sound_file);
-            Assert.Equal(44 + 6, new FileInfo(epoch.sound_file).Length);
+            Assert.Equal(44 + 24000, new FileInfo(epoch.sound_file).Length);
             Assert.Equal(44 + 2, new FileInfo(epoch.radio_sound_file).Length);
         }
 
