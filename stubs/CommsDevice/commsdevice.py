@@ -36,7 +36,8 @@ Commands (handlers are in COMMANDS; new commands add an entry there):
   CORDATARANGE=A,B    *200 OK, "~", then pages A to B inclusive, each as '#', page number high and
                       low byte, '=', 264 bytes, '~', 8-bit sum of the bytes; then 0xA3
   an empty line gets no reply (the program's wake-up); any other NAME gives *220 UNKNOWN COMMAND.
-  A missing argument gives *204 PARAM OMITTED, a bad one *205 PARAM BAD.
+  A missing argument gives *204 PARAM OMITTED, a bad one *205 PARAM BAD; a command that cannot be
+  carried out in the current state (such as /CORDL with no logger targeted) *203 FAILURE.
 """
 import argparse
 import array
@@ -57,8 +58,8 @@ PAGE_SIZE = 264
 FLASH_PAGES = 4096
 VID, PID = 0x16C0, 0x0433
 
-RESULT_TEXT = {200: "OK", 103: "TIMEOUT", 204: "PARAM OMITTED", 205: "PARAM BAD", 213: "NO LOG",
-               215: "END LOG", 220: "UNKNOWN COMMAND"}
+RESULT_TEXT = {200: "OK", 103: "TIMEOUT", 203: "FAILURE", 204: "PARAM OMITTED", 205: "PARAM BAD",
+               213: "NO LOG", 215: "END LOG", 220: "UNKNOWN COMMAND"}
 
 
 class CommandError(Exception):
@@ -137,6 +138,9 @@ class CommsDevice:
                 code = 200 if code is None else code
             except CommandError as e:
                 code = e.code
+            except Exception:
+                # A command the module cannot carry out in its state fails; the module answers on.
+                code = 203
         if code:
             self.reply("*%03d %s" % (code, RESULT_TEXT.get(code, "")))
 
