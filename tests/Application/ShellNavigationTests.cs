@@ -73,7 +73,7 @@ namespace MicroPhocus.Tests.Application
         }
 
         [Fact]
-        public void RefusedPageAndCannotNavigateKeepTheCurrentPage()
+        public void RefusedPageKeepsTheCurrentPageAndCannotNavigateOnlyDisablesTheMenu()
         {
             var shell = new ShellViewModel(new Window());
             var shown = shell.CurrentPage;
@@ -83,19 +83,20 @@ namespace MicroPhocus.Tests.Application
             Assert.Same(shown, shell.CurrentPage);
             Assert.Equal(0, refusing.To);
 
+            // The map page posts CannotNavigate while it is made, before the menu navigates to it.
             var page = new TestPage();
             Mediator.PostMessage(MessageKeys.CannotNavigate);
             try
             {
-                Assert.False(Nav.Service.NavigateTo(page, true));
-                Assert.Same(shown, shell.CurrentPage);
+                Assert.False(shell.MainMenu.ButtonsEnabled);
+                Assert.True(Nav.Service.NavigateTo(page, true));
+                Assert.Same(page, shell.CurrentPage);
             }
             finally
             {
                 Mediator.PostMessage(MessageKeys.CanNavigate);
             }
-            Assert.True(Nav.Service.NavigateTo(page, true));
-            Assert.Same(page, shell.CurrentPage);
+            Assert.True(shell.MainMenu.ButtonsEnabled);
         }
 
         [Fact]

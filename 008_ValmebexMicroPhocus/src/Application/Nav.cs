@@ -22,12 +22,6 @@ namespace Valmebex.MicroPhocus.Application
         {
             get { return m_CurrentPage; }
         }
-
-        /// <summary>
-        /// Cleared while a page posts CannotNavigate (the map while it loads); navigation is
-        /// refused until CanNavigate sets it again.
-        /// </summary>
-        public bool CanNavigate { get; set; }
         #endregion Properties
 
         /// <summary>
@@ -37,17 +31,16 @@ namespace Valmebex.MicroPhocus.Application
 
         private Nav()
         {
-            CanNavigate = true;
         }
 
         /// <summary>
-        /// Shows the page unless navigation is blocked or the page's PreNavigate refuses.
+        /// Shows the page unless the page's PreNavigate refuses.
         /// Returns whether the page is now shown. With callHooks false the old and new page's
         /// OnNavigateAway/OnNavigateTo are not called.
         /// </summary>
         public bool NavigateTo(Page page, bool callHooks)
         {
-            if (page == null || !CanNavigate || !page.PreNavigate())
+            if (page == null || !page.PreNavigate())
             {
                 return false;
             }

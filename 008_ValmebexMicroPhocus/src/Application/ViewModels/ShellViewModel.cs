@@ -158,18 +158,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             m_SelectedGroupId = batchId;
         }
 
-        [MediatorMessageSink(MessageKeys.CanNavigate)]
-        public void CanNavigate()
-        {
-            Nav.Service.CanNavigate = true;
-        }
-
-        [MediatorMessageSink(MessageKeys.CannotNavigate)]
-        public void CannotNavigate()
-        {
-            Nav.Service.CanNavigate = false;
-        }
-
         [MediatorMessageSink(MessageKeys.CanUpdateDataPath)]
         public void DataPathUnlocked()
         {
