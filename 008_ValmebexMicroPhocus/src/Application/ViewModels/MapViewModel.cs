@@ -67,7 +67,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         public string DeploymentReportFilename { get { return Properties.Resources.sDeploymentReport + " - " + DeploymentReportDateTime.ToString("dd-MMM-yy"); } }
         public string DeploymentReportPath { get { return LocationSettings.GetPhocusPDFPath(); } }
 
-        public string Group { get; set; }
+        public string Group { get { return SelectedGroup; } set { SelectedGroup = value; } }
 
         private RelayCommand m_ReportGen;
         public RelayCommand GenerateReportSelected

@@ -75,14 +75,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         }
 
         /// <summary>
-        /// The batch id of the group chosen on any page, -1 for all loggers.
-        /// </summary>
-        public int SelectedGroupId
-        {
-            get { return m_SelectedGroupId; }
-        }
-
-        /// <summary>
         /// False while a readback or a remote transfer writes to the database, so the data path
         /// must not change.
         /// </summary>

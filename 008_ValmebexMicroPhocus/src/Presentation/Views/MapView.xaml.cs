@@ -830,7 +830,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                                 // the list becomes null.
                                 List<Logger> targetLoggerList = ctx.BatchDetails.Where(g => g.description == comboBoxGroup.SelectedValue.ToString()).FirstOrDefault()?.Loggers.ToList();
                                 loggers = targetLoggerList;
-                                Mediator.PostMessage(MessageKeys.SelectedGroupChanged, ctx.BatchDetails.Where(g => g.description == comboBoxGroup.SelectedValue.ToString()).FirstOrDefault().batch_id);
+                                Mediator.PostMessage(MessageKeys.SelectedGroupChanged, (int)ctx.BatchDetails.Where(g => g.description == comboBoxGroup.SelectedValue.ToString()).FirstOrDefault().batch_id);
                             }catch(Exception ex) { Log.Message("LoggerFromDatabase", $"BatchDetails Issue 1029-1035: {ex.Message}"); }
                             
                         }
