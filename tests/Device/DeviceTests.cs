@@ -79,7 +79,7 @@ namespace MicroPhocus.Tests.DeviceLayer
         private void Connect(params string[] loggers)
         {
             m_Device = new StandInDevice("{\"version\":\"2.0\",\"loggers\":[" + string.Join(",", loggers) + "]}");
-            Device.Manager.Start();
+            MicroPhocus.Tests.Pages.CommsModule.StartDevices();
             Assert.True(StandInDevice.WaitFor(() => Device.Manager.ConnectedDevices.Count() == 1));
         }
 
@@ -127,6 +127,20 @@ namespace MicroPhocus.Tests.DeviceLayer
             {
                 Device.Manager.ClearDeviceHandlers();
             }
+        }
+
+        [Fact]
+        public void AModulePluggedInBeforeTheStart_IsReportedWhenTheManagerStarts()
+        {
+            var sink = new ConnectionSink();
+            Mediator.Register(sink);
+            var menu = new Valmebex.MicroPhocus.Application.ViewModels.MainMenu(null);
+            Assert.False(menu.IsDeviceConnected);
+
+            Connect();
+
+            Assert.True(StandInDevice.WaitFor(() => menu.IsDeviceConnected));
+            Assert.Equal(new[] { "+" + StandInDevice.Serial }, sink.Posted.ToArray());
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.IO;
 using System.Text;
 using System.Threading;
 using Valmebex.MicroPhocus.Application;
+using Valmebex.MicroPhocus.Application.ViewModels;
 
 namespace MicroPhocus.Tests.Pages
 {
@@ -53,8 +54,22 @@ namespace MicroPhocus.Tests.Pages
         /// </summary>
         public void Connect()
         {
+            StartDevices();
+        }
+
+        /// <summary>
+        /// Starts the device manager as the program's start does and waits until it has found the
+        /// module and the readback page (one per process) has ended the automatic readback that
+        /// the connection starts, down to its last step, which asks the module again.
+        /// </summary>
+        public static void StartDevices()
+        {
+            var page = ReadbackCommsViewModel.GetPage(null);
+            Assert(() => !page.Reading, "an earlier readback is still running");
+            page.BatchContext.DeviceConnected = false;
             Device.Manager.Start();
             Assert(() => Device.Manager.isDeviceConnected, "the module was not found");
+            Assert(() => page.BatchContext.DeviceConnected, "the automatic readback did not end");
         }
 
         /// <summary>

@@ -158,13 +158,14 @@ namespace MicroPhocus.Tests.Pages
         {
             // Five loggers in range with 300 epochs each, so the readback takes a while.
             long[] serials = Enumerable.Range(0x100, 5).Select(s => (long)s).ToArray();
-            AddLoggers("Far", serials);
             string loggers = string.Join(",", serials.Select(s => string.Format(@"{{""serial"": ""{0:X}"", ""records"": [{1}]}}", s,
                 string.Join(",", Enumerable.Range(0, 300).Select(i => string.Format(CultureInfo.InvariantCulture,
                     @"{{""REC LOGGER ID"": ""{0:X}"", ""EPOCH TIME"": ""{1:dd/MM/yy HH:mm:ss}"", ""TYPE"": ""1""}}", s, new DateTime(2024, 3, 1).AddMinutes(i)))))));
             using (var module = new CommsModule(@"{""loggers"": [" + loggers + "]}"))
             {
                 module.Connect();
+                // Stored once the module is found, so the readback on connection reads none of them.
+                AddLoggers("Far", serials);
                 var page = ReadbackCommsViewModel.GetPage(null);
                 page.BatchContext.Batches.Single().IsSelected = true;
                 page.ReadBackCommand.Execute(null);

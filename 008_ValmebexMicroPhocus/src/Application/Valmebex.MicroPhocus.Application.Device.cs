@@ -1507,6 +1507,7 @@ namespace Valmebex.MicroPhocus.Application
                        m_ConnectedDevices.Add(device);
 
                    locker.ExitWriteLock();
+                   Messaging.Mediator.PostMessage<ConnectionArgs>(MessageKeys.LoggerConnected, new ConnectionArgs(device));
                }).Start();
             }
         }
