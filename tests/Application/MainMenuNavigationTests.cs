@@ -10,8 +10,7 @@ using Xunit;
 namespace MicroPhocus.Tests.Application
 {
     /// <summary>
-    /// The main menu the shell creates: its commands navigate the shell. (Built once MainMenu.cs
-    /// and ShellViewModel.Menu.cs are: issues 7 and 8.)
+    /// The main menu the shell creates: its commands navigate the shell.
     /// </summary>
     public class MainMenuNavigationTests : IDisposable
     {
