@@ -41,22 +41,6 @@ namespace Valmebex.Phocus.PhocusCore
         #region Properties
 
         /// <summary>
-        /// The command name, e.g. "RECREAD".
-        /// </summary>
-        public string Command
-        {
-            get { return m_Command; }
-        }
-
-        /// <summary>
-        /// What is written in front of the command name.
-        /// </summary>
-        public string SendPrefix
-        {
-            get { return m_SendPrefix; }
-        }
-
-        /// <summary>
         /// The fields, in the order they are written.
         /// </summary>
         public FieldCollection Fields

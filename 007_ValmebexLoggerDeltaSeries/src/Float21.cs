@@ -19,14 +19,6 @@ namespace Valmebex.Logger.DeltaSeries
         }
 
         /// <summary>
-        /// The 21 bits as stored by the logger.
-        /// </summary>
-        public uint RawValue
-        {
-            get { return m_Raw; }
-        }
-
-        /// <summary>
         /// Reads the value from its first three bytes, low byte first.
         /// </summary>
         public static Float21 FromBytes(byte[] bytes)

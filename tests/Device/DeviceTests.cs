@@ -237,7 +237,7 @@ namespace MicroPhocus.Tests.DeviceLayer
             Device.ClearComms();
             Device.ReadBack(new List<int>());
 
-            Assert.Equal(DeviceReadBackResultsCode.NoLog, Device.ReadBackResultsCode);
+            Assert.Equal(Valmebex.Phocus.PhocusComms.ResultCodes.PHSCMD_ERR_NO_DATA, Device.ReadBackResultsCode);
         }
 
         [Fact]

@@ -16,7 +16,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
     {
         #region Fields
 
-        private SynchronizationContext m_context;
         private BatchDetail m_SelectedGroup;
         private string m_NewGroupName;
 
@@ -53,7 +52,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
         public GroupViewModel(SynchronizationContext context)
         {
-            m_context = context;
             DisplayName = Resources.sGroup;
             CreateGroupCommand = new CommandViewModel { DisplayName = Resources.sCreateNewBatch, Command = new RelayCommand(p => CreateGroup()) };
             DeleteGroupCommand = new CommandViewModel { DisplayName = Resources.sDeleteGroup, Command = new RelayCommand(p => DeleteGroup()) };

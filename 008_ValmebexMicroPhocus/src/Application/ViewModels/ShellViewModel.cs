@@ -28,7 +28,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         private DialogViewModel m_Dialog;
         private ContextCollection<Hotlink> m_Hotlinks;
         private int m_SelectedGroupId = -1;
-        private bool m_CanUpdateDataPath = true;
         #endregion Fields
 
         #region Properties
@@ -72,16 +71,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             get { return m_Hotlinks; }
             private set { m_Hotlinks = value; OnPropertyChanged(() => Hotlinks); }
-        }
-
-        /// <summary>
-        /// False while a readback or a remote transfer writes to the database, so the data path
-        /// must not change.
-        /// </summary>
-        public bool CanUpdateDataPath
-        {
-            get { return m_CanUpdateDataPath; }
-            private set { m_CanUpdateDataPath = value; OnPropertyChanged(() => CanUpdateDataPath); }
         }
         #endregion Properties
 
@@ -148,18 +137,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         public void SelectedGroupChanged(int batchId)
         {
             m_SelectedGroupId = batchId;
-        }
-
-        [MediatorMessageSink(MessageKeys.CanUpdateDataPath)]
-        public void DataPathUnlocked()
-        {
-            CanUpdateDataPath = true;
-        }
-
-        [MediatorMessageSink(MessageKeys.CannotUpdateDataPath)]
-        public void DataPathLocked()
-        {
-            CanUpdateDataPath = false;
         }
         #endregion Methods
     }

@@ -21,8 +21,6 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         #region Public properties
         public bool IsDeploymentMarker { get; private set; }
         public string LoggerSerial { get; private set; }
-        public string LCF { get; private set; }
-        public string CNV { get; private set; }
         public bool CanDrag { get; set; }
         #endregion Public properties
 
@@ -33,8 +31,6 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             m_Marker = marker;
             ToolTip = toolTip;
             LoggerSerial = loggerSerial;
-            LCF = lcf;
-            CNV = cnv;
             IsDeploymentMarker = isDeploymentMarker;
             CanDrag = mapView.checkBoxDragLogger.IsChecked == true;
             Cursor = Cursors.Hand;
