@@ -28,7 +28,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         private DialogViewModel m_Dialog;
         private ContextCollection<Hotlink> m_Hotlinks;
         private int m_SelectedGroupId = -1;
-        private bool m_CanUpdateDataPath = true;
         #endregion Fields
 
         #region Properties
@@ -72,24 +71,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             get { return m_Hotlinks; }
             private set { m_Hotlinks = value; OnPropertyChanged(() => Hotlinks); }
-        }
-
-        /// <summary>
-        /// The batch id of the group chosen on any page, -1 for all loggers.
-        /// </summary>
-        public int SelectedGroupId
-        {
-            get { return m_SelectedGroupId; }
-        }
-
-        /// <summary>
-        /// False while a readback or a remote transfer writes to the database, so the data path
-        /// must not change.
-        /// </summary>
-        public bool CanUpdateDataPath
-        {
-            get { return m_CanUpdateDataPath; }
-            private set { m_CanUpdateDataPath = value; OnPropertyChanged(() => CanUpdateDataPath); }
         }
         #endregion Properties
 
@@ -156,30 +137,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         public void SelectedGroupChanged(int batchId)
         {
             m_SelectedGroupId = batchId;
-        }
-
-        [MediatorMessageSink(MessageKeys.CanNavigate)]
-        public void CanNavigate()
-        {
-            Nav.Service.CanNavigate = true;
-        }
-
-        [MediatorMessageSink(MessageKeys.CannotNavigate)]
-        public void CannotNavigate()
-        {
-            Nav.Service.CanNavigate = false;
-        }
-
-        [MediatorMessageSink(MessageKeys.CanUpdateDataPath)]
-        public void DataPathUnlocked()
-        {
-            CanUpdateDataPath = true;
-        }
-
-        [MediatorMessageSink(MessageKeys.CannotUpdateDataPath)]
-        public void DataPathLocked()
-        {
-            CanUpdateDataPath = false;
         }
         #endregion Methods
     }
