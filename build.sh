@@ -21,6 +21,9 @@ if ! dotnet build MicroPhocus.sln -c Release -nologo -v q -clp:ErrorsOnly; then
   echo "build failed"; echo "0 passed, 1 failed"; exit 1
 fi
 
+# The tests' user settings (user.config, kept by Mono under ~/.local/share) start from the defaults.
+find ~/.local/share -maxdepth 2 -type d -name 'MicroPhocus.Tests_*' -exec rm -rf {} + 2>/dev/null
+
 runner=$(ls ~/.nuget/packages/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe 2>/dev/null)
 log=$(mktemp)
 # The serial-port tests open the comms device stand-in's pseudo-terminal: Mono needs the pty shim.

@@ -5,8 +5,8 @@ namespace Valmebex.MVVM
 {
     /// <summary>
     /// An ICommand over a delegate and an optional predicate. Bound controls ask CanExecute again
-    /// whenever CommandManager suggests a requery; only subscribing and RaiseCanExecuteChanged
-    /// touch CommandManager, so the class loads where WPF is absent.
+    /// whenever CommandManager suggests a requery; only subscribing touches CommandManager, so the
+    /// class loads where WPF is absent.
     /// </summary>
     public class RelayCommand : ICommand
     {
@@ -48,11 +48,6 @@ namespace Valmebex.MVVM
             {
                 m_Execute(parameter);
             }
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            CommandManager.InvalidateRequerySuggested();
         }
     }
 }

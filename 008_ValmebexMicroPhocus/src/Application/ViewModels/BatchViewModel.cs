@@ -107,7 +107,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             {
                 foreach (BatchDetail batch in context.BatchDetails.Include("Loggers").OrderBy(b => b.batch_id).ToList())
                 {
-                    BatchItem item = new BatchItem { BatchId = batch.batch_id, DisplayName = batch.description };
+                    BatchItem item = new BatchItem { DisplayName = batch.description };
                     item.Loggers.AddRange(batch.Loggers.OrderBy(l => l.serial).Select(l => new LoggerViewModel { Serial = l.serial, IsInGroup = true }));
                     batches.Add(item);
                 }
@@ -182,8 +182,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         public class BatchItem : ViewModel
         {
             private bool m_IsSelected;
-
-            public long BatchId { get; set; }
 
             public List<LoggerViewModel> Loggers { get; } = new List<LoggerViewModel>();
 

@@ -17,7 +17,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
     {
         #region Fields
 
-        private SynchronizationContext m_context;
         private string m_DataPath;
         private bool m_ProxyAuto;
         private string m_ProxyDomain;
@@ -66,7 +65,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
         public SettingsViewModel(SynchronizationContext context)
         {
-            m_context = context;
             DisplayName = Resources.sSettings;
             DataPath = LocationSettings.GetCurrentPhocusDBPath();
             ProxyAuto = Settings.Default.ProxyAuto;
