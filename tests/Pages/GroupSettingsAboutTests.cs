@@ -82,7 +82,6 @@ namespace MicroPhocus.Tests.Pages
                 Mediator.PostMessage(MessageKeys.CanUpdateDataPath);
                 LocationSettings.SetDBPath(saved);
                 files.Dispose();
-                Valmebex.MicroPhocus.Properties.Settings.Default.Reload();
             }
         }
 

@@ -7,8 +7,8 @@ namespace MicroPhocus.Tests.Pages
 {
     /// <summary>
     /// The user's settings files (user.config) as they were when this was made; Dispose puts them
-    /// back and removes new ones. Saving settings writes them (under Mono, settings never read are
-    /// written blank).
+    /// back, removes new ones and reloads 008's settings from them. Saving settings writes them
+    /// (under Mono, settings never read are written blank, and read so afterwards until reloaded).
     /// </summary>
     public sealed class UserSettingsFiles : IDisposable
     {
@@ -29,6 +29,7 @@ namespace MicroPhocus.Tests.Pages
                 else
                     File.Delete(file);
             }
+            Valmebex.MicroPhocus.Properties.Settings.Default.Reload();
         }
     }
 }

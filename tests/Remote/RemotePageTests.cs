@@ -38,14 +38,12 @@ namespace MicroPhocus.Tests.Remote
         public RemotePageTests(RemoteServiceFixture service)
         {
             m_service = service;
+            m_service.UseSettings();
             Directory.CreateDirectory(m_temp);
         }
 
         public void Dispose()
         {
-            Settings.Default["DMA"] = "";
-            Settings.Default["RemoteUsername"] = m_service.Username;
-            Settings.Default["RemotePassword"] = m_service.Password;
             LocationSettings.SetDBPath(m_oldDbPath);
             m_settingsFiles.Dispose();
             Directory.Delete(m_temp, true);

@@ -10,7 +10,7 @@ namespace MicroPhocus.Tests.Remote
 {
     /// <summary>
     /// Starts the stand-in remote service (stubs/RemoteService) on 127.0.0.1 with its own
-    /// credentials, and points 008's service settings at it for the tests of the collection.
+    /// credentials, for the tests of the collection.
     /// </summary>
     public sealed class RemoteServiceFixture : IDisposable
     {
@@ -39,6 +39,13 @@ namespace MicroPhocus.Tests.Remote
             m_server.BeginErrorReadLine();
             // First line: "listening on http://127.0.0.1:N/"
             BaseUrl = m_server.StandardOutput.ReadLine().Substring("listening on ".Length).TrimEnd('/');
+        }
+
+        /// <summary>
+        /// Points 008's service settings and credentials at the stand-in.
+        /// </summary>
+        public void UseSettings()
+        {
             Settings.Default["AuthServiceUrl"] = BaseUrl;
             Settings.Default["HostServiceUrl"] = BaseUrl;
             Settings.Default["DmaDatabaseUrl"] = BaseUrl + "/";
