@@ -244,23 +244,27 @@ namespace MicroPhocus.Tests.Remote
         }
 
         [Fact]
-        public void DmaNames_ListTheItemsOfTheSetDma()
+        public void DmaNames_ListTheItemsOfTheDmaSavedOnTheSettingsPage_AndChoosingOneSetsTheDma()
         {
             UseDatabase("F");
             AuthModel auth = ServiceHelper.CheckUsername(m_service.Username, m_service.Password).Result;
             using (HttpClient client = new HttpClient())
             {
                 string account = m_service.BaseUrl + "/" + auth.Accounts.First().Id + "/";
-                client.PutAsync(account + "North.json", new StringContent("{\"name\":\"North\",\"items\":[{\"dma\":\"N1\",\"description\":\"Hill\",\"postcode\":\"AB1\",\"jobsite\":\"J7\"}]}")).Result.EnsureSuccessStatusCode();
+                client.PutAsync(account + "North.json", new StringContent("{\"name\":\"North\",\"items\":[{\"dma\":\"N1\",\"description\":\"Hill\",\"postcode\":\"AB1\",\"jobsite\":\"J7\"},{\"dma\":\"N2\",\"description\":\"Dale\",\"postcode\":\"AB2\",\"jobsite\":\"J8\"}]}")).Result.EnsureSuccessStatusCode();
                 client.PutAsync(account + "South.json", new StringContent("{\"name\":\"South\",\"items\":[]}")).Result.EnsureSuccessStatusCode();
             }
-            Settings.Default["DMA"] = "North";
+            SettingsViewModel settings = new SettingsViewModel(null) { DMA = "North" };
+            settings.SaveCommand.Command.Execute(null);
 
             RemoteViewModel page = OpenPage(null);
             SpinWait.SpinUntil(() => page.DMAFilter.Any(), TimeSpan.FromSeconds(30));
-            Assert.Equal(new[] { "N1 | Hill | AB1 | J7" }, page.DMANames);
+            Assert.Equal(new[] { "N1 | Hill | AB1 | J7", "N2 | Dale | AB2 | J8" }, page.DMANames);
             Assert.True(page.HasDMA);
             Assert.Equal("N1", page.DMAName);
+            page.DMAFilterString = "Dale";
+            page.SelectedDMA = Assert.Single(page.DMAFilter);
+            Assert.Equal("N2", page.DMAName);
         }
     }
 }

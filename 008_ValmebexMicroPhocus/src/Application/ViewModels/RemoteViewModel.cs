@@ -480,16 +480,24 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
 		private void Program()
 		{
-			// Remote programming logs in with the stored credentials, so those typed on the page
-			// are stored first.
+			StoreCredentials();
+			Nav.Service.NavigateTo(new ProgramRemoteViewModel(m_context, null, SelectedGroupLoggers.ToList()), true);
+		}
+
+		/// <summary>
+		/// Remote programming and the DMA-name lookup log in with the stored credentials, so the
+		/// ones the page uses are stored.
+		/// </summary>
+		private void StoreCredentials()
+		{
 			Settings.Default.RemoteUsername = Username;
 			Settings.Default.RemotePassword = Password;
 			Settings.Default.Save();
-			Nav.Service.NavigateTo(new ProgramRemoteViewModel(m_context, null, SelectedGroupLoggers.ToList()), true);
 		}
 
 		private void Upload()
 		{
+			StoreCredentials();
 			ShowRemoteMessage = false;
 			// Runs off the UI thread; property setters raise change notifications from the worker
 			// task, and the logger collections are ContextCollections bound to the context passed
@@ -599,6 +607,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
 		private void Download()
 		{
+			StoreCredentials();
 			ShowRemoteMessage = false;
 			new Task(() =>
 			{
@@ -731,10 +740,6 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 				// With no DMA setting, DMANames stays empty and SelectedDMA is left unset.
 				if (!string.IsNullOrEmpty(Settings.Default.DMA))
 				{
-					// The lookup logs in with the stored credentials: those of the page.
-					Settings.Default.RemoteUsername = Username;
-					Settings.Default.RemotePassword = Password;
-					Settings.Default.Save();
 					DMAModel dmas = await ServiceHelper.GetDmaNames(Settings.Default.DMA);
 					if (dmas != null)
 					{
@@ -766,9 +771,9 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 				DMANames.Add("No DMAs - Check Settings");
 				SelectedDMA = DMANames.First();
 			}
-			// This appends to the current filter list instead of replacing it, so calling it again
-			// adds duplicate entries.
-			DMAFilter.AddRange(DMANames);
+			// The filter list gets the names after those it holds, so calling this again adds
+			// duplicate entries. A new list is set, so the view sees them.
+			DMAFilter = DMAFilter.Concat(DMANames).ToList();
 		}
 
 		/// <summary>

@@ -9,7 +9,8 @@ using Settings = Valmebex.MicroPhocus.Properties.Settings;
 namespace Valmebex.MicroPhocus.Application.ViewModels
 {
     /// <summary>
-    /// The settings page: the data path (002's stored database folder) and the proxy settings.
+    /// The settings page: the data path (002's stored database folder), the proxy settings and
+    /// the name of the DMA list the remote page looks up.
     /// The data path cannot change while a readback or an upload holds it
     /// (CannotUpdateDataPath until CanUpdateDataPath).
     /// </summary>
@@ -21,6 +22,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         private bool m_ProxyAuto;
         private string m_ProxyDomain;
         private string m_ProxyPort;
+        private string m_DMA;
         private bool m_CanUpdateDataPath = true;
 
         #endregion Fields
@@ -51,6 +53,12 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             set { m_ProxyPort = value; OnPropertyChanged(() => ProxyPort); }
         }
 
+        public string DMA
+        {
+            get { return m_DMA; }
+            set { m_DMA = value; OnPropertyChanged(() => DMA); }
+        }
+
         public bool CanUpdateDataPath
         {
             get { return m_CanUpdateDataPath; }
@@ -70,6 +78,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             ProxyAuto = Settings.Default.ProxyAuto;
             ProxyDomain = Settings.Default.ProxyDomain;
             ProxyPort = Settings.Default.ProxyPort;
+            DMA = Settings.Default.DMA;
             SaveCommand = new CommandViewModel { DisplayName = Resources.sSaveSettings, Command = new RelayCommand(p => Save()) };
         }
 
@@ -80,7 +89,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         /// <summary>
         /// Stores the settings. A changed data path is stored and the database opened there (made
         /// or upgraded as needed) only while the path may change; otherwise it is put back, and
-        /// "Settings saved" is said only when a proxy setting changed.
+        /// "Settings saved" is said only when a proxy setting or the DMA changed.
         /// </summary>
         public void Save()
         {
@@ -96,12 +105,13 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 else
                 {
                     DataPath = current;
-                    saved = ProxyAuto != Settings.Default.ProxyAuto || ProxyDomain != Settings.Default.ProxyDomain || ProxyPort != Settings.Default.ProxyPort;
+                    saved = ProxyAuto != Settings.Default.ProxyAuto || ProxyDomain != Settings.Default.ProxyDomain || ProxyPort != Settings.Default.ProxyPort || DMA != Settings.Default.DMA;
                 }
             }
             Settings.Default.ProxyAuto = ProxyAuto;
             Settings.Default.ProxyDomain = ProxyDomain;
             Settings.Default.ProxyPort = ProxyPort;
+            Settings.Default.DMA = DMA;
             Settings.Default.Save();
             if (saved)
                 Mediator.PostMessage(MessageKeys.ShowToast, new Toast { DisplayName = Resources.sSettingsSaved });
