@@ -11,25 +11,28 @@ namespace MicroPhocus.Tests.Pages
     /// <summary>
     /// Runs the comms module stand-in (stubs/CommsDevice/commsdevice.py) with a given state,
     /// published in a folder of its own that the USB stand-in reads (USBCLASS_DEVICE_DIR), and
-    /// keeps the commands it received. The test process must run with LD_PRELOAD of
+    /// keeps the commands it received; a second module may be published in the same folder under
+    /// another serial. The test process must run with LD_PRELOAD of
     /// stubs/CommsDevice/bin/libptyshim.so for Mono to open the pseudo-terminal.
     /// </summary>
     public sealed class CommsModule : IDisposable
     {
         private readonly Process m_Process;
         private readonly StringBuilder m_Trace = new StringBuilder();
+        private readonly bool m_OwnsFolder;
         public string Folder { get; }
 
-        public CommsModule(string stateJson)
+        public CommsModule(string stateJson, string folder = null, string serial = "0A-1B-2C")
         {
-            Folder = Path.Combine(Path.GetTempPath(), "mpcomms-" + Guid.NewGuid().ToString("N"));
+            m_OwnsFolder = folder == null;
+            Folder = folder ?? Path.Combine(Path.GetTempPath(), "mpcomms-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Folder);
-            string state = Path.Combine(Folder, "state.json");
+            string state = Path.Combine(Folder, serial + ".json");
             File.WriteAllText(state, stateJson);
             Environment.SetEnvironmentVariable("USBCLASS_DEVICE_DIR", Folder);
             string script = Path.Combine(RepoRoot(), "stubs", "CommsDevice", "commsdevice.py");
             m_Process = Process.Start(new ProcessStartInfo("python3",
-                string.Format("\"{0}\" --publish \"{1}\" --state \"{2}\"", script, Folder, state))
+                string.Format("\"{0}\" --serial {1} --publish \"{2}\" --state \"{3}\"", script, serial, Folder, state))
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
@@ -94,14 +97,25 @@ namespace MicroPhocus.Tests.Pages
             return dir;
         }
 
+        /// <summary>
+        /// The module unpublishes itself and exits.
+        /// </summary>
+        public void Unplug()
+        {
+            m_Process.StandardInput.Close();
+            if (!m_Process.WaitForExit(5000))
+                m_Process.Kill();
+        }
+
         public void Dispose()
         {
             Device.Manager.Stop(true);
             Assert(() => !Device.Manager.isDeviceConnected, "the module was not closed");
-            m_Process.StandardInput.Close();
-            if (!m_Process.WaitForExit(5000))
-                m_Process.Kill();
+            if (!m_Process.HasExited)
+                Unplug();
             m_Process.Dispose();
+            if (!m_OwnsFolder)
+                return;
             Environment.SetEnvironmentVariable("USBCLASS_DEVICE_DIR", null);
             Directory.Delete(Folder, true);
         }

@@ -134,6 +134,40 @@ namespace MicroPhocus.Tests.Pages
         }
 
         [CommsFact]
+        public void UnpluggingOneOfTwoModulesLeavesTheOtherInUseAndStopEndsIt()
+        {
+            var page = ReadbackCommsViewModel.GetPage(null);
+            CommsModule.Assert(() => !page.Reading, "an earlier readback is still running");
+            page.BatchContext.DeviceConnected = false;
+            Device.Manager.RegisterForDeviceChange(IntPtr.Zero);
+            try
+            {
+                using (var first = new CommsModule(State))
+                {
+                    CommsModule.Assert(() => page.BatchContext.DeviceConnected, "the readback did not end");
+                    page.BatchContext.DeviceConnected = false;
+                    // Disposing the second module stops the device manager: Stop must end.
+                    using (var second = new CommsModule(State, first.Folder, "0B-2C-3D"))
+                    {
+                        CommsModule.Assert(() => page.BatchContext.DeviceConnected, "the readback did not end");
+                        page.BatchContext.DeviceConnected = false;
+                        second.Unplug();
+                        // The page's handler asks the module left whether it is in use.
+                        CommsModule.Assert(() => page.BatchContext.DeviceConnected, "the unplugging was not handled");
+                        Assert.Equal("0A-1B-2C", Device.Manager.ConnectedDevices.Single().DeviceSerial);
+                        // Its records were read when it was connected.
+                        Assert.Equal(new[] { Resources.sNoDataToReadback }, ReadBack(null).FailedMessageList);
+                        WaitStored(0x1A2B);
+                    }
+                }
+            }
+            finally
+            {
+                Device.Manager.ClearDeviceHandlers();
+            }
+        }
+
+        [CommsFact]
         public void ConnectingReadsBackTheLoggersStoredSinceThePageListedThem()
         {
             var page = ReadbackCommsViewModel.GetPage(null);

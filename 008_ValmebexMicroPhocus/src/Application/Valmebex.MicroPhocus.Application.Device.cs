@@ -40,7 +40,9 @@ namespace Valmebex.MicroPhocus.Application
 
         private HashSet<PhocusDevice> m_ConnectedDevices = new HashSet<PhocusDevice>();
 
-        private ReaderWriterLockSlim locker = new ReaderWriterLockSlim();
+        // Recursive: the connected and disconnected messages are posted under the write lock, and
+        // their handlers read ConnectedDevices on the same thread.
+        private ReaderWriterLockSlim locker = new ReaderWriterLockSlim(LockRecursionPolicy.SupportsRecursion);
 
         private const uint USBVendorId = 0x16C0;
         private const uint USBProductId = 0x0433;
