@@ -17,7 +17,7 @@ namespace MicroPhocus.Tests.Reports
     /// The LCF report as the main menu opens it (DataViewModel with the shell answering the
     /// selected group), its group filter, its serial cell opening the CNV chart, and the chart's
     /// threshold update and reset, its row buttons acting on their own row's logger and its
-    /// refresh after a saved comment. Runs under Mono with the WPF stand-ins beside the tests.
+    /// refresh after a saved comment or address. Runs under Mono with the WPF stand-ins beside the tests.
     /// </summary>
     public class LCFReportTests : ReportDatabase
     {
@@ -117,6 +117,23 @@ namespace MicroPhocus.Tests.Reports
             for (int i = 0; i < 200 && report.LoggerCollection.Rows.Count != 1; i++)
                 Thread.Sleep(50);
             Assert.Equal("2B", ((DataTableSerialCellModel)Assert.Single(report.LoggerCollection.Rows.Cast<DataRow>())[0]).DisplayName);
+        }
+
+        [Fact]
+        public void AddressSavedByItsCellShowsAfterUpdate()
+        {
+            var report = new DataViewModel(null, "");
+            // As the address cell saves it, through an adapter of its own.
+            using (var db = DbAdapter.GetNewAdapter())
+            {
+                db.Loggers.Find(0x1AL).address = "2 Hill St";
+                db.SaveChanges();
+            }
+            var updated = new ManualResetEventSlim();
+            report.PropertyChanged += (s, e) => { if (e.PropertyName == "IsBusy" && !report.IsBusy) updated.Set(); };
+            report.UpdateCommand.Execute(null);
+            Assert.True(updated.Wait(TimeSpan.FromSeconds(10)), "the update did not end");
+            Assert.Equal("2 Hill St", ((AddressDisplay)Row(report.LoggerCollection, "1A")[1]).Address);
         }
 
         [Fact]

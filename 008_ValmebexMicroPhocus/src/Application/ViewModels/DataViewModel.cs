@@ -698,7 +698,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             var column = LocalLoggerCollection.Columns[Properties.Resources.sAddress];
             int serial = Convert.ToInt32(item, 16);
-            var ep = context.Loggers.Find(serial);
+            // Read untracked, so an address saved through another adapter is seen.
+            var ep = context.Loggers.AsNoTracking().FirstOrDefault(l => l.serial == serial);
 
             if (ep != null)
             {
