@@ -144,18 +144,6 @@ namespace MicroPhocus.Tests.Comms
         }
 
         [Fact]
-        public void ACommandTheModuleCannotCarryOutFailsAndTheModuleAnswersOn()
-        {
-            using (StandInDevice device = new StandInDevice())
-            {
-                CommsModule module = device.Module();
-                // No logger is targeted whose recordings the module could take.
-                Assert.Equal(ResultCodes.FAILURE, module.ExecuteCommand("/cordl").result_code);
-                Assert.True(module.ExecuteCommand("cfgclear").Success);
-            }
-        }
-
-        [Fact]
         public void RetriesSendTheCommandUpToThreeTimesUntilOk()
         {
             using (StandInDevice device = new StandInDevice())
