@@ -147,5 +147,16 @@ namespace MicroPhocus.Tests.DeltaSeries
         {
             Assert.NotEmpty(LoggerType.AllTypes);
         }
+
+        [Fact]
+        public void Field_text_with_an_ampersand_round_trips_through_xml()
+        {
+            var serializer = new System.Xml.Serialization.XmlSerializer(typeof(FieldString));
+            var text = new StringWriter();
+            serializer.Serialize(text, new FieldString("Pumps & <valves>"));
+
+            var copy = (FieldString)serializer.Deserialize(new StringReader(text.ToString()));
+            Assert.Equal("Pumps & <valves>", copy.Value);
+        }
     }
 }

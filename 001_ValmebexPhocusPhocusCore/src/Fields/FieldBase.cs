@@ -399,13 +399,8 @@ namespace Valmebex.Phocus.PhocusCore.Fields
                     this.IsValid = m_ValidationCallback(this, new FieldValidationArgs(newValue));
                 }
 
-                //Notifes IsChanged property only if changes occured
-                if (this.IsChanged)
-                {
-                    // Raised only while IsChanged is true, so a set back to the original value
-                    // raises no IsChanged notification.
-                    NotifyPropertyChanged("IsChanged");
-                }
+                //Notifes IsChanged property, as its state may have changed either way
+                NotifyPropertyChanged("IsChanged");
             }
         }
 
@@ -485,14 +480,14 @@ namespace Valmebex.Phocus.PhocusCore.Fields
         }
 
         /// <summary>
-        /// Writes the XML. Writes the raw string.
+        /// Writes the XML. Writes the string as element text.
         /// </summary>
         /// <param name="writer">The writer.</param>
         public void WriteXml(XmlWriter writer)
         {
-            // The text is written unescaped, so OnToString must return valid XML content; ReadXml
-            // receives it back as the element text.
-            writer.WriteRaw(this.ToString(false));
+            // The text is written escaped as element content; ReadXml receives it back as the
+            // element text.
+            writer.WriteString(this.ToString(false));
         }
     }
 }
