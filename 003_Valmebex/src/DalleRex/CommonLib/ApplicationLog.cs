@@ -372,11 +372,14 @@ namespace DalleRex.CommonLib
 			// Close the file if opened
 			lock (m_MsgThread)
 			{
-				m_File.Close();
+				if (m_File != null)
+				{
+					m_File.Close();
 #if DEBUG
-				LogFileLock.ReleaseWriterLock();
+					LogFileLock.ReleaseWriterLock();
 #endif
-				m_File = null;
+					m_File = null;
+				}
 				m_MsgThread = null;
 			}
 		}
@@ -395,6 +398,8 @@ namespace DalleRex.CommonLib
 				//
 				if (m_dtFileDate.Date != DateTime.Now.Date)
 				{
+					m_dtFileDate = DateTime.Now;
+					m_strFile = FileName();
 					if (m_File != null) 
 					{
 						m_File.Close();
@@ -422,7 +427,7 @@ namespace DalleRex.CommonLib
 			}
 			catch (Exception ex)
 			{
-				Instance.Error(ex);
+				Debug.WriteLine(ex.Message);
 			}
 		}
 	}
