@@ -72,15 +72,15 @@ namespace DalleRex.CommonLib
 
 			int h,w,ph,dp;
             // The width is split into 5.5 digit slots to leave room for two narrow colon panels.
-            // For the default 354x70 size, w = 64 - 8 = 56, the panel height is 112 and each colon
-            // is 18 wide.
+            // For the default 354x70 size, w = 64 - 8 = 56, the panel height is limited by the
+            // control height to 54 and each colon is 18 wide.
             w = (int)((float)oClientRect.Width/5.5);
 			h = (oClientRect.Height/2);
 			w -= dt;
 			h -= dt;
 			dp = 2;
 			if (dp < 1) dp =1;
-			ph = 2*w;
+			ph = Math.Min(2*w, 2*h);
 			int dc = w/3;
 
 			Rectangle rectComp = new Rectangle(0,0, w, ph);
