@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DalleRex.CommonLib;
@@ -25,6 +27,32 @@ namespace MicroPhocus.Tests.Common
 			using (PropertiesControl objProperties = new PropertiesControl()) { }
 			using (SelectionControl objSelection = new SelectionControl())
 				Assert.NotNull(objSelection.Controls[0].BackgroundImage);
+		}
+
+		[Fact]
+		public void FileWatchItem_ExistingFilesMatchesSeveralFilters()
+		{
+			string strDir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(strDir);
+			try
+			{
+				foreach (string strName in new[] { "a.txt", "b.csv", "c.log" })
+					File.WriteAllText(Path.Combine(strDir, strName), "");
+				List<string> lstFound = new List<string>();
+				using (FileWatchItem objWatch = new FileWatchItem())
+				{
+					objWatch.Path = strDir;
+					objWatch.Filters = "*.txt;*.csv";
+					objWatch.NewFileArrived += (sender, strFile) => lstFound.Add(Path.GetFileName(strFile));
+					objWatch.ExistingFiles();
+				}
+				lstFound.Sort();
+				Assert.Equal(new[] { "a.txt", "b.csv" }, lstFound);
+			}
+			finally
+			{
+				Directory.Delete(strDir, true);
+			}
 		}
 	}
 }

@@ -49,16 +49,27 @@ namespace DalleRex.CommonLib
 		/// </summary>
 		public void ExistingFiles()
 		{
-			// Matches against Filter only. With several extensions set, Filter is "*.*", so every
-			// file in Path is reported with no extension check.
+			// Matches against Filter. With several extensions set, Filter is "*.*", so each
+			// file in Path is also checked against the extension list.
 			DirectoryInfo	objDir		= new DirectoryInfo(Path);
 			FileInfo[]		objFiles	= objDir.GetFiles(Filter);
 
 			foreach(FileInfo objFile in objFiles)
 			{
-				if ( NewFileArrived != null )
+				if ( NewFileArrived != null && ExtensionMatches(objFile.Name) )
 					NewFileArrived(this, objFile.FullName);
 			}
+		}
+
+		private bool ExtensionMatches(string astrName)
+		{
+			if ( mstrFilters == "" )
+				return true;
+			string	strThis = System.IO.Path.GetExtension(astrName).ToUpper();
+			foreach(string strOther in mstrFilters.Split(new char[]{';'}, 100))
+				if ( System.IO.Path.GetExtension(strOther).ToUpper() == strThis )
+					return true;
+			return false;
 		}
 
 		/// <summary>
@@ -106,7 +117,15 @@ namespace DalleRex.CommonLib
 			string	strName		= e.FullPath;
 			FileInfo	objFile		= new FileInfo(strName);
 
-			FileAttributes objAtts = objFile.Attributes;
+			FileAttributes objAtts;
+			try
+			{
+				objAtts = objFile.Attributes;
+			}
+			catch ( IOException )
+			{
+				return; // file is no longer there
+			}
 
 			// ignore directories 
 			if ( (objAtts & FileAttributes.Directory) > 0 )
