@@ -262,8 +262,15 @@ namespace DalleRex.CommonLib
 			// allow only one poll at a time
 			lock (this)
 			{
-				// do hunt event
-				HuntFiles();
+				// do hunt event; an error must not leave the thread-pool callback
+				try
+				{
+					HuntFiles();
+				}
+				catch (Exception e)
+				{
+					System.Diagnostics.Trace.WriteLine(e.ToString());
+				}
 			}
 		}
 
