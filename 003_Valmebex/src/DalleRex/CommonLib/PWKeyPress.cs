@@ -167,8 +167,9 @@ namespace DalleRex.CommonLib
 			{
 				case Keys.C:        // if press ctrl + c
 					// Sender is cast to TextBox, so any other control throws InvalidCastException.
-					// Clipboard.SetText throws when the selection is empty.
-					Clipboard.SetText(((TextBox)sender).SelectedText);	// Copy to the clipboard
+					// An empty selection leaves the clipboard as it is; Clipboard.SetText refuses empty text.
+					if (((TextBox)sender).SelectedText.Length > 0)
+						Clipboard.SetText(((TextBox)sender).SelectedText);	// Copy to the clipboard
 					e.Handled = true;
 					break;
 				case Keys.V:        // if press ctrl + v
