@@ -695,7 +695,7 @@ namespace DalleRex.CommonLib
 		private int DrawFooter(Graphics objGraphics, Rectangle rcBounds, string strLeft, string strMid, string strRight)
 		{
 			//Draw Footer
-			Rectangle rcFooterBounds = new Rectangle(rcBounds.Left, rcBounds.Bottom + (int) (HeaderFont.Height * HEADER_MULIPLIER), 
+			Rectangle rcFooterBounds = new Rectangle(rcBounds.Left, rcBounds.Bottom - (int) (HeaderFont.Height * HEADER_MULIPLIER), 
 				rcBounds.Width, (int) (HeaderFont.Height * HEADER_MULIPLIER) );
 
 			StringFormat objStringFormat = new StringFormat();
