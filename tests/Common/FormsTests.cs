@@ -54,5 +54,33 @@ namespace MicroPhocus.Tests.Common
 				Directory.Delete(strDir, true);
 			}
 		}
+
+		[Fact]
+		public void PropertiesControl_RemovesPageUnderSecondSubcategory()
+		{
+			using (PropertiesControl objProperties = new PropertiesControl())
+			{
+				TreeNode trnRoot = objProperties.AddCategory("Root");
+				objProperties.AddCategory("First", trnRoot);
+				TreeNode trnSecond = objProperties.AddCategory("Second", trnRoot);
+				Control objPage = objProperties.AddPage(trnSecond, new Panel { Text = "Page" });
+
+				objProperties.RemovePage(objPage);
+				Assert.Equal(0, trnSecond.Nodes.Count);
+			}
+		}
+
+		[Fact]
+		public void PropertiesControl_DockFillPagesSetBeforePagesApplies()
+		{
+			using (PropertiesControl objProperties = new PropertiesControl())
+			{
+				objProperties.DockFillPages = true;
+				Control objPage = objProperties.AddPage(objProperties.AddCategory("Input"), new Panel { Text = "Page" });
+
+				Assert.True(objProperties.DockFillPages);
+				Assert.Equal(DockStyle.Fill, objPage.Dock);
+			}
+		}
 	}
 }

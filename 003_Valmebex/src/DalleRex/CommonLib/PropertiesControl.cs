@@ -38,8 +38,8 @@ namespace DalleRex.CommonLib
 		public bool DockFillPages
 		{
 			get { return m_blnAutoSizeControls; }
-			// The DockFillPages flag is updated only inside the loop over the panel's pages. With
-			// no pages added, setting the property leaves its value unchanged.
+			// The DockFillPages flag is stored even when no pages have been added yet, and pages
+			// added later follow it.
 			set { SetAutoSize(value); }
 		}
 		/// <summary>
@@ -215,6 +215,7 @@ namespace DalleRex.CommonLib
             // selected is made visible, in AfterSelect.
             objControl.Top = 0; objControl.Left = 0; objControl.Anchor = AnchorStyles.Top | AnchorStyles.Left;
             objControl.Visible = false;
+            if (m_blnAutoSizeControls) objControl.Dock = DockStyle.Fill;
             pnlTabs.Controls.Add(objControl);
 
             //Add tag info
@@ -314,10 +315,12 @@ namespace DalleRex.CommonLib
                 }
             }
 
-            // Only the first child is searched further on the recursive step; deeper nodes under
-            // later siblings are not reached here.
-            if (parent.Nodes.Count > 0) return RemovePageOrNode(parent.Nodes[0], controlToRemove, nodeToRemove);
-            else return false;
+            // Every child is searched further on the recursive step.
+            foreach (TreeNode child in parent.Nodes)
+            {
+                if (RemovePageOrNode(child, controlToRemove, nodeToRemove)) return true;
+            }
+            return false;
         }
 
         /// <summary>
@@ -518,11 +521,10 @@ namespace DalleRex.CommonLib
         #region Support Functions
         private void SetAutoSize(bool a_blnFill)
         {
+            // The flag is set before the loop, so it changes even when no page exists.
+            m_blnAutoSizeControls = a_blnFill;
             foreach (Control objControl in pnlTabs.Controls)
             {
-                // The flag is set inside the loop, so it changes only when at least one page
-                // exists.
-                m_blnAutoSizeControls = a_blnFill;
                 if (a_blnFill)
                     objControl.Dock = DockStyle.Fill;
                 else
