@@ -270,6 +270,8 @@ namespace DalleRex.CommonLib
         
 
             e.Graphics.DrawImage(map, 0, 0);
+            g.Dispose();
+            map.Dispose();
 
         }
 
