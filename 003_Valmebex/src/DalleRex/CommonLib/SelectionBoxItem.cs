@@ -129,10 +129,11 @@ namespace DalleRex.CommonLib
 
                 if (this.Selected)
                 {
-                    graphics.FillRectangle(new
+                    using (LinearGradientBrush gradient = new
                         LinearGradientBrush(this.ClientRectangle,
                         Color.White, Color.LightGray,
-                        LinearGradientMode.Vertical),
+                        LinearGradientMode.Vertical))
+                        graphics.FillRectangle(gradient,
                         this.ClientRectangle);
                 }
                 else
@@ -169,6 +170,11 @@ namespace DalleRex.CommonLib
 
                 e.Graphics.DrawImage(bitmap,
                     this.ClientRectangle);
+
+                sf.Dispose();
+                text.Dispose();
+                graphics.Dispose();
+                bitmap.Dispose();
             
 
             }
