@@ -338,6 +338,7 @@ namespace DalleRex.CommonLib
 			
 				//This re-paints the control now, not waiting for Windows
 				RefreshDisplay(g);
+				g.Dispose();
 
 				this.Invalidate();
 				this.Refresh();
@@ -411,9 +412,10 @@ namespace DalleRex.CommonLib
 
 			//Fill shape
 			g.FillRectangle(brushStatus, bounds);
+			if (brushStatus is System.Drawing.Drawing2D.HatchBrush) brushStatus.Dispose();
 
 			//Outline in black border thick
-			g.DrawRectangle(new Pen(Color.Black, 2), r);
+			using (Pen p = new Pen(Color.Black, 2)) g.DrawRectangle(p, r);
 
 			DrawBitmaps(g);
 			DrawMarkers(g);
@@ -558,6 +560,7 @@ namespace DalleRex.CommonLib
 			}
 
 			g.DrawString(displayText, fostTxt, brusText,new RectangleF(ptCurrentPosition.X, ptCurrentPosition.Y, this.Width, capsule.Height));
+			if (brusText != m_textBrush) { brusText.Dispose(); fostTxt.Dispose(); }
 		}
 
 		public void DrawBitmaps(Graphics g)
@@ -654,18 +657,19 @@ namespace DalleRex.CommonLib
 				Pen p=new Pen(Color.Black);
 				g.DrawLine(p,pt1.X, pt1.Y,pt2.X,pt2.Y);
 				g.DrawLine(p,pt3.X, pt3.Y,pt4.X,pt4.Y);
+				p.Dispose();
 			}
 		}
 
 		/// <summary>
-		/// Divides the raw value by the range without subtracting StartPoint, so the result is a
-		/// fraction of the range only when StartPoint is zero, e.g. 25 over 0..100 gives 0.25.
+		/// Divides the value's offset from StartPoint by the range, so the result is a fraction
+		/// of the range, e.g. 25 over 0..100 gives 0.25.
 		/// </summary>
 		private float GetPercent(float val)
 		{
 			//For a gauge to be drawn currentPos has to be bigger than startPoint
 			//Find good Offset
-			float percent= (float)val/(((float)m_endPoint) -m_startPoint);
+			float percent= ((float)val -m_startPoint)/(((float)m_endPoint) -m_startPoint);
 			return percent;
 		}
 
