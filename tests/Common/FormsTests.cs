@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using System.Windows.Forms;
 using DalleRex.CommonLib;
 using Valmebex.CommonStuff;
@@ -80,6 +81,20 @@ namespace MicroPhocus.Tests.Common
 
 				Assert.True(objProperties.DockFillPages);
 				Assert.Equal(DockStyle.Fill, objPage.Dock);
+			}
+		}
+
+		[Fact]
+		public void TimeoutFlag_RestartUsesGivenInterval()
+		{
+			using (TimeoutFlag objFlag = new TimeoutFlag(100))
+			{
+				for (int i = 0; i < 200 && !objFlag.Reached; i++) Thread.Sleep(10);
+				Assert.True(objFlag.Reached);
+
+				objFlag.Started = true;
+				for (int i = 0; i < 60 && !objFlag.Reached; i++) Thread.Sleep(10);
+				Assert.True(objFlag.Reached);
 			}
 		}
 	}

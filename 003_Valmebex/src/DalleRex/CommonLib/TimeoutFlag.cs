@@ -30,6 +30,7 @@ namespace DalleRex.CommonLib
 		/// </summary>
 		public TimeoutFlag(System.Int64 alngInterval)
 		{
+			mlngInterval = alngInterval;
 			SetupTimer(alngInterval);
 			mbolStarted = true;
 			mbolReached = false;
