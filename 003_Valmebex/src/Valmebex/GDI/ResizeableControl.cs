@@ -238,7 +238,8 @@ namespace Valmebex.GDI
 			{
 				Rectangle rcLocal = new Rectangle(ResizeableSelectionRect.GRAB_HANDLE_SIZE, ResizeableSelectionRect.GRAB_HANDLE_SIZE, rc.Width, rc.Height);
 				Console.WriteLine(m_rcPreResizeBounds.ToString() + " - " + rc.ToString() + " - " + rcLocal.ToString());
-				Draw(this, new DrawEventArgs(this.CreateGraphics(), rcLocal));
+				using(Graphics objGraphics = this.CreateGraphics())
+					Draw(this, new DrawEventArgs(objGraphics, rcLocal));
 			}
 		}
 

@@ -179,7 +179,8 @@ namespace Valmebex.GDI
 					m_arGrabHandlesRect[(int)GrabHandleType.Move] = rc;
 
 					// draw the selection rectangle
-					Draw(m_objParent.CreateGraphics(), this.Focused);
+					using(Graphics objGraphics = m_objParent.CreateGraphics())
+						Draw(objGraphics, this.Focused);
 				}			
 			}
 		}
