@@ -596,7 +596,7 @@ namespace Valmebex.GDI
 						Bounds = m_objParent.RectangleToClient(m_rcPreResizeBounds);
 					}
 				}
-				else
+				else if(!m_rcReversableFrameBounds.IsEmpty)
 					// resize this control...
 					Bounds = m_objParent.RectangleToClient(m_rcReversableFrameBounds);
 
