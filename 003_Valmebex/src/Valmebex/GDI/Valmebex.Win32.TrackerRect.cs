@@ -144,11 +144,13 @@ namespace Valmebex.GDI
 
     private void RubberRectangle(int X1, int Y1, int X2, int Y2)
     {
-      Graphics objGraphics = Graphics.FromHwnd(m_objParentControl.Handle);
-      RubberbandRectangle objRubberbandRect = new RubberbandRectangle();
+      using (Graphics objGraphics = Graphics.FromHwnd(m_objParentControl.Handle))
+      {
+        RubberbandRectangle objRubberbandRect = new RubberbandRectangle();
 
 
-      objRubberbandRect.DrawXORRectangle(objGraphics, X1, Y1, X2, Y2);
+        objRubberbandRect.DrawXORRectangle(objGraphics, X1, Y1, X2, Y2);
+      }
     }
 
 
