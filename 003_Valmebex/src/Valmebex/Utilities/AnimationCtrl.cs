@@ -156,6 +156,13 @@ namespace Valmebex.Utilities
 
 			base.CreateHandle();
 		}
+
+		protected override void OnHandleCreated( EventArgs e )
+		{
+			base.OnHandleCreated( e );
+			if ( m_aviAnimationStyle != AnimationCtrl.AnimationStyle.ExternalFile || ( m_fileName != null && m_fileName.Length > 0 ) )
+				this.Open();
+		}
 		 
 		protected override void Dispose( bool disposing )
 		{
