@@ -124,11 +124,11 @@ namespace Valmebex.Utilities
         /// <param name="iBitFlagValue">flag of bit setting</param>
         public static void SetBitFlag(ref Int32 iValue, int iStartBit, int iBitCount, int iBitFlagValue)
         {
-            UInt32 iTheValue = Convert.ToUInt32(iValue);
+            UInt32 iTheValue = unchecked((UInt32)iValue);
 
             SetBitFlag(ref iTheValue, Convert.ToUInt32(iStartBit), Convert.ToUInt32(iBitCount), Convert.ToUInt32(iBitFlagValue));
 
-            iValue = Convert.ToInt32(iTheValue);
+            iValue = unchecked((Int32)iTheValue);
         }
 
         /// <summary>
