@@ -383,8 +383,8 @@ namespace Valmebex.Utilities
 		private ProcessType m_enProcessType = ProcessType.Checking; //default to initial setting
 
 		/// <summary>
-		/// Starts at 1. It is both the position passed to NoOfItems and the step that
-		/// UpdateNameOfFile adds to the bar.
+		/// Starts at 1. It is the position passed to NoOfItems, and UpdateNameOfFile counts it
+		/// up by one for each file.
 		/// </summary>
 		private int m_intNoOfItems = 1;
 		private AnimationCtrl.AnimationStyle m_AVIStyle = AnimationCtrl.AnimationStyle.CopyFile;
@@ -727,9 +727,8 @@ namespace Valmebex.Utilities
 			// file name is always shown.
 			if (m_enProcessType != ProcessType.ClearUp || m_enProcessType != ProcessType.Checking)
 				m_lblFileName.Text = a_strFileName;
-			// Adds the current count to the bar and then increases the count, so each step is one
-			// larger than the last: 1, 2, 3.
-			if (increment) m_objProgressBar.Increment(m_intNoOfItems++);
+			// Adds one step to the bar and then increases the count.
+			if (increment) { m_objProgressBar.Increment(1); m_intNoOfItems++; }
 		}
 
 		/// <summary>
@@ -818,12 +817,11 @@ namespace Valmebex.Utilities
 		Form m_Parent = null;
 		private void ProgressForm_FormClosing(object sender, FormClosingEventArgs e)
 		{
-			// Runs after ProgressForm_Closing. When AllowClose was set this sets Cancel again, so
-			// which handler's decision holds depends on the event order. When closing is not
-			// allowed, the cancel event fires instead.
-			if (this.AllowClose)
+			// Runs after ProgressForm_Closing. When that handler let the close go ahead, nothing
+			// more is done. When closing is not allowed, the cancel event fires instead.
+			if (!e.Cancel)
 			{
-				e.Cancel = true;
+				return;
 			}
 			else if (evtCancel != null)
 				evtCancel();
@@ -1068,8 +1066,8 @@ namespace Valmebex.Utilities
 			for (int i = 0; i < strValue.Length; i++)
 			{
 				// Control characters and illegal characters become % plus two hex digits, so ':'
-				// becomes "%3A". A '%' itself is kept as it is.
-				if (strValue[i] >= ' ' && ILLEGAL_CHARACTERS.IndexOf(strValue[i]) == -1)
+				// becomes "%3A". A '%' itself is escaped the same way.
+				if (strValue[i] >= ' ' && strValue[i] != '%' && ILLEGAL_CHARACTERS.IndexOf(strValue[i]) == -1)
 					strResult += strValue[i].ToString();
 				else
 					strResult += string.Format("%{0:X2}", (int)strValue[i]);
