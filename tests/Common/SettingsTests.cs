@@ -107,5 +107,38 @@ namespace MicroPhocus.Tests.Common
 			Assert.Null(objGroup.GetAssociatedSite());
 			Assert.True(ObjectType.SubGroup < ObjectType.Site && ObjectType.Site < ObjectType.SetupData);
 		}
+
+		[Fact]
+		public void ConfigFile_DatesRoundTrip_UnderADotCulture()
+		{
+			System.Globalization.CultureInfo objBefore = System.Threading.Thread.CurrentThread.CurrentCulture;
+			try
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				ConfigFile objConfig = new ConfigFile(true, ".settings.xml", "Settings", "Test", m_strDir);
+				objConfig.SetDateTime("Modem", "LastCall", new DateTime(2024, 1, 2, 10, 30, 15));
+				objConfig.SetDate("Modem", "Installed", new DateTime(2023, 12, 31));
+
+				ConfigFile objReloaded = new ConfigFile(true, ".settings.xml", "Settings", "Test", m_strDir);
+				Assert.Equal("2024/01/02 10:30:15", objReloaded.GetString("Modem", "LastCall", ""));
+				Assert.Equal(new DateTime(2024, 1, 2, 10, 30, 15), objReloaded.GetDateTime("Modem", "LastCall", DateTime.MinValue));
+				Assert.Equal(new DateTime(2023, 12, 31), objReloaded.GetDateTime("Modem", "Installed", DateTime.MinValue));
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = objBefore;
+			}
+		}
+
+		[Fact]
+		public void ConfigFile_OwnSection_KeepsTheLastValue()
+		{
+			ConfigFile objConfig = new ConfigFile(true, ".activity.xml", "Activity", "Test", m_strDir);
+			objConfig.SetString("Modem", "Port", "COM3");
+			objConfig.SetString("Modem", "Port", "COM4");
+
+			ConfigFile objReloaded = new ConfigFile(true, ".activity.xml", "Activity", "Test", m_strDir);
+			Assert.Equal("COM4", objReloaded.GetString("Modem", "Port", ""));
+		}
 	}
 }

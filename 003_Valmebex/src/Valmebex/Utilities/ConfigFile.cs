@@ -6,6 +6,7 @@ using System.Xml;
 using System.Threading;
 using System.Security.Cryptography;
 using System.Text;
+using System.Globalization;
 
 using DalleRex.CommonLib;
 
@@ -347,10 +348,10 @@ namespace Valmebex.Utilities
 
 		public DateTime GetDateTime( string strSection, string strAttributeDescription, DateTime dtDefault )
 		{
-			string strDateTime = GetString( strSection, strAttributeDescription, dtDefault.ToString( "yyyy/MM/dd HH:mm:ss" ) ).Trim();
+			string strDateTime = GetString( strSection, strAttributeDescription, dtDefault.ToString( "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture ) ).Trim();
 			string[] strSplitDateTime = strDateTime.Split( ' ' );
-			string[] strSplitDate = strSplitDateTime[0].Split( '/' );
-			string[] strSplitTime = strSplitDateTime[1].Split( ':', '.' );
+			string[] strSplitDate = strSplitDateTime[0].Split( '/', '.', '-' );
+			string[] strSplitTime = strSplitDateTime.Length > 1 ? strSplitDateTime[1].Split( ':', '.' ) : new string[0];
 
 			DateTime dt = new DateTime( int.Parse( strSplitDate[0] ), int.Parse( strSplitDate[1] ), int.Parse( strSplitDate[2] ) ); 
 			TimeSpan ts = ( strSplitTime.Length > 0 ) ? 
@@ -425,17 +426,17 @@ namespace Valmebex.Utilities
 
 		public void SetDate( string strSection, string strAttributeDescription, DateTime dtValue )
 		{
-			SetString( strSection, strAttributeDescription, dtValue.ToString( DATE_FORMAT ) );
+			SetString( strSection, strAttributeDescription, dtValue.ToString( DATE_FORMAT, CultureInfo.InvariantCulture ) );
 		}
 
 		public void SetDateTime( string strSection, string strAttributeDescription, DateTime dtValue )
 		{
-			SetString( strSection, strAttributeDescription, dtValue.ToString( "yyyy/MM/dd HH:mm:ss" ) );
+			SetString( strSection, strAttributeDescription, dtValue.ToString( "yyyy/MM/dd HH:mm:ss", CultureInfo.InvariantCulture ) );
 		}
 
 		public void SetString( string strSection, string strAttributeDescription, string strValue )
 		{
-			SetString( CONFIG_SECTION, strSection, strAttributeDescription, strValue );
+			SetString( m_strSectionName, strSection, strAttributeDescription, strValue );
 		}
 
 		public void SetString( string strRoot, string strSection, string strAttributeDescription, string strValue )
