@@ -62,5 +62,13 @@ namespace MicroPhocus.Tests.Common
 			Assert.Equal(ReadingIntervalEnum.ri1sec, arr[0]);
 			Assert.Equal(ReadingIntervalEnum.ri1min, arr[arr.Length - 1]);
 		}
+
+		[Fact]
+		public void RoundDateTimeDown_WeekStartsMondayAndSecondsAreWhole()
+		{
+			// Sunday 16 June 2024 belongs to the week that starts on Monday 10 June.
+			Assert.Equal(new DateTime(2024, 6, 10), Valmebex.Utilities.DateTimeUtilities.RoundDateTimeDown(new DateTime(2024, 6, 16, 9, 0, 0), TimeSpan.FromDays(7)));
+			Assert.Equal(new DateTime(2024, 6, 12, 10, 0, 0), Valmebex.Utilities.DateTimeUtilities.RoundDateTimeDown(new DateTime(2024, 6, 12, 10, 7, 20).AddTicks(5), TimeSpan.FromMinutes(15)));
+		}
 	}
 }

@@ -16,7 +16,7 @@ namespace Valmebex.Utilities
 		public static DateTime RoundDateTimeDown(DateTime dtValue, TimeSpan tsInterval)
 		{	
 			// Milliseconds are dropped first, so every branch below starts from whole seconds.
-			DateTime dtReturn = dtValue.AddMilliseconds(- dtValue.Millisecond);
+			DateTime dtReturn = dtValue.AddTicks(- (dtValue.Ticks % TimeSpan.TicksPerSecond));
 
 
 			//if yearly
@@ -38,9 +38,9 @@ namespace Valmebex.Utilities
 				//if weekly, set to start of the week
 			else if (tsInterval.Days >= 7) 
 			{ 
-				// DayOfWeek numbers Sunday as 0, so only Tuesday through Saturday step back;
-				// Monday and Sunday stay on their own day.
-				while ((int)dtReturn.DayOfWeek > (int)DayOfWeek.Monday)
+				// Steps back one day at a time until Monday; Sunday goes back six days
+				// to the Monday that starts its week.
+				while (dtReturn.DayOfWeek != DayOfWeek.Monday)
 				{
 					dtReturn -= new TimeSpan(1, 0, 0, 0, 0);
 				}
