@@ -140,5 +140,18 @@ namespace MicroPhocus.Tests.Common
 			ConfigFile objReloaded = new ConfigFile(true, ".activity.xml", "Activity", "Test", m_strDir);
 			Assert.Equal("COM4", objReloaded.GetString("Modem", "Port", ""));
 		}
+
+		[Fact]
+		public void DirectoryCopy_KeepsDottedFolderNames()
+		{
+			string strSource = Path.Combine(m_strDir, "Data.2024");
+			Directory.CreateDirectory(Path.Combine(strSource, "Site.1"));
+			File.WriteAllText(Path.Combine(strSource, "Site.1", "a.txt"), "x");
+			string strTarget = Path.Combine(m_strDir, "Copy");
+			Directory.CreateDirectory(strTarget);
+
+			Valmebex.Utilities.FileUtilities.DirectoryCopy(strSource, strTarget);
+			Assert.True(File.Exists(Path.Combine(strTarget, "Data.2024", "Site.1", "a.txt")));
+		}
 	}
 }

@@ -159,7 +159,7 @@ namespace Valmebex.Utilities
 			// name. For example, C:\src\Data\ is copied into strNewPath\Data.
 			if(strName.EndsWith(@"\"))
 				strName = strName.Substring(0, strName.Length-1);
-			strName = Path.GetFileNameWithoutExtension(strName);
+			strName = Path.GetFileName(strName);
 
 			string strFullNewDir = Path.Combine(strNewPath, strName);
 			// Does nothing if the folder already exists.
@@ -179,7 +179,7 @@ namespace Valmebex.Utilities
 				string strSubdir = strDirectory;
 				if(strSubdir.EndsWith(@"\"))
 					strSubdir = strSubdir.Substring(0, strSubdir.Length-1);
-				strSubdir = Path.GetFileNameWithoutExtension(strSubdir);
+				strSubdir = Path.GetFileName(strSubdir);
 
 				string strFullSubDir = Path.Combine(strOldPath, strSubdir);
 				// The new folder is passed as the parent, so the subtree keeps its shape under it.
