@@ -57,10 +57,11 @@ namespace Valmebex.Utilities
 				int iResult = 0;
 				if (DateSort)
 				{
-					// DateTime.Parse uses the current culture; text that cannot be parsed throws
-					// during the sort.
-					DateTime d1 = DateTime.Parse((x as ListViewItem).SubItems[Column].Text);
-					DateTime d2 = DateTime.Parse((y as ListViewItem).SubItems[Column].Text);
+					// DateTime.TryParse uses the current culture; text that cannot be parsed
+					// sorts as DateTime.MinValue.
+					DateTime d1, d2;
+					DateTime.TryParse((x as ListViewItem).SubItems[Column].Text, out d1);
+					DateTime.TryParse((y as ListViewItem).SubItems[Column].Text, out d2);
 					iResult = DateTime.Compare(d1, d2);
 				}
 				else
