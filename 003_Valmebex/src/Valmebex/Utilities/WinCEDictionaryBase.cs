@@ -77,7 +77,23 @@ namespace Valmebex.Utilities
 		/// <returns></returns>
 		public IDictionaryEnumerator GetEnumerator() 
 		{
-			return m_lstEntries as IDictionaryEnumerator;
+			return new EntryEnumerator(m_lstEntries.GetEnumerator());
+		}
+
+		/// <summary>
+		/// Enumerates the DictionaryEntry items of the entry list.
+		/// </summary>
+		private class EntryEnumerator : IDictionaryEnumerator
+		{
+			private IEnumerator m_enum;
+
+			public EntryEnumerator(IEnumerator e) { m_enum = e; }
+			public DictionaryEntry Entry { get { return (DictionaryEntry)m_enum.Current; } }
+			public object Key { get { return Entry.Key; } }
+			public object Value { get { return Entry.Value; } }
+			public object Current { get { return m_enum.Current; } }
+			public bool MoveNext() { return m_enum.MoveNext(); }
+			public void Reset() { m_enum.Reset(); }
 		}
 
 		/// <summary>
