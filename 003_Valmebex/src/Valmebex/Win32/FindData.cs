@@ -27,19 +27,19 @@ namespace Valmebex.Win32
         {
             FileAttributes = (FileAttributes)objFindData.FileAttributes;
 
-            // Each value keeps only the low 16 bits of both halves, joined into a 32-bit number
+            // Each value joins both 32-bit halves into a 64-bit number
             // before conversion.
-            uint lngTime = ((objFindData.creationTime_lowDateTime & 0xFFFF) + ((objFindData.creationTime_highDateTime & 0xFFFF) << 16));
-            dtCreation = Win32API.GetDateTimeFromTimeT(lngTime);
+            ulong lngTime = (((ulong)objFindData.creationTime_highDateTime << 32) | objFindData.creationTime_lowDateTime);
+            dtCreation = DateTime.FromFileTime((long)lngTime);
 
-            lngTime = ((objFindData.lastAccessTime_lowDateTime & 0xFFFF) + ((objFindData.lastAccessTime_highDateTime & 0xFFFF) << 16));
-            dtLastAccess = Win32API.GetDateTimeFromTimeT(lngTime);
+            lngTime = (((ulong)objFindData.lastAccessTime_highDateTime << 32) | objFindData.lastAccessTime_lowDateTime);
+            dtLastAccess = DateTime.FromFileTime((long)lngTime);
 
-            lngTime = ((objFindData.lastWriteTime_lowDateTime & 0xFFFF) + ((objFindData.lastWriteTime_highDateTime & 0xFFFF) << 16));
-            dtLastWrite = Win32API.GetDateTimeFromTimeT(lngTime);
+            lngTime = (((ulong)objFindData.lastWriteTime_highDateTime << 32) | objFindData.lastWriteTime_lowDateTime);
+            dtLastWrite = DateTime.FromFileTime((long)lngTime);
 
-            // File size is built the same way, so it can never exceed 32 bits.
-            lngTime = ((objFindData.nFileSizeLow & 0xFFFF) + ((objFindData.nFileSizeHigh & 0xFFFF) << 16));
+            // File size is built the same way from its two 32-bit halves.
+            lngTime = (((ulong)objFindData.nFileSizeHigh << 32) | objFindData.nFileSizeLow);
             FileSize = lngTime;
 
             FileName = objFindData.fileName;
