@@ -198,11 +198,11 @@ namespace Valmebex.Win32
     #region CREATE FILE
 
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="CreateFile")] 
+    [DllImport(Win32API.DLL_PATH, EntryPoint="CreateFile", SetLastError=true)] 
     private static extern IntPtr CreateFile(string lpFileName, uint dwDesiredAccess, int dwShareMode, 
       int iDummy, int dwCreationDisposition, int dwFlagsAndAttributes, IntPtr hTemplateFile);
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="CreateFile")] 
+    [DllImport(Win32API.DLL_PATH, EntryPoint="CreateFile", SetLastError=true)] 
     private static extern IntPtr CreateFile(string lpFileName, uint dwDesiredAccess, int dwShareMode, 
       ref SecurityAttributes lpSecurityAttributes, int dwCreationDisposition, int dwFlagsAndAttributes, 
       IntPtr hTemplateFile);
@@ -238,8 +238,10 @@ namespace Valmebex.Win32
 
     #region GET LAST ERROR
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="GetLastError")]
-    public static extern int GetLastError();
+    public static int GetLastError()
+    {
+      return Marshal.GetLastWin32Error();
+    }
 
 
     #endregion
@@ -247,11 +249,11 @@ namespace Valmebex.Win32
 
     #region WRITE & READ FILE
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="WriteFile")]
+    [DllImport(Win32API.DLL_PATH, EntryPoint="WriteFile", SetLastError=true)]
     private static extern bool WriteFile(IntPtr hFile, byte[] lpBuffer, int nNumberOfBytesToWrite, 
       ref int lpNumberOfBytesWritten, int iDummy);
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="WriteFile")]
+    [DllImport(Win32API.DLL_PATH, EntryPoint="WriteFile", SetLastError=true)]
     public static extern bool WriteFile(IntPtr hFile, byte[] lpBuffer, int nNumberOfBytesToWrite, 
       ref int lpNumberOfBytesWritten, ref System.Threading.NativeOverlapped lpOverlapped);
 
@@ -265,11 +267,11 @@ namespace Valmebex.Win32
     }
 
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="ReadFile")]
+    [DllImport(Win32API.DLL_PATH, EntryPoint="ReadFile", SetLastError=true)]
     private static extern bool ReadFile(IntPtr hFile, byte[] lpBuffer, int nNumberOfBytesToRead, 
       ref int lpNumberOfBytesRead, int iDummy);
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="ReadFile")]
+    [DllImport(Win32API.DLL_PATH, EntryPoint="ReadFile", SetLastError=true)]
     public static extern bool ReadFile(IntPtr hFile, byte[] lpBuffer, int nNumberOfBytesToRead, 
       ref int lpNumberOfBytesRead, ref System.Threading.NativeOverlapped lpOverlapped);
 
@@ -297,7 +299,7 @@ namespace Valmebex.Win32
     #region GET OVERLAPPED RESULT
 
 
-    [DllImport(Win32API.DLL_PATH, EntryPoint="GetOverlappedResult")]
+    [DllImport(Win32API.DLL_PATH, EntryPoint="GetOverlappedResult", SetLastError=true)]
     public static extern bool GetOverlappedResult(IntPtr hFile, 
       ref System.Threading.NativeOverlapped objOverlapped, ref int lpNumberOfBytesTransferred, 
       bool bWait);
