@@ -153,5 +153,11 @@ namespace MicroPhocus.Tests.Common
 			Valmebex.Utilities.FileUtilities.DirectoryCopy(strSource, strTarget);
 			Assert.True(File.Exists(Path.Combine(strTarget, "Data.2024", "Site.1", "a.txt")));
 		}
+
+		[Fact]
+		public void NumberSeparatorDouble_ReadsGroupedNumbers()
+		{
+			Assert.Equal(1234.5, LanguageConversion.NumberSeparatorDouble(1234.5.ToString("N", new LanguageConversion().NumberFormat)));
+		}
 	}
 }

@@ -89,9 +89,12 @@ namespace Valmebex.CommonStuff
 
         public static string NumberSeparator(string a_strValue)
         {
-            // A comma anywhere after the first character is taken as the decimal mark; otherwise a
-            // full stop is. Either becomes the current culture's separator, so "3,5" and "3.5"
-            // both parse under a comma culture.
+            // When a full stop follows the last comma, commas are group separators and are
+            // dropped. Otherwise a comma anywhere after the first character is taken as the decimal
+            // mark; otherwise a full stop is. Either becomes the current culture's separator, so
+            // "3,5" and "3.5" both parse under a comma culture.
+            if (a_strValue.LastIndexOf('.') > a_strValue.LastIndexOf(','))
+                a_strValue = a_strValue.Replace(",", "");
             if (a_strValue.IndexOf(",", 0, a_strValue.Length) > 0)
                 return a_strValue.Replace(",", NumberDecimalSeparator);
             else
