@@ -159,5 +159,18 @@ namespace MicroPhocus.Tests.Common
 		{
 			Assert.Equal(1234.5, LanguageConversion.NumberSeparatorDouble(1234.5.ToString("N", new LanguageConversion().NumberFormat)));
 		}
+
+		[Fact]
+		public void ThreadMessageQueue_ThrowingPut_ReleasesTheQueue()
+		{
+			Valmebex.CommonStuff.ThreadMessageQueue<string> objQueue = new Valmebex.CommonStuff.ThreadMessageQueue<string>();
+			objQueue.Put((string)null);
+			Assert.Throws<NullReferenceException>(() => objQueue.Put("a"));
+
+			System.Threading.Thread objOther = new System.Threading.Thread(() => objQueue.Clear());
+			objOther.IsBackground = true;
+			objOther.Start();
+			Assert.True(objOther.Join(2000));
+		}
 	}
 }

@@ -74,18 +74,22 @@ namespace Valmebex.CommonStuff
                 return;
 
             Monitor.Enter(m_Queue);
-
-            foreach (T t in m_Queue)
+            try
             {
-                if (t.Equals(message))
+                foreach (T t in m_Queue)
                 {
-                    Monitor.Exit(m_Queue);
-                    return;
+                    if (t.Equals(message))
+                    {
+                        return;
+                    }
                 }
+
+                m_Queue.Enqueue(message);
             }
-            
-            m_Queue.Enqueue(message);
-            Monitor.Exit(m_Queue);
+            finally
+            {
+                Monitor.Exit(m_Queue);
+            }
             m_AutoResetEvent.Set();
         }
 
