@@ -97,5 +97,27 @@ namespace MicroPhocus.Tests.Common
 				Assert.True(objFlag.Reached);
 			}
 		}
+
+		[Fact]
+		public void ValmebexProgressBar_ZeroHeight_IsNotDrawn()
+		{
+			// The resize runs from the window's message handler, which reports what it throws here.
+			System.Exception objError = null;
+			ThreadExceptionEventHandler objHandler = (sender, e) => objError = e.Exception;
+			System.Windows.Forms.Application.ThreadException += objHandler;
+			try
+			{
+				using (ValmebexProgressBar objBar = new ValmebexProgressBar())
+				{
+					objBar.Size = new System.Drawing.Size(200, 0);
+					Assert.True(objBar.ClientRectangle.Height <= 0);
+				}
+			}
+			finally
+			{
+				System.Windows.Forms.Application.ThreadException -= objHandler;
+			}
+			Assert.Null(objError);
+		}
 	}
 }

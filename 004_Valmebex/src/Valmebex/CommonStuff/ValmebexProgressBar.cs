@@ -243,6 +243,10 @@ namespace Valmebex.CommonStuff
             {
                 components.Dispose();
             }
+            if (disposing && m_AnimationTimer != null)
+            {
+                m_AnimationTimer.Dispose();
+            }
             base.Dispose(disposing);
         }
         #endregion
@@ -251,12 +255,20 @@ namespace Valmebex.CommonStuff
         private void DrawWrapper(object a_Object)
         {
             // The threading timer calls back on a pool thread, so drawing is marshalled to the UI
-            // thread. BeginInvoke needs a created window handle.
+            // thread. BeginInvoke needs a created window handle; without one the tick is dropped,
+            // as InvokeRequired is then false on the pool thread too.
             if (this.InvokeRequired)
             {
-                this.BeginInvoke(new DrawWrapperDelegate(DrawWrapper), new object[] { null });
+                try
+                {
+                    this.BeginInvoke(new DrawWrapperDelegate(DrawWrapper), new object[] { null });
+                }
+                catch (InvalidOperationException)
+                {
+                    // The window is gone, so this tick is dropped.
+                }
             }
-            else
+            else if (this.IsHandleCreated)
                 Draw();
         }
 
@@ -287,6 +299,11 @@ namespace Valmebex.CommonStuff
 					    DoAnimation();
 				    }
 
+				    // Nothing is drawn while the width or height is not positive, which the Bitmap
+				    // and gradient brushes reject, e.g. when the control is minimised.
+				    if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
+					    return;
+
 				    // The buffer is sized once here; after that only Resize replaces it, so its
 				    // size can lag behind the client area until a resize event.
 				    if (m_BufferImage == null) // First time trouble. 
@@ -294,7 +311,7 @@ namespace Valmebex.CommonStuff
 
 				    Graphics BufferGraphics = Graphics.FromImage(m_BufferImage);
 
-				    BufferGraphics.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.White)), this.ClientRectangle);
+				    BufferGraphics.FillRectangle(System.Drawing.Brushes.White, this.ClientRectangle);
 
 				    RectangleF ProgressRectangle = this.ClientRectangle;
 				    DrawBackgroundGradient(BufferGraphics);
@@ -350,6 +367,10 @@ namespace Valmebex.CommonStuff
 				    RealGraphicSurface.CompositingMode = CompositingMode.SourceOver;
 
 				    RealGraphicSurface.DrawImage(m_BufferImage, new Point(0, 0));
+				    RealGraphicSurface.Dispose();
+				    top_pen.Dispose();
+				    ProgressRectangleBrush.Dispose();
+				    BufferGraphics.Dispose();
 			    }
             }
         }
@@ -374,7 +395,10 @@ namespace Valmebex.CommonStuff
             System.Drawing.Brush blackBrush = new SolidBrush(Color.Black);
             // The percentage comes from the target position, not the animated one, so the text
             // jumps while the fill glides. Example: position 100 of width 200 shows "50%".
-            bufferGraphics.DrawString(string.Format("{0}%", Math.Truncate((this.CurrentPosition / this.MaxPosition * 100))), new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8), blackBrush, 1, 3);  //Print the percentage 
+            using (System.Drawing.Font percentFont = new System.Drawing.Font(System.Drawing.FontFamily.GenericSansSerif, 8))
+                bufferGraphics.DrawString(string.Format("{0}%", Math.Truncate((this.CurrentPosition / this.MaxPosition * 100))), percentFont, blackBrush, 1, 3);  //Print the percentage 
+            blackBrush.Dispose();
+            rectangleOutline.Dispose();
         }
 
         private void DrawBackgroundGradient(Graphics bufferGraphics)
@@ -411,6 +435,8 @@ namespace Valmebex.CommonStuff
 			bottomRectangle.Height -= 1;
             bufferGraphics.FillRectangle(topbrush, topRectangle);
             bufferGraphics.FillRectangle(bottombrush, bottomRectangle);
+            topbrush.Dispose();
+            bottombrush.Dispose();
         }
         #endregion
 
@@ -586,9 +612,11 @@ namespace Valmebex.CommonStuff
         #region Timer Methods
         public void TimerStart()
         {
+            if (m_AnimationTimer != null)
+                m_AnimationTimer.Dispose();
             m_AnimationTimer = new System.Threading.Timer(new System.Threading.TimerCallback(this.DrawWrapper));
             // The first frame comes after 100 ms, then one every TICK_DURATION (25 ms). Each call
-            // creates a new timer and does not stop an earlier one.
+            // creates a new timer and releases an earlier one.
             m_AnimationTimer.Change(100, TICK_DURATION);
         }
         public void TimerStop()
@@ -600,8 +628,13 @@ namespace Valmebex.CommonStuff
         #region Event Handlers
         private void ValmebexProgressBar_Resize(object sender, System.EventArgs e)
         {
-            // The buffer is rebuilt at the new client size; a zero width or height makes the
-            // Bitmap constructor throw, e.g. when the control is minimised.
+            // The buffer is rebuilt at the new client size; it is kept as it is while the width or
+            // height is not positive, which the Bitmap constructor rejects, e.g. when the control is
+            // minimised.
+            if (this.ClientRectangle.Width <= 0 || this.ClientRectangle.Height <= 0)
+                return;
+            if (m_BufferImage != null)
+                m_BufferImage.Dispose();
             m_BufferImage = new System.Drawing.Bitmap(this.ClientRectangle.Width, this.ClientRectangle.Height);
             Draw();
             Invalidate();
