@@ -134,6 +134,7 @@ namespace Valmebex.CommonStuff
             if (this.InvokeRequired)
             {
                 this.BeginInvoke(new ChangeCaptionDelegate(ChangeCaption), new object[] { newCaption });
+                CaptionGraphics.Dispose();
             }
             else
             {
@@ -171,6 +172,8 @@ namespace Valmebex.CommonStuff
                         else
                         {
                             idx = newCaption.LastIndexOf('\\');
+                            while (idx > 0 && newCaption[idx - 1] == '\n')
+                                idx = newCaption.LastIndexOf('\\', idx - 1);
                             if (idx > -1)
                             {
                                 newCaption = newCaption.Insert(idx, "\n"); // insert a line break before the backslash. 
@@ -189,6 +192,7 @@ namespace Valmebex.CommonStuff
                     m_barGraphic.Top = m_lblCaption.Bottom + 9;
                     this.Height = m_barGraphic.Bottom + 40;
                 }
+                CaptionGraphics.Dispose();
             }
         }
         public void ShowDialogEx()
