@@ -85,11 +85,14 @@ namespace VelsaTra
                         break;
                     args = m_MessagesQueue.Dequeue();
                     List<DebugHandlerInfo> infos = new List<DebugHandlerInfo>();
-                    foreach (object key in args.Keys)
+                    lock (registrationLock)
                     {
-                        if (m_Delegates.ContainsKey(key))
+                        foreach (object key in args.Keys)
                         {
-                            infos.AddRange(m_Delegates[key]);
+                            if (m_Delegates.ContainsKey(key))
+                            {
+                                infos.AddRange(m_Delegates[key]);
+                            }
                         }
                     }
 
