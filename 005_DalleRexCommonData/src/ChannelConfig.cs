@@ -149,9 +149,9 @@ namespace DalleRex.CommonData
             arProps[m_arPropertiesToIgnore.Length + 2] = "ID";
             arProps[m_arPropertiesToIgnore.Length + 3] = "Description";
             arProps[m_arPropertiesToIgnore.Length + 4] = "SensorName";
-            // The XML section names are listed as property names so a subclass exposing properties
-            // with those names is not tracked either.
-            arProps[m_arPropertiesToIgnore.Length + 5] = XML_LOGGING_FUNCTION_SECTION;
+            // The logging functions XML section name is listed as a property name so a subclass
+            // exposing a property with that name is not tracked either.
+            arProps[m_arPropertiesToIgnore.Length + 5] = XML_LOGGING_FUNCTIONS_SECTION;
             arProps[m_arPropertiesToIgnore.Length + 6] = "LoggingFunctionDescription";
             arProps[m_arPropertiesToIgnore.Length + 7] = XML_LOGGING_FUNCTIONS_SECTION;
 
