@@ -194,13 +194,13 @@ namespace DalleRex.CommonData
             bool bDeadband = ((EventType == EventSetupType.GreaterThanThreshold) || (EventType == EventSetupType.LowerThanThreshold) || (EventType == EventSetupType.OutsideThresholds));
 
             if ((EventType == EventSetupType.GreaterThanThreshold) || (EventType == EventSetupType.OutsideThresholds))
-                objEventXmlElement.SetAttribute("HighThreshold", HighThreshold.ToString("F2"));
+                objEventXmlElement.SetAttribute("HighThreshold", HighThreshold.ToString("F2", lc.NumberFormat));
             if ((EventType == EventSetupType.LowerThanThreshold) || (EventType == EventSetupType.OutsideThresholds))
-                objEventXmlElement.SetAttribute("LowThreshold", LowThreshold.ToString("F2"));
+                objEventXmlElement.SetAttribute("LowThreshold", LowThreshold.ToString("F2", lc.NumberFormat));
             
             if (bDeadband)
             {
-                objEventXmlElement.SetAttribute("Deadband", Deadband.ToString("F2"));
+                objEventXmlElement.SetAttribute("Deadband", Deadband.ToString("F2", lc.NumberFormat));
             }
             
             // set alarm value as boolean
