@@ -139,12 +139,11 @@ namespace DalleRex.CommonData
 		public static EventDataBlockTypes Parse(string a_strEventDataBlockType)
 		{
 			// The input is first looked up as a resource key with the "sr" prefix, so it matches
-			// names like "RainGauge". If that lookup gives an empty text, spaces are removed and
+			// names like "RainGauge". If that lookup gives no text, spaces are removed and
 			// the lookup is retried, so "Rain Gauge" also resolves.
 			string strText = EventData.resMan.GetString(string.Format("{0}{1}", "sr", a_strEventDataBlockType));
-			// strText must not be null here. The retry runs only when the first lookup returns an
-			// empty string.
-			if(strText.Length == 0)
+			// The retry runs when the first lookup returns null or an empty string.
+			if(strText == null || strText.Length == 0)
 			{
 				a_strEventDataBlockType = a_strEventDataBlockType.Replace(" ", "");
 				strText = EventData.resMan.GetString(string.Format("{0}{1}", "sr", a_strEventDataBlockType));
@@ -161,7 +160,7 @@ namespace DalleRex.CommonData
 			// A later match overwrites an earlier one, so if two localized texts are equal, the
 			// last one wins.
 			for(int i = 0; i < strArray.Length; i++)
-				if (strText.ToUpper() == strArray[i].ToUpper())
+				if (strText != null && strText.ToUpper() == strArray[i].ToUpper())
 					eResultType = (EventDataBlockTypes)(1+i);
 
 			return eResultType;
