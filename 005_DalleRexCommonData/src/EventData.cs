@@ -764,7 +764,7 @@ namespace DalleRex.CommonData
                 // in dd/MM/yyyy HH:mm:ss format, or ParseExact throws.
                 if (objChanGenDataBlock.ExtraParameters.ContainsKey("LastRead"))
                 {
-                    dtTimeEnd = DateTime.ParseExact(objChanGenDataBlock.ExtraParameters["LastRead"], "dd/MM/yyyy HH:mm:ss", null);
+                    dtTimeEnd = DateTime.ParseExact(objChanGenDataBlock.ExtraParameters["LastRead"], "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture);
                 }
 
                 objLogFunction = new LoggingFunction();

@@ -922,7 +922,7 @@ namespace DalleRex.CommonData
 			this.m_DerivedEventDataBlock = objSourceEventData.GetEventDataBlock(a_enEventDataBlockType, a_strChannel) ;
 			// (try and) use last and first reads from the XED.SUM file
 			if (m_DerivedEventDataBlock != null && this.CustomValues.ContainsKey("LoggingEndTime"))
-				this.CustomValues["LoggingEndTime"] = DateTime.ParseExact(m_DerivedEventDataBlock.ExtraParameters["LastRead"], "dd/MM/yyyy HH:mm:ss", null) ;
+				this.CustomValues["LoggingEndTime"] = DateTime.ParseExact(m_DerivedEventDataBlock.ExtraParameters["LastRead"], "dd/MM/yyyy HH:mm:ss", CultureInfo.InvariantCulture) ;
 			else // Discrepancies will be found because we seem to be missing the very last data point.
 				this.CustomValues["LoggingEndTime"] = a_dtLoggingEnd ;
 		}
