@@ -75,9 +75,8 @@ namespace DalleRex.CommonData
         {
             get
             {
-                // Adds the two 32-bit words at 28 and 32 rather than combining them as high and
-                // low halves.
-                return BitConverter.ToInt32(data, 28) + BitConverter.ToInt32(data, 32);
+                // Combines the 32-bit words at 28 (high half) and 32 (low half) into one size.
+                return ((long)BitConverter.ToUInt32(data, 28) << 32) | BitConverter.ToUInt32(data, 32);
             }
         }
         public string FileName
