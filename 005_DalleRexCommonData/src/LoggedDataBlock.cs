@@ -171,9 +171,8 @@ namespace DalleRex.CommonData
 			// Make the new block
 			int count = (bStartBlock ? DataReadings.Count - ind : ind + 1);
 			newBlock = new LoggedDataBlock();
-			// A "from" block starts at the requested time itself, not at the start of reading ind,
-			// so its times may be offset from the source grid.
-			newBlock.DataStart = (bStartBlock ? dateTime : this.DataStart);
+			// A "from" block starts at the start of reading ind, so its times stay on the source grid.
+			newBlock.DataStart = (bStartBlock ? this.DataStart.AddTicks(ind * m_objOwnerLoggingFunction.DataInterval.Ticks) : this.DataStart);
             newBlock.m_objOwnerLoggingFunction = m_objOwnerLoggingFunction;
             // GetRange returns a view over this block's list, so the readings are shared rather
             // than copied; m_bFilled is left empty.
@@ -195,9 +194,9 @@ namespace DalleRex.CommonData
 			DateTime upper = lower + m_objOwnerLoggingFunction.DataInterval;
 			foreach (double currentReading in this.DataReadings)
 			{
-				// Both bounds are inclusive, so a time exactly on a boundary matches the earlier
-				// reading.
-				if (dateTime >= lower && dateTime <= upper)
+				// The lower bound is inclusive and the upper exclusive, so a time exactly on a
+				// boundary matches the reading starting there.
+				if (dateTime >= lower && dateTime < upper)
 				{
 					d = currentReading;
 					return true;
@@ -209,8 +208,8 @@ namespace DalleRex.CommonData
 		}
 
 		/// <summary>
-		/// True when the other block's start or finish falls inside this block; a block that fully
-		/// encloses this one is not caught by these two tests.
+		/// True when the other block's start or finish falls inside this block, or this block's
+		/// start falls inside the other block.
 		/// </summary>
 		public bool Intersect(LoggedDataBlock objLoggedDataBlock)
 		{
@@ -219,6 +218,10 @@ namespace DalleRex.CommonData
 				return true;
 			}
 			else if (objLoggedDataBlock.DataFinish >= DataStart && objLoggedDataBlock.DataFinish <= DataFinish)
+			{
+				return true;
+			}
+			else if (DataStart >= objLoggedDataBlock.DataStart && DataStart <= objLoggedDataBlock.DataFinish)
 			{
 				return true;
 			}

@@ -96,5 +96,17 @@ namespace MicroPhocus.Tests.Common
 			objDoc.LoadXml("<Other />");
 			Assert.Throws<LoggedConfigException>(() => new LoggerConfig().LoadXMLData(objDoc));
 		}
+
+		[Fact]
+		public void LoggingFunction_ReadingOnABoundary_IsTheOneStartingThere()
+		{
+			DateTime dtStart = new DateTime(2020, 3, 4, 8, 0, 0);
+			LoggingFunction objLF = new LoggingFunction("1 Pressure", "Site A", LoggingFunctionEnum.Pressure, ReadingsTypeEnum.Average, DataUnitsEnum.Metres, TimeSpan.FromMinutes(15));
+			objLF.AddLoggedDataBlock(dtStart, new ArrayList { 1.0, 2.0, 3.0 }, DataUnitsEnum.Metres, new bool[0]);
+
+			double dReading;
+			Assert.True(objLF.GetReadingContaining(dtStart.AddMinutes(15), out dReading));
+			Assert.Equal(2.0, dReading);
+		}
 	}
 }
