@@ -794,8 +794,7 @@ namespace DalleRex.CommonData
                 VirtualSiteXMLNode.SetAttribute("Name", m_strVirtualSiteName);
                 VirtualSiteXMLNode.SetAttribute("HasVirtualSite", m_blnHasVirtualSite.ToString());
 
-                // With no channels the existing Channels element is left untouched, deleted
-                // channels included.
+                // With no channels any existing Channels element is removed.
                 if (Channels.Count > 0)
                 {
                     XmlNodeList objChannelNodeList = objLoggerConfigElement.GetElementsByTagName(XML_CHANNELS_SECTION);
@@ -869,6 +868,12 @@ namespace DalleRex.CommonData
 
                     if (blnAddChannels)
                         objLoggerConfigElement.AppendChild(objChannels);
+                }
+                else
+                {
+                    XmlNodeList objOldChannelsList = objLoggerConfigElement.GetElementsByTagName(XML_CHANNELS_SECTION);
+                    if (objOldChannelsList.Count > 0)
+                        objOldChannelsList[0].ParentNode.RemoveChild(objOldChannelsList[0]);
                 }
                 SaveXMLLoggerConfigFinished(objLoggerConfigElement);
             }

@@ -108,5 +108,37 @@ namespace MicroPhocus.Tests.Common
 			Assert.True(objLF.GetReadingContaining(dtStart.AddMinutes(15), out dReading));
 			Assert.Equal(2.0, dReading);
 		}
+
+		[Fact]
+		public void LoggerConfig_AllChannelsDeleted_StayDeletedInItsFile()
+		{
+			string strFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+			try
+			{
+				LoggerConfig objConfig = new LoggerConfig("Site A");
+				ChannelConfig objChannel = new ChannelConfig(objConfig) { ID = "1", LoggingFunction = LoggingFunctionEnum.Pressure };
+				LoggingFunctionConfig objLF = new LoggingFunctionConfig(objChannel);
+				objLF.ReadingsType = ReadingsTypeEnum.Average;
+				objLF.DataUnits = DataUnitsEnum.Metres;
+				objLF.DataInterval = TimeSpan.FromMinutes(15);
+				objChannel.LoggingFunctions.Add(objLF);
+				objConfig.Channels.Add(objChannel);
+				objConfig.FileName = strFile;
+				System.IO.File.WriteAllText(strFile, objConfig.GetXMLData());
+
+				LoggerConfig objEdited = new LoggerConfig();
+				Assert.True(objEdited.LoadXMLData(strFile));
+				objEdited.Channels.Clear();
+				System.IO.File.WriteAllText(strFile, objEdited.GetXMLData());
+
+				LoggerConfig objLoaded = new LoggerConfig();
+				Assert.True(objLoaded.LoadXMLData(strFile));
+				Assert.Equal(0, objLoaded.Channels.Count);
+			}
+			finally
+			{
+				System.IO.File.Delete(strFile);
+			}
+		}
 	}
 }
