@@ -596,8 +596,9 @@ namespace DalleRex.CommonData
 				double dReading ;
 				DateTime dtReading ;
 				int iValidCount = 0 ;
-				// Min and max are not reset here, so a new scan only widens the earlier range;
-				// they start as NO_VALUE, which the checks below treat as unset.
+				// Min and max are reset to NO_VALUE, which the checks below treat as unset.
+				m_dRangeMin = NO_VALUE ;
+				m_dRangeMax = NO_VALUE ;
 				this.m_dRangeTotal = 0 ;
 				// Snapping is forced on for the scan. Readings equal to NO_VALUE, as judged by
 				// IsNoValueReading, are left out of min, max, total and count.
@@ -642,9 +643,9 @@ namespace DalleRex.CommonData
 		{
 			System.TimeSpan ts = this.DataStart - dtNewDataStart ;
 			// Data is in phase when the offset from the current start is a whole number of
-			// intervals, truncated to whole seconds. Example: start 08:00, 15 min interval, new
+			// intervals, truncated to whole seconds when the interval is at least one second. Example: start 08:00, 15 min interval, new
 			// start 09:30 gives 5400 % 900 = 0, in phase. An empty function accepts any start.
-			return (m_arLoggedDataBlock.Count == 0 || (Int64)(ts.TotalSeconds) % (Int64)(DataInterval.TotalSeconds) == 0) ;
+			return (m_arLoggedDataBlock.Count == 0 || (DataInterval.TotalSeconds < 1 ? ts.Ticks % DataInterval.Ticks == 0 : (Int64)(ts.TotalSeconds) % (Int64)(DataInterval.TotalSeconds) == 0)) ;
 		}
 
 		/// <summary>
@@ -849,7 +850,8 @@ namespace DalleRex.CommonData
 					do
 					{
 						// Accumulate the reading scaled by the number of readings per hour and hours per day
-						dTotal += dReading / 24d / (3600d / this.DataInterval.TotalSeconds) ;
+						if (!LoggingFunction.IsNoValueReading(dReading))
+							dTotal += dReading / 24d / (3600d / this.DataInterval.TotalSeconds) ;
 						arTotals.Add(dTotal) ;
 					} while (GetNextReading(out dReading, out dtReading)) ;
 					// The totals keep the start time of the source data but are laid out using
@@ -987,8 +989,11 @@ namespace DalleRex.CommonData
 
 			// Convert these incoming data items into the units of this logging function
 			if (eDataType != this.DataUnits)
+			{
+				lstDataReadings = new ArrayList(lstDataReadings) ;
 				for (int i = 0 ; i < lstDataReadings.Count ; i ++)
 					lstDataReadings[i] = DataUnitsType.ConvertUnits((double) lstDataReadings[i], eDataType, this.DataUnits) ;
+			}
 
 			// Data can only be added while no retrieval is in progress; after a
 			// GetFirstReading/GetNextReading pass ends the position is reset to DateTime(0), and
@@ -1040,6 +1045,7 @@ namespace DalleRex.CommonData
 						while (iBlockLast - iBlockFirst > 1)
 							this.m_arLoggedDataBlock.RemoveAt(-- iBlockLast) ;
 						ArrayList arCombinedData = new ArrayList() ;
+						ArrayList arCombinedFilled = new ArrayList() ;
 						DateTime dtCombinedStart = objLoggedDataBlock.DataStart ;
 
 						// Do we need to create a block group to hold all data in existing block, followed by new item, and the end block ?
@@ -1049,11 +1055,16 @@ namespace DalleRex.CommonData
 							// Get all data before the start of this block
 							int iLastData = (int)((objLoggedDataBlock.DataStart - this.m_arLoggedDataBlock[iBlockFirst].DataStart).TotalSeconds / this.DataInterval.TotalSeconds);
 							for (int iCount = 0 ; iCount < iLastData ; iCount ++)
+							{
 								arCombinedData.Add(this.m_arLoggedDataBlock[iBlockFirst].DataReadings[iCount]) ;
+								arCombinedFilled.Add(this.m_arLoggedDataBlock[iBlockFirst].m_bFilled.Length > iCount && this.m_arLoggedDataBlock[iBlockFirst].m_bFilled[iCount]) ;
+							}
 							dtCombinedStart = this.m_arLoggedDataBlock[iBlockFirst].DataStart ;
 						}
 						// Add new block data
 						arCombinedData.AddRange(objLoggedDataBlock.DataReadings) ;
+						for (int iCount = 0 ; iCount < objLoggedDataBlock.DataReadings.Count ; iCount ++)
+							arCombinedFilled.Add(objLoggedDataBlock.m_bFilled.Length > iCount && objLoggedDataBlock.m_bFilled[iCount]) ;
 						// Do we need to append an additional end block ?
 						if (objLoggedDataBlock.DataFinish < this.m_arLoggedDataBlock[iBlockLast].DataFinish)
 						{
@@ -1063,7 +1074,10 @@ namespace DalleRex.CommonData
 							// 6, so readings 6..9 are kept.
 							int iFirstData = (this.m_arLoggedDataBlock[iBlockLast].DataReadings.Count  - (int) ((this.m_arLoggedDataBlock[iBlockLast].DataFinish - objLoggedDataBlock.DataFinish).TotalSeconds / this.DataInterval.TotalSeconds));
 							for (int iCount = iFirstData ; iCount < this.m_arLoggedDataBlock[iBlockLast].DataReadings.Count ; iCount ++)
+							{
 								arCombinedData.Add(this.m_arLoggedDataBlock[iBlockLast].DataReadings[iCount]) ;
+								arCombinedFilled.Add(this.m_arLoggedDataBlock[iBlockLast].m_bFilled.Length > iCount && this.m_arLoggedDataBlock[iBlockLast].m_bFilled[iCount]) ;
+							}
 						}
 
 						// Remove outdated items from the array
@@ -1073,10 +1087,11 @@ namespace DalleRex.CommonData
 
 						// Replace info
 						objLoggedDataBlock.DataStart = dtCombinedStart ;
-						// The merged readings replace the new block's readings, but m_bFilled
-						// keeps the length of the incoming flag array, so filled flags no longer
-						// line up with readings when data from either side was added.
+						// The merged readings replace the new block's readings, and the filled
+						// flags are merged in the same order so they line up with the readings.
 						objLoggedDataBlock.DataReadings = arCombinedData ;
+						if (objLoggedDataBlock.m_bFilled.Length > 0 || arCombinedFilled.Contains(true))
+							objLoggedDataBlock.m_bFilled = (bool[]) arCombinedFilled.ToArray(typeof(bool)) ;
 
 						// Add block in correct place
 						m_arLoggedDataBlock.Insert(iBlockFirst, objLoggedDataBlock) ;
@@ -1791,10 +1806,8 @@ namespace DalleRex.CommonData
 			{
 				string [] arrCombinedChannelIds = new string[ChannelConfig.CHANNEL_IDS.Length+ChannelConfig.OLD_CHANNEL_IDS.Length] ;
 			    System.Array.Copy(ChannelConfig.CHANNEL_IDS, 0, arrCombinedChannelIds, 0, ChannelConfig.CHANNEL_IDS.Length) ;
-				// The old ids are copied to a target offset equal to their own length, not the
-				// length of CHANNEL_IDS, so when the two arrays differ in size some slots stay
-				// null or the copy throws.
-				System.Array.Copy(ChannelConfig.OLD_CHANNEL_IDS, 0, arrCombinedChannelIds, ChannelConfig.OLD_CHANNEL_IDS.Length, ChannelConfig.OLD_CHANNEL_IDS.Length) ;
+				// The old ids are copied in directly after the current ids.
+				System.Array.Copy(ChannelConfig.OLD_CHANNEL_IDS, 0, arrCombinedChannelIds, ChannelConfig.CHANNEL_IDS.Length, ChannelConfig.OLD_CHANNEL_IDS.Length) ;
 				string result = "";
 				foreach(string token in arrCombinedChannelIds)
 				{

@@ -140,5 +140,16 @@ namespace MicroPhocus.Tests.Common
 				System.IO.File.Delete(strFile);
 			}
 		}
+
+		[Fact]
+		public void LoggingFunction_AddingReadingsInOtherUnits_LeavesTheCallersListAlone()
+		{
+			ArrayList arReadings = new ArrayList { 1.0, 2.0 };
+			LoggingFunction objLF = new LoggingFunction("1 Pressure", "Site A", LoggingFunctionEnum.Pressure, ReadingsTypeEnum.Average, DataUnitsEnum.Feet, TimeSpan.FromMinutes(15));
+			objLF.AddLoggedDataBlock(new DateTime(2020, 3, 4, 8, 0, 0), arReadings, DataUnitsEnum.Metres, new bool[0]);
+
+			Assert.Equal(1.0, (double)arReadings[0]);
+			Assert.Equal(2.0, (double)arReadings[1]);
+		}
 	}
 }
