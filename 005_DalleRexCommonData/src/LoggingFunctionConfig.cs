@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
+using System.Globalization;
 using System.Xml;
 using System.Windows.Forms;
 using DalleRex.CommonLib;
@@ -133,7 +134,10 @@ namespace DalleRex.CommonData
             try
             {
                 // Interval is stored in seconds, fractions allowed: "0.5" gives 500 ms.
-                DataInterval = TimeSpan.FromSeconds(Convert.ToDouble(strSampleRateInterval));
+                double dIntervalSeconds;
+                if (!double.TryParse(strSampleRateInterval, NumberStyles.Float, CultureInfo.InvariantCulture, out dIntervalSeconds))
+                    dIntervalSeconds = Convert.ToDouble(strSampleRateInterval);
+                DataInterval = TimeSpan.FromSeconds(dIntervalSeconds);
             }
             catch (Exception ex)
             {
@@ -220,10 +224,16 @@ namespace DalleRex.CommonData
                 }
             }
 
+            // Elements read from a file carry the document's namespace, so old Events wrappers
+            // are matched by name.
+            for (int i = objLoggingFunctionXmlElement.ChildNodes.Count - 1; i >= 0; i--)
+                if (objLoggingFunctionXmlElement.ChildNodes[i].Name == XML_EVENTS_SECTION)
+                    objLoggingFunctionXmlElement.RemoveChild(objLoggingFunctionXmlElement.ChildNodes[i]);
+
             if (Events.Count > 0)
             {
-                // A new Events wrapper is appended on every save without removing the old one, so
-                // saving into the same element repeatedly adds another Events section each time.
+                // Any previous Events wrapper has been removed above, so only one Events section
+                // is present after each save.
                 XmlElement objEventsElement = XMLDocument.CreateElement(XML_EVENTS_SECTION);
                 foreach (EventConfig objEventConfig in Events)
                 {

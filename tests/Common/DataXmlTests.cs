@@ -98,15 +98,32 @@ namespace MicroPhocus.Tests.Common
 		}
 
 		[Fact]
-		public void LoggingFunction_ReadingOnABoundary_IsTheOneStartingThere()
+		public void LoggerConfig_SavedTwiceToItsFile_KeepsOneSetOfEvents()
 		{
-			DateTime dtStart = new DateTime(2020, 3, 4, 8, 0, 0);
-			LoggingFunction objLF = new LoggingFunction("1 Pressure", "Site A", LoggingFunctionEnum.Pressure, ReadingsTypeEnum.Average, DataUnitsEnum.Metres, TimeSpan.FromMinutes(15));
-			objLF.AddLoggedDataBlock(dtStart, new ArrayList { 1.0, 2.0, 3.0 }, DataUnitsEnum.Metres, new bool[0]);
+			string strFile = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".xml");
+			try
+			{
+				LoggerConfig objConfig = new LoggerConfig("Site A");
+				ChannelConfig objChannel = new ChannelConfig(objConfig) { ID = "1", LoggingFunction = LoggingFunctionEnum.Pressure };
+				LoggingFunctionConfig objLF = new LoggingFunctionConfig(objChannel);
+				objLF.ReadingsType = ReadingsTypeEnum.Average;
+				objLF.DataUnits = DataUnitsEnum.Metres;
+				objLF.DataInterval = TimeSpan.FromMinutes(15);
+				objLF.Events.Add(new EventConfig(objLF, EventSetupType.OutsideThresholds, 5, 1, 0.5, true));
+				objChannel.LoggingFunctions.Add(objLF);
+				objConfig.Channels.Add(objChannel);
+				objConfig.FileName = strFile;
+				System.IO.File.WriteAllText(strFile, objConfig.GetXMLData());
+				System.IO.File.WriteAllText(strFile, objConfig.GetXMLData());
 
-			double dReading;
-			Assert.True(objLF.GetReadingContaining(dtStart.AddMinutes(15), out dReading));
-			Assert.Equal(2.0, dReading);
+				LoggerConfig objLoaded = new LoggerConfig();
+				Assert.True(objLoaded.LoadXMLData(strFile));
+				Assert.Equal(1, objLoaded.Channels.Item(0).LoggingFunctions.Item(0).Events.Count);
+			}
+			finally
+			{
+				System.IO.File.Delete(strFile);
+			}
 		}
 
 		[Fact]
@@ -139,6 +156,18 @@ namespace MicroPhocus.Tests.Common
 			{
 				System.IO.File.Delete(strFile);
 			}
+		}
+
+		[Fact]
+		public void LoggingFunction_ReadingOnABoundary_IsTheOneStartingThere()
+		{
+			DateTime dtStart = new DateTime(2020, 3, 4, 8, 0, 0);
+			LoggingFunction objLF = new LoggingFunction("1 Pressure", "Site A", LoggingFunctionEnum.Pressure, ReadingsTypeEnum.Average, DataUnitsEnum.Metres, TimeSpan.FromMinutes(15));
+			objLF.AddLoggedDataBlock(dtStart, new ArrayList { 1.0, 2.0, 3.0 }, DataUnitsEnum.Metres, new bool[0]);
+
+			double dReading;
+			Assert.True(objLF.GetReadingContaining(dtStart.AddMinutes(15), out dReading));
+			Assert.Equal(2.0, dReading);
 		}
 
 		[Fact]
