@@ -65,13 +65,15 @@ namespace DalleRex.CommonData
             PropertyInfo[] properties = type.GetProperties();
 
             foreach (PropertyInfo info in properties)
-                if (!IgnoreProperty(info.Name))
+                if (!IgnoreProperty(info.Name) && info.Name != "IsDirty")
                 {
-                    // A missing snapshot entry, or a null snapshot value, counts as modified.
+                    // A missing snapshot entry counts as modified.
                     object objCurrentValue = m_objProperyChanges[info.Name];
+                    object objValue = info.GetValue(this, null);
                     // Values are compared by ToString, so two values with the same text count as
-                    // equal. A property whose current value is null throws here.
-                    if (objCurrentValue == null || info.GetValue(this, null).ToString() != objCurrentValue.ToString())
+                    // equal. A null value only equals another null value.
+                    if (!HasSnapshot(info.Name) || (objCurrentValue == null) != (objValue == null)
+                        || (objValue != null && objValue.ToString() != objCurrentValue.ToString()))
                         arChanges.Add(info.Name);
                 }
 
@@ -81,6 +83,14 @@ namespace DalleRex.CommonData
 
 
             return arReturnChanges;
+        }
+
+        private bool HasSnapshot(string strPropertyName)
+        {
+            foreach (string strKey in m_objProperyChanges.Keys)
+                if (strKey == strPropertyName)
+                    return true;
+            return false;
         }
 
         /// <summary>
@@ -95,7 +105,7 @@ namespace DalleRex.CommonData
             PropertyInfo[] properties = type.GetProperties();
 
             foreach (PropertyInfo info in properties)
-                if (!IgnoreProperty(info.Name))
+                if (!IgnoreProperty(info.Name) && info.Name != "IsDirty")
                     m_objProperyChanges.Add(info.Name, info.GetValue(this, null));
             
         }
@@ -109,8 +119,8 @@ namespace DalleRex.CommonData
                 if (!IgnoreProperty(strPropertyName))
                 {
                     PropertyInfo objPropertyInfo = GetType().GetProperty(strPropertyName);
-                    // Read-only properties in the snapshot, such as IsDirty when not ignored,
-                    // would throw; the ignore list has to cover them.
+                    // Read-only properties in the snapshot would throw; the ignore list has to
+                    // cover them. IsDirty is never put in the snapshot.
                     objPropertyInfo.SetValue(this, m_objProperyChanges[strPropertyName], null);
                 }
         }
