@@ -165,6 +165,8 @@ namespace DalleRex.CommonData
 				eReadingsType = ReadingsTypeEnum.PeriodTotal;
 			else if (szValue.StartsWith("TOT") || szValue.StartsWith("CUM") || szValue.StartsWith(resourceManager.GetString("srTotal").Substring(0,3).ToUpper()) || szValue.StartsWith(resourceManager.GetString("srCumulativeTotal").Substring(0,3).ToUpper()))
 				eReadingsType = ReadingsTypeEnum.CumulativeTotal;
+			else if (szValue.StartsWith("COMP") || szValue.StartsWith(resourceManager.GetString("srComparison").ToUpper()))
+				eReadingsType = ReadingsTypeEnum.Comparison;
 			else
 				throw new LoggedDataException(string.Format("{0} ({1})", resourceManager.GetString("srUnknownDataReadingsType"), value));
 

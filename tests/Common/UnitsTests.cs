@@ -51,5 +51,12 @@ namespace MicroPhocus.Tests.Common
 			ChannelConfig objChannel = new ChannelConfig { LoggingFunction = LoggingFunctionEnum.pH };
 			Assert.Equal("pH", objChannel.LoggingFunctionDescription);
 		}
+
+		[Fact]
+		public void ReadingsType_ComparisonText_ParsesBack()
+		{
+			ReadingsType objType = (ReadingsType)ReadingsTypeEnum.Comparison;
+			Assert.Equal(ReadingsTypeEnum.Comparison, ReadingsType.Parse(objType.ToString(true)));
+		}
 	}
 }
