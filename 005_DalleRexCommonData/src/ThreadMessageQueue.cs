@@ -94,8 +94,8 @@ namespace DalleRex.CommonData
             {
                 // Duplicates are found with Equals, so an equal message already queued makes this
                 // call a no-op. The check scans the whole queue, costing O(n) per put, and a null
-                // message already queued throws here.
-                if (elem.Equals(message))
+                // message already queued compares as equal only to another null.
+                if (EqualityComparer<T>.Default.Equals(elem, message))
                 {
                     Monitor.Exit(m_Queue);
                     return;
