@@ -89,6 +89,7 @@ namespace Valmebex.UILibrary
                 NotifyPropertyChanged("HasLocalisationFailed");
                 NotifyPropertyChanged("ResourceLookupKey");
                 NotifyPropertyChanged("ResourceManager");
+                NotifyPropertyChanged("DisplayString");
 
                 return;
             }
