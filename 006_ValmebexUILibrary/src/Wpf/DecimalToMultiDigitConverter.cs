@@ -18,7 +18,7 @@ namespace Valmebex.UILibrary.Wpf
             int minDigitHolder = 0;
             decimal decValue = new decimal(0);
 
-            if(Int32.TryParse(parameter.ToString(), out minDigitHolder) && Decimal.TryParse(value.ToString(), out decValue))
+            if(parameter != null && value != null && Int32.TryParse(parameter.ToString(), out minDigitHolder) && Decimal.TryParse(value.ToString(), out decValue))
             {
                 string result = new string('0', minDigitHolder);
                 int digitsToSynthesize = decValue.ToString().TrimStart(new char[] { '-' }).Length;
