@@ -19,7 +19,7 @@ namespace Valmebex.UILibrary.Wpf
         /// </summary>
         private static SendOrPostCallback continueFrame = delegate (object p)
         {
-            (p as DispatcherFrame).Continue = true;
+            (p as DispatcherFrame).Continue = false;
         };
 
         #region Getting & Setting Values and Dispatchers
