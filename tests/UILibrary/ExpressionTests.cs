@@ -57,5 +57,13 @@ namespace MicroPhocus.Tests.UILibrary
                 Assert.Throws<Exception>(() => Construct("a+b", new object[] { 1 }, typeof(int))).Message);
             Assert.Throws<Exception>(() => Construct("a=>a", new object[] { null }, typeof(object)));
         }
+
+        [Fact]
+        public void Lambda_AllowsASpaceAfterTheCommaBetweenNames()
+        {
+            Delegate add = Construct("a, b=>a+b", new object[] { 2, 3 }, typeof(int));
+
+            Assert.Equal(5, add.DynamicInvoke(2, 3));
+        }
     }
 }

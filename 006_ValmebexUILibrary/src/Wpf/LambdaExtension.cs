@@ -80,14 +80,14 @@ namespace Valmebex.UILibrary.Wpf
             string realExpression = expression.Substring(opIndex + 2);
 
             ParameterExpression[] pe = new ParameterExpression[splitParameters.Length];
-            // There must be at least as many names as values, and names are not trimmed, so " b"
-            // stays " b".
+            // There must be at least as many names as values, and names are trimmed, so " b"
+            // becomes "b".
             for (int i = 0; i < values.Length; i++)
             {
                 if (values[i] == null)
                     throw new Exception("Method parameters cannot be null.");
 
-                pe[i] = System.Linq.Expressions.Expression.Parameter(values[i].GetType(), splitParameters[i]);
+                pe[i] = System.Linq.Expressions.Expression.Parameter(values[i].GetType(), splitParameters[i].Trim());
             }
 
             // The body is parsed with System.Linq.Dynamic, using targetType as the result type and
