@@ -176,7 +176,7 @@ namespace Valmebex.UILibrary.Wpf
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            return (decimal)value;
+            return System.Convert.ToDecimal(value, culture);
         }
 
         #endregion
