@@ -11,14 +11,15 @@ namespace Valmebex.UILibrary.Wpf
     public class RoutedUICommandEx : RoutedUICommand
     {
         /// <summary>
-        /// This event hides the base class event, so only handlers attached through this type
-        /// receive ForceRequery.
+        /// This event hides the base class event; ForceRequery raises it and also asks the
+        /// CommandManager to requery, so handlers attached through the base class refresh too.
         /// </summary>
         public event EventHandler CanExecuteChanged;
         public void ForceRequery()
         {
             if (CanExecuteChanged != null)
                 CanExecuteChanged(this, new EventArgs());
+            CommandManager.InvalidateRequerySuggested();
 
         }
         // Creates a new command with the specified name and owner type
