@@ -14,7 +14,7 @@ namespace Valmebex.UILibrary.Wpf
             {
                 // When the first value's text is "Serial", it is returned as is and the format is
                 // not applied.
-                if (values[0].ToString() == "Serial")
+                if (values[0] != null && values[0].ToString() == "Serial")
                     return "Serial";
                 else
                     return string.Format((string)parameter, values);
