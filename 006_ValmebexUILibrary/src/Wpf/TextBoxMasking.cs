@@ -121,7 +121,7 @@ namespace Valmebex.UILibrary.Wpf
             if (pattern == null)
             {
                 textBox.ClearValue(RegexProperty);
-                textBox.ClearValue(RegexExpressionProperty);
+                textBox.ClearValue(_regexExpressionPropertyKey);
             }
             else
             {
