@@ -266,6 +266,10 @@ namespace Valmebex.UILibrary.Wpf
                 {
                     MaxSecond = 0;
                 }
+                else
+                {
+                    MaxSecond = MaximumTime.Second;
+                }
             }
         }
         /// <summary>
@@ -296,6 +300,10 @@ namespace Valmebex.UILibrary.Wpf
                 else if (Time.Minute > MinimumTime.Minute)
                 {
                     MinSecond = 0;
+                }
+                else
+                {
+                    MinSecond = MinimumTime.Second;
                 }
             }
         }
