@@ -91,8 +91,8 @@ namespace Valmebex.UILibrary.Wpf
         private string m_LastMaskText = string.Empty;
         private bool m_MaskEmpty = true;
         /// <summary>
-        /// Set while RefreshText coerces TextWithoutPrompt, so the changed callback does not push
-        /// the value back into a provider and re-enter RefreshText.
+        /// Set while RefreshText or OnTextChanged coerces TextWithoutPrompt from Text, so the
+        /// changed callback does not push the value back into a provider and re-enter RefreshText.
         /// </summary>
         private bool m_UpdatingPromptlessText = false;
 
@@ -141,12 +141,16 @@ namespace Valmebex.UILibrary.Wpf
         }
 
         /// <summary>
-        /// Coercion always derives the value from the current Text: Text itself with no mask,
-        /// otherwise the provider string without prompt characters.
+        /// While m_UpdatingPromptlessText is set, coercion derives the value from the current Text:
+        /// Text itself with no mask, otherwise the provider string without prompt characters. A value
+        /// set from outside is kept as given.
         /// </summary>
         private static object TextWithoutPromptCoerce(DependencyObject sender, object value)
         {
             var me = (MaskedTextBox) sender;
+
+            if (!me.m_UpdatingPromptlessText)
+                return value;
 
             if (me.m_MaskEmpty)
                 return me.Text;
@@ -402,6 +406,17 @@ namespace Valmebex.UILibrary.Wpf
 
             // Prevent the textbox letting the text be added.
             e.Handled = true;
+        }
+
+        protected override void OnTextChanged(TextChangedEventArgs e)
+        {
+            base.OnTextChanged(e);
+            if (m_MaskEmpty)
+            {
+                m_UpdatingPromptlessText = true;
+                CoerceValue(TextWithoutPromptProperty);
+                m_UpdatingPromptlessText = false;
+            }
         }
 
         protected override void OnPreviewKeyDown(KeyEventArgs e)
