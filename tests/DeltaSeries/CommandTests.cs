@@ -158,5 +158,14 @@ namespace MicroPhocus.Tests.DeltaSeries
             var copy = (FieldString)serializer.Deserialize(new StringReader(text.ToString()));
             Assert.Equal("Pumps & <valves>", copy.Value);
         }
+
+        [Fact]
+        public void String_with_a_dollar_before_an_escape_character_reads_back_unchanged()
+        {
+            var source = new FieldString("Cost $>5 $0");
+            var copy = new FieldString();
+            Assert.True(copy.Parse(source.ToString()));
+            Assert.Equal("Cost $>5 $0", copy.Value);
+        }
     }
 }

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text;
 namespace Valmebex.Logger.DeltaSeries.Additions
 {
     /// <summary>
@@ -32,8 +33,8 @@ namespace Valmebex.Logger.DeltaSeries.Additions
         public const string CommaReplacement = "$*";
 
         /// <summary>
-        /// The order matters. Dollar is unescaped first, so an input such as "$$," becomes "$," and
-        /// then ",". Adding escapes also replaces "$" first, so the dollars it adds are not doubled
+        /// The order matters when adding escapes. Removing escapes reads each sequence once, so "$$,"
+        /// becomes "$,". Adding escapes replaces "$" first, so the dollars it adds are not doubled
         /// again.
         /// </summary>
         private static List<EscapeSequenceItem> LoggerEscapeSequences = new List<EscapeSequenceItem>() {
@@ -50,15 +51,32 @@ namespace Valmebex.Logger.DeltaSeries.Additions
         /// <returns></returns>
         public static string RemoveEscapedCharacters(string a_strValue)
         {
-            // Replace is applied to the whole string for each pair, not in a single pass, so the
-            // output of one pair can be matched by a later pair.
+            // The string is read once from left to right, so the output of one pair is never
+            // matched by a later pair.
             string m_strResult = a_strValue;
-            foreach (var sequence in LoggerEscapeSequences)
+            StringBuilder m_sbResult = new StringBuilder();
+            int i = 0;
+            // Null input throws here, from the Length access.
+            while (i < m_strResult.Length)
             {
-                // Null input throws here, from string.Replace.
-                m_strResult = m_strResult.Replace(sequence.Escaped, sequence.Viewable);
+                bool m_bMatched = false;
+                foreach (var sequence in LoggerEscapeSequences)
+                {
+                    if (string.CompareOrdinal(m_strResult, i, sequence.Escaped, 0, sequence.Escaped.Length) == 0)
+                    {
+                        m_sbResult.Append(sequence.Viewable);
+                        i += sequence.Escaped.Length;
+                        m_bMatched = true;
+                        break;
+                    }
+                }
+                if (!m_bMatched)
+                {
+                    m_sbResult.Append(m_strResult[i]);
+                    i++;
+                }
             }
-            return m_strResult;
+            return m_sbResult.ToString();
         }
 
 
