@@ -167,5 +167,22 @@ namespace MicroPhocus.Tests.DeltaSeries
             Assert.True(copy.Parse(source.ToString()));
             Assert.Equal("Cost $>5 $0", copy.Value);
         }
+
+        [Fact]
+        public void Fixed_width_alarm_reply_keeps_its_deadband()
+        {
+            var fixedWidth = new AlarmFunction(ChannelIndex.FromString("A1"));
+            fixedWidth.ProfileAlarmFlag.Value = ProfileFlagType.FixedWidth;
+            fixedWidth.DeadbandValue = 5;
+
+            var alarm = new AlarmFunction(ChannelIndex.FromString("A1"));
+            alarm.ProfileAlarmFlag.Value = ProfileFlagType.Static;
+            alarm.DeadbandValue = 7;
+
+            Assert.True(alarm.Parse(fixedWidth.ToString(CommandFormat.ForceAll)));
+            Assert.Equal(ProfileFlagType.FixedWidth, alarm.ProfileAlarmFlag.Value);
+            Assert.Equal(5f, alarm.Deadband.Value);
+            Assert.Equal(0f, alarm.ProfileAlarmWidth.Value);
+        }
     }
 }

@@ -244,7 +244,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
             set
             {
                 // Reverses the getter: with the flag set, 25 entered is stored as 0.25.
-                float val = value; 
+                float val = CoerceDeadBandValue(value); 
                 if (ProfileWidthFlag.Value.Value)
                     val = val / 100; 
 
@@ -268,7 +268,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         }
 
         /// <summary>
-        /// Clamping applies only in percentage mode, and compares the stored value against the min
+        /// Clamping applies only in percentage mode, and compares the given value against the min
         /// and max limits.
         /// </summary>
         private float CoerceDeadBandValue(float val)
@@ -311,11 +311,12 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         }
 
         /// <summary>
-        /// Moves the current width to the field the new profile uses and zeroes the other. This
-        /// also runs while parsing, so parse order affects the result.
+        /// Moves the current width to the field the new profile uses and zeroes the other. Changes
+        /// from parsing are skipped so that values loaded from the device are kept.
         /// </summary>
         private void ProfileAlarmFlag_ValueChanged(object sender, ValueChangedEventsArgs<ProfileFlagType> e)
         {
+            if (!e.IsParsing)
             switch (e.NewValue)
             {
                 case ProfileFlagType.FixedWidth:
