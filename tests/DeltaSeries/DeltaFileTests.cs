@@ -101,5 +101,23 @@ namespace MicroPhocus.Tests.DeltaSeries
             Assert.Equal(Enum.GetValues(typeof(TimeInterval)).Cast<TimeInterval>(), all);
             Assert.Equal(all.OrderBy(t => t.ToTimeSpan()).ToArray(), all);
         }
+
+        [Fact]
+        public void Header_position_converts_under_a_decimal_comma_culture()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            try
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+                var header = new Valmebex.Logger.DeltaSeries.Commands.DataBlockHeader();
+                Assert.True(header.Parse("!A1,130626,10:00:00,15m,0,0,,5131.5,N,12307.5,W,2"));
+                Assert.Equal(51.525f, header.Lat, 3);
+                Assert.Equal(-123.125f, header.Lon, 3);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }

@@ -2,6 +2,7 @@ using Valmebex.Logger.DeltaSeries;
 using Valmebex.Logger.DeltaSeries.ErrorReporting;
 using Valmebex.Logger.DeltaSeries.Fields;
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace Valmebex.Logger.DeltaSeries.Commands
@@ -92,11 +93,13 @@ namespace Valmebex.Logger.DeltaSeries.Commands
                 {
                     return 0f;
                 }
-                // Assumes exactly two degree digits. For example, 5131.2242 gives degree "51" and
+                // Parsing to float drops leading zeros, so the degrees are the whole-number digits
+                // before the last two. For example, 5131.2242 gives degree "51" and
                 // minutes "31.2242", so 51 + 31.2242/60 = 51.5204.
-                string degree = Latitude.ToString().ElementAt(0).ToString() + Latitude.ToString().ElementAt(1).ToString();
+                int degreeLength = Math.Max(0, ((int)Latitude).ToString(CultureInfo.InvariantCulture).Length - 2);
+                string degree = "0" + Latitude.ToString().Substring(0, degreeLength);
                 string min = "";
-                for (int i = 2; i < Latitude.ToString().Length; i++)
+                for (int i = degreeLength; i < Latitude.ToString().Length; i++)
                 {
                     min += Latitude.ToString()[i].ToString();
                 }
@@ -126,7 +129,7 @@ namespace Valmebex.Logger.DeltaSeries.Commands
 
                 // Longitude has up to three degree digits. Parsing to float drops leading zeros,
                 // so the digits before the point are counted to tell where the degrees end.
-                string[] leftmostSplit = Longitude.ToString().Split('.');
+                string[] leftmostSplit = Longitude.ToString(CultureInfo.InvariantCulture).Split('.');
                 string degree = "";
                 int startingIndex = 3;
 
