@@ -184,5 +184,13 @@ namespace MicroPhocus.Tests.DeltaSeries
             Assert.Equal(5f, alarm.Deadband.Value);
             Assert.Equal(0f, alarm.ProfileAlarmWidth.Value);
         }
+
+        [Fact]
+        public void Cyclic_schedule_is_recognised_when_read_back()
+        {
+            var log = new LoggingControl("#", "d");
+            Assert.True(log.Parse("dLOG=010126,00:00,311299,23:59,1048576"));
+            Assert.True(log.CyclicLogging);
+        }
     }
 }

@@ -73,9 +73,9 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         {
             // When the end date does not match, m_CyclicLogging keeps its previous value and no
             // change notification is raised.
-            if (EndDate.Value == new DateTime(99, 12, 31))
+            if (EndDate.Value == new DateTime(2099, 12, 31))
             {
-                if (EndTime.Value.Hour == 23 && EndTime.Value.Minute == 59 && MinBytesBeforePurge.Value == 0)
+                if (EndTime.Value.Hour == 23 && EndTime.Value.Minute == 59 && MinBytesBeforePurge.Value == 1048576)
                 {
                     m_CyclicLogging = true;
                 }
