@@ -36,6 +36,7 @@ namespace Valmebex.Logger.DeltaSeries
 
         Thread m_ProcessThread = null;
         Action m_InnerPostProcess = null;
+        readonly object m_StartLock = new object();
 
         bool m_IsIndeterminate = false;
         bool m_IsCancelled = false;
@@ -134,7 +135,11 @@ namespace Valmebex.Logger.DeltaSeries
         /// <param name="completionCallback">A method called upon completion of the task to symbolise it has been completed</param>
         public bool StartProcess(object key, string name, string comments, object argument, ProcessStartDelegate startDelegate, ProcessStartDelegate completionCallback)
         {
-            if (IsProcessing) return false;
+            lock (m_StartLock)
+            {
+                if (m_IsProcessing) return false;
+                m_IsProcessing = true;
+            }
 
             //default values
             Name = name;

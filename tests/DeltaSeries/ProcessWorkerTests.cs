@@ -24,5 +24,25 @@ namespace MicroPhocus.Tests.DeltaSeries
             Assert.Equal(25.0, percent);
             Assert.False(worker.IsProcessing);
         }
+
+        [Fact]
+        public void A_second_start_before_the_first_run_begins_is_refused()
+        {
+            var worker = new ProcessWorker();
+            var done = new ManualResetEvent(false);
+            bool? secondStarted = null;
+            worker.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == "Name" && secondStarted == null)
+                {
+                    secondStarted = false;
+                    secondStarted = worker.StartProcess("second", "Second", null, null, (w, arg, o) => { }, null);
+                }
+            };
+
+            Assert.True(worker.StartProcess("first", "First", null, null, (w, arg, o) => { }, (w, arg, o) => done.Set()));
+            Assert.True(done.WaitOne(5000));
+            Assert.False(secondStarted);
+        }
     }
 }
