@@ -69,5 +69,21 @@ namespace MicroPhocus.Tests.Reports
                 "");
             Assert.Equal(expected, Export(false, false, true, false));
         }
+
+        [Fact]
+        public void CsvKeepsACommaDecimalLatitudeInOneFieldWithoutSerial()
+        {
+            var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+            System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                string[] lines = Export(false, true, false, false).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+                Assert.Equal($"\"51,5\",\"-0,25\",\"{Day1.ToShortDateString()}\",\"1\",\"35\"", lines[1]);
+            }
+            finally
+            {
+                System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }

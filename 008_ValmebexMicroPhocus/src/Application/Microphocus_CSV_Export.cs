@@ -604,14 +604,15 @@ namespace Valmebex.MicroPhocus.Application
         }
 
         /// <summary>
-        /// The first field is written bare with no quoting, and any later field equal to "-1" is
-        /// skipped entirely, which shifts the columns after it.
+        /// The first field is written bare unless it holds a comma (a latitude under a culture with a
+        /// comma decimal separator), then it is quoted; every later field is quoted, and any later
+        /// field equal to "-1" is skipped entirely, which shifts the columns after it.
         /// </summary>
         private void AppendDataLine(StringBuilder csvBuilder, params string[] args)
         {
             if (args != null && args.Length > 0)
             {
-                csvBuilder.Append(args[0].ToString());
+                csvBuilder.Append(args[0].Contains(",") ? AppendQuotes(args[0]) : args[0]);
                 for (int i = 1; i < args.Length; ++i)
                 {
                     if (args[i] != "-1")
