@@ -210,5 +210,12 @@ namespace MicroPhocus.Tests.Reports
             Assert.Contains(" <td class =\"LoggerDataCell LCF0\">1 Main Rd</td>\r\n <td class =\"LoggerDataCell LCF1\">35</td>\r\n <td class =\"LoggerDataCell LCF3\">50</td>", html);
             Assert.Contains(" <td class =\"LoggerDataCell LCF4\">60</td>\r\n <td class =\"LoggerDataCell LCF0\">-</td>", html);
         }
+
+        [Fact]
+        public void ChartForARangeWithoutEpochsOpensEmpty()
+        {
+            var chart = new CNVChartViewModel(null, "2B", Day2.AddDays(5), Day2.AddDays(6));
+            Assert.Empty(chart.CNVChartPlot.Series.OfType<OxyPlot.Series.ColumnSeries>().Single().Items);
+        }
     }
 }

@@ -355,8 +355,14 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 #endregion
                 //create a list of dates from the selected start and end dates
                 List<DateTime> DateRange = new List<DateTime>();
-                // Min and Max throw InvalidOperationException when no epoch matches the logger and
-                // date range.
+                // Min and Max would throw InvalidOperationException when no epoch matches the logger
+                // and date range, so an empty chart is shown instead.
+                if (!epoches.Any())
+                {
+                    ChartWidth = 0;
+                    this.CNVChartPlot = CreateChart(new List<ChartData>(), 0);
+                    return;
+                }
                 DateTime Start = epoches.Min(f => f.start_date_time);
                 DateTime End = epoches.Max(f => f.start_date_time);
                 // One day is added so that the loop below includes the day of the last epoch. For
