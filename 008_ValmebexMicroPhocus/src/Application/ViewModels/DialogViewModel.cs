@@ -37,6 +37,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             // The passed DialogCommand objects are altered in place, so reusing one in a second
             // dialog wraps it twice.
+            commands = commands.ToArray();
             foreach (var command in commands)
             {
                 // The original command is captured before it is replaced; reading command.Command
