@@ -546,19 +546,18 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                         }
                         else
                         {
-                            // Otherwise look on the following day, for example when a recording
-                            // runs past midnight. The date is moved back only when nothing is
-                            // found there either, so one successful lookup leaves selectedDate
-                            // advanced for later epochs and for the return value.
-                            selectedDate = selectedDate.AddDays(1);
-                            hg = item.Histograms.Where(h => h.timestamp.ToShortDateString() == selectedDate.ToShortDateString() && h.ListOfBins.Count() > 0).FirstOrDefault();
+                            // Otherwise look on the day after the epoch's start, for example when
+                            // a recording runs past midnight. A successful lookup leaves
+                            // selectedDate advanced by one day for the return value.
+                            DateTime nextDay = item.start_date_time.AddDays(1);
+                            hg = item.Histograms.Where(h => h.timestamp.ToShortDateString() == nextDay.ToShortDateString() && h.ListOfBins.Count() > 0).FirstOrDefault();
                             if (hg != null)
                             {
                                 HistogramList.Add(hg);
-                            }
-                            else
-                            {
-                                selectedDate = selectedDate.AddDays(-1);
+                                if (selectedDate.AddDays(1).ToShortDateString() == nextDay.ToShortDateString())
+                                {
+                                    selectedDate = selectedDate.AddDays(1);
+                                }
                             }
                         }
                     }
@@ -835,8 +834,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             for (int i = 0; i < 100; i++)
             {
                 // Expressed as a percentage of the total recorded seconds, which is the epoch
-                // count times the first epoch's duration.
-                LineChartData[i].CumulativeBinValue = (int)getPercentage(LineChartData[i].CumulativeBinValue, (EpochList.Count() * EpochList.First().duration.Value));
+                // count times DURATION (the first epoch's duration, or 900 when it has none).
+                LineChartData[i].CumulativeBinValue = (int)getPercentage(LineChartData[i].CumulativeBinValue, (EpochList.Count() * DURATION));
             }
             LineChart = CreateEpochChart(EpochList, 100);
         }
@@ -975,8 +974,9 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 
         /// <summary>
         /// One line per visible epoch. Visibility is by position in start order (0 to 2), not by an
-        /// epoch's identity. Bins are plotted as a percentage of the first epoch's duration. For
-        /// example, 90 of 900 seconds plots as 10. The Y axis cannot scroll past MaxVal + 5.
+        /// epoch's identity. Bins are plotted as a percentage of the first epoch's duration, or of
+        /// DURATION when it has none. For example, 90 of 900 seconds plots as 10. The Y axis cannot
+        /// scroll past MaxVal + 5.
         /// </summary>
         private PlotModel CreateEpochChart(List<Epoch> EL, int MaxVal)
         {
@@ -1034,7 +1034,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                         {
                             if (Value != 0)
                             {
-                                double NewValue = getPercentage(Value, EL.First().duration.Value);
+                                double NewValue = getPercentage(Value, EL.First().duration ?? DURATION);
                                 series.Points.Add(new DataPoint(XPos, NewValue));
                             }
                             else
