@@ -65,5 +65,27 @@ namespace MicroPhocus.Tests.Pages
             page.PermanentMode = true;
             Assert.Null(page.SaveConfig().BroadcastConfiguration);
         }
+
+        [Fact]
+        public void SmsModeTurnsTheModemOffAndNamesTheConfigurationP()
+        {
+            // The page opens in modem mode.
+            var page = new ProgramCommsViewModel(null);
+            page.SmsMode = true;
+
+            Assert.False(page.ModemVM.ModemEnabled);
+            Assert.StartsWith("P", page.SaveConfig().name);
+        }
+
+        [Fact]
+        public void ProgramWithAnEmptyModemPortReportsTheFailure()
+        {
+            var page = new ProgramCommsViewModel(null);
+            page.ModemVM.Port = "";
+
+            page.ProgramCommand.Command.Execute(null);
+            Assert.True(page.DisplayCommsStatus);
+            Assert.StartsWith(Resources.sConfigProgrammingFailed, page.ProgramStatusMessage);
+        }
     }
 }

@@ -28,7 +28,17 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         /// </summary>
         public override void Program()
         {
-            Configuration config = SaveConfig();
+            Configuration config;
+            try
+            {
+                config = SaveConfig();
+            }
+            catch (FormatException ex)
+            {
+                ProgramStatusMessage = Resources.sConfigProgrammingFailed + " -" + ex.Message;
+                DisplayCommsStatus = true;
+                return;
+            }
             new Task(new Action(() =>
             {
                 Toast t = new Toast();

@@ -303,6 +303,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 {
                     ShowModem = true;
                     PermanentMode = SurveyMode = ModemMode = EnigmaMode = false;
+                    ModemVM.ModemEnabled = false;
                     ModemVM.FirstTransmission = DateTime.Now.AddDays(1);
                 }
                 OnPropertyChanged(() => SmsMode);
@@ -798,7 +799,17 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
         {
             // SaveConfig returns null when the name is rejected, and in that case null is still
             // handed to Routine.Program.
-            Configuration config = SaveConfig();
+            Configuration config;
+            try
+            {
+                config = SaveConfig();
+            }
+            catch (FormatException ex)
+            {
+                ProgramStatusMessage = Resources.sConfigProgrammingFailed + " -" + ex.Message;
+                DisplayCommsStatus = true;
+                return;
+            }
 
             Task t = new Task(()=> 
             {
@@ -1059,7 +1070,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                         b.domain = ModemVM.DomainName;
                         b.path = ModemVM.Path;
                         // int.Parse throws on an empty or non-numeric port. Nothing in this method
-                        // catches that, so the whole Program call fails.
+                        // catches that; Program shows it as a failed programming.
                         b.port = int.Parse(ModemVM.Port);
                         c.BroadcastConfiguration = b;
                         c.broadcast_id = b.id;
