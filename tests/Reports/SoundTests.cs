@@ -107,5 +107,30 @@ namespace MicroPhocus.Tests.Reports
             Assert.Null(AudioEngine.Instance.ActiveStream);
             Assert.False(vm.PlayCommand.CanExecute(null));
         }
+
+        [Fact]
+        public void AGroupNoLongerStoredListsAllLoggers()
+        {
+            using (var db = DbAdapter.GetNewAdapter())
+            {
+                var a = new Logger { serial = 0x10 };
+                var epoch = NewEpoch(DateTime.Now.Date.AddDays(-1), 1, 20);
+                epoch.sound_file = "a.wav";
+                a.Epoches.Add(epoch);
+                db.Loggers.Add(a);
+                db.SaveChanges();
+            }
+
+            var vm = new SoundViewModel(null);
+            try
+            {
+                vm.SelectedGroup = "Removed";
+                Assert.Equal(0x10, Assert.Single(vm.LoggerCollection).Serial);
+            }
+            finally
+            {
+                vm.SelectedGroup = Resources.sSelectText;
+            }
+        }
     }
 }

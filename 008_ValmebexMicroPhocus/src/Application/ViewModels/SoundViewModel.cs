@@ -398,11 +398,18 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 {
                     // The group is looked up by description, so two groups with the same
                     // description resolve to the first match.
-                    Loggers = adapter.BatchDetails.Where(g => g.description == SelectedGroupName).FirstOrDefault().Loggers.ToList();
                     BatchDetail acc = adapter.BatchDetails.Where(g => g.description == SelectedGroupName).FirstOrDefault();
                     // Other pages receive the numeric batch id of the chosen group; -1 below means
                     // all loggers.
-                    Mediator.PostMessage(MessageKeys.SelectedGroupChanged, (int)acc.batch_id);
+                    if (acc != null)
+                    {
+                        Loggers = acc.Loggers.ToList();
+                        Mediator.PostMessage(MessageKeys.SelectedGroupChanged, (int)acc.batch_id);
+                    }
+                    else
+                    {
+                        Mediator.PostMessage(MessageKeys.SelectedGroupChanged, -1);
+                    }
                 }
                 else
                 {
