@@ -162,7 +162,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             {
                 // First() throws when no transition lies ahead, for example in a zone without DST,
                 // and the catch then puts the date one year out with no adjustment.
-                DSTDate = DSTdates.Where(d => d > DateTime.Now).First();
+                DSTDate = DSTdates.Where(d => d > DateTime.Now).OrderBy(d => d).First();
                 DSTAdjust = TimeZone.CurrentTimeZone.GetUtcOffset(DSTDate.AddDays(1)).Hours;
             }
             catch
