@@ -65,10 +65,9 @@ namespace Valmebex.MicroPhocus.Foundation
       if (!Application.Device.CanProgramMultipleConfigs())
       {
         var success = Application.Device.ProgramV1(config, driveby, config.name.Contains("E"), ref result, commissionDelay);
-        // The modem result replaces the programming result, so a failed ProgramV1 is hidden if the
-        // modem step succeeds.
+        // The modem result is combined with the programming result, so both steps must succeed.
         if (doMoam)
-          success = Application.Device.ProgramModemConfigV1(broadcast, ref result);
+          success = Application.Device.ProgramModemConfigV1(broadcast, ref result) && success;
         return success;
       }
       else
