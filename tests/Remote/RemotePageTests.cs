@@ -266,5 +266,21 @@ namespace MicroPhocus.Tests.Remote
             page.SelectedDMA = Assert.Single(page.DMAFilter);
             Assert.Equal("N2", page.DMAName);
         }
+
+        [Fact]
+        public void Upload_WithASerialNotInTheDatabase_ReportsItAndUploadsTheOthers()
+        {
+            UseDatabase("H");
+            using (MicroPhocusEntities db = DbAdapter.GetNewAdapter())
+            {
+                db.Loggers.Add(MakeLogger(0x1D01, null));
+                db.SaveChanges();
+            }
+            IPhocusRoutine routine = new RemoteRoutine();
+            RoutineResult result = new RoutineResult();
+            Assert.True(routine.UploadLoggers(m_service.Username, m_service.Password, new List<int> { 0x1D09, 0x1D01 }, ref result, "", From, To));
+            Assert.Contains(result.Messages, m => m.Key == "1D09" && m.Value?.ToString() == Resources.sUploadFailed);
+            Assert.Contains(result.Messages, m => m.Key == "1D01" && m.Value?.ToString() == Resources.sUploadSuccess);
+        }
     }
 }

@@ -323,7 +323,7 @@ namespace Valmebex.MicroPhocus.Foundation
                         catch (Exception ex)
                         {
                             Log.Error("CASTING", ex);
-                            result.AddMessage(loggersdata[i].SerialTitle, Resources.sUploadFailed);
+                            result.AddMessage(loggersdata[i] != null ? loggersdata[i].SerialTitle : LoggerSerials[i].ToString("X"), Resources.sUploadFailed);
                         }
                     }
                     try
