@@ -121,8 +121,8 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
 
         protected override void OnKeyUp(KeyEventArgs e)
         {
-            // Only reacts when the key state reports Toggled.
-            if ((e.Key == Key.Enter || e.Key == Key.Return) && e.KeyStates == KeyStates.Toggled)
+            // Reacts to every release of Enter or Return.
+            if (e.Key == Key.Enter || e.Key == Key.Return)
             {
                 if (string.IsNullOrEmpty(Text))
                 {
@@ -190,6 +190,10 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
             if (Text == negSep)
             {
                 return true;
+            }
+            if (string.IsNullOrEmpty(Text))
+            {
+                return false;
             }
             var valid = decimal.TryParse(Text, out value);
             if (!valid)
