@@ -28,7 +28,9 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
 
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
-            // Empty text returns before the base handler and without a backup.
+            base.OnTextChanged(e);
+
+            // Empty text returns without a backup.
             if(string.IsNullOrEmpty(Text))
             {
                 return;

@@ -40,6 +40,8 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
 
         protected override void OnTextChanged(TextChangedEventArgs e)
         {
+            base.OnTextChanged(e);
+
             if (!m_HandleTextChanged)
             {
                 return;
