@@ -148,7 +148,7 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
             m_time = new DateTime();
             
 
-            var text = value.ToString();
+            var text = value.ToString("HH:mm:ss");
             Text = text;
             Backup();
             m_HandleTextChanged = true;
