@@ -58,6 +58,8 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
         {
             base.OnLostFocus(e);
             TexttoTime(true);
+            // Typing is not reformatted, so the committed Time is shown formatted on leaving.
+            TimeToText();
         }
 
         /// <summary>
@@ -69,7 +71,9 @@ namespace Valmebex.MicroPhocus.Presentation.Controls
             TimeSpan time;
             if (TimeSpan.TryParse(Text, out time))
             {
+                m_HandleTextChanged = false;
                 Time = time;
+                m_HandleTextChanged = true;
             }
             else
             {
