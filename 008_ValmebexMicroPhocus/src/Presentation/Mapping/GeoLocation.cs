@@ -38,8 +38,8 @@ namespace Valmebex.MicroPhocus.Presentation.Mapping
                 // Invariant culture is tried first ("51.5"), then the current culture. If only
                 // longitude fails the invariant parse, the fallback parses both again. A failed
                 // TryParse sets its output to 0.
-                if ((Double.TryParse(latitude, NumberStyles.Any, CultureInfo.InvariantCulture, out _latitude) &&
-                    Double.TryParse(longitude, NumberStyles.Any, CultureInfo.InvariantCulture, out _longitude)) ||
+                if ((Double.TryParse(latitude, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _latitude) &&
+                    Double.TryParse(longitude, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _longitude)) ||
                     (Double.TryParse(latitude, out _latitude) &&
                     Double.TryParse(longitude, out _longitude)))
                 {
@@ -140,13 +140,13 @@ namespace Valmebex.MicroPhocus.Presentation.Mapping
                 if (value > 180)
                 {
                     if (!Wrap) throw new ArgumentOutOfRangeException("value", "Longitude cannot be greater than 180 degrees");
-                    // Example: 200 becomes 20, and -200 becomes -200 + 360 = 160.
-                    value -= (Math.Floor(value / 180) * 180);
+                    // Example: 200 becomes -160, and -200 becomes -200 + 360 = 160.
+                    value -= (Math.Floor((value + 180) / 360) * 360);
                 }
                 if (value < -180)
                 {
                     if (!Wrap) throw new ArgumentOutOfRangeException("value", "Longitude cannot be less than -180 degrees");
-                    value -= (Math.Floor(value / 180) * 180);
+                    value -= (Math.Floor((value + 180) / 360) * 360);
                 }
                 _longitude = value;
             }
@@ -207,7 +207,7 @@ namespace Valmebex.MicroPhocus.Presentation.Mapping
                 // Falls back to the current culture for files written with a local separator. If
                 // both parses fail, the coordinate becomes 0. A missing element keeps the current
                 // value.
-                if (!Double.TryParse(elLatitude.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out _latitude))
+                if (!Double.TryParse(elLatitude.InnerText, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _latitude))
                 {
                     Double.TryParse(elLatitude.InnerText, out _latitude);
                 }
@@ -215,7 +215,7 @@ namespace Valmebex.MicroPhocus.Presentation.Mapping
             XmlElement elLongitude = _xmlHelper.GetElement(xmlElement, "Longitude");
             if (elLongitude != null)
             {
-                if (!Double.TryParse(elLongitude.InnerText, NumberStyles.Any, CultureInfo.InvariantCulture, out _longitude))
+                if (!Double.TryParse(elLongitude.InnerText, NumberStyles.Any & ~NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out _longitude))
                 {
                     Double.TryParse(elLongitude.InnerText, out _longitude);
                 }
