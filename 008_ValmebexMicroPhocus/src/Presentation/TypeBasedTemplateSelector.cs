@@ -30,9 +30,9 @@ namespace Valmebex.MicroPhocus.Presentation
             if (SelectorPairs != null)
             {
                 // The first matching pair wins, so list order matters. The test asks whether the
-                // item's type is assignable from the pair's type, so a pair for a derived type
-                // also matches a base-typed item. A null item throws here.
-                var assignableTypePair = SelectorPairs.FirstOrDefault((p) => item.GetType().IsAssignableFrom(p.Type));
+                // pair's type is assignable from the item's type, so a pair for a base type
+                // also matches a derived item. A null item falls back to the base selector.
+                var assignableTypePair = item == null ? null : SelectorPairs.FirstOrDefault((p) => p.Type != null && p.Type.IsAssignableFrom(item.GetType()));
 
                 if(assignableTypePair != null)
                 {
