@@ -36,10 +36,10 @@ namespace Valmebex.MicroPhocus.Presentation.ValueConverters
 
             if (dataGridCell != null)
             {
-                // DisplayIndex is the column's on-screen position, so ItemArray is read by that
-                // position. If columns are reordered, a different row value is read. An index past
-                // the row's length throws.
-                int displayIndex = dataGridCell.Column.DisplayIndex;
+                // The column's position in the grid's column collection is kept when columns are
+                // dragged, so ItemArray is read by that position. An index past the row's length
+                // throws.
+                int displayIndex = GetColumnIndex(dataGridCell);
                 var dataRowView = (DataRowView)dataGridCell.DataContext;
 
                 if (dataRowView != null)
@@ -245,7 +245,16 @@ namespace Valmebex.MicroPhocus.Presentation.ValueConverters
             if (PressedKeys.Contains(e.Key)) return;
             PressedKeys.Add(e.Key);
             ManageKeyPress();
-            e.Handled = true;
+            e.Handled = PressedKeys.Contains(Key.LeftCtrl) && PressedKeys.Contains(Key.N);
+        }
+
+        internal static int GetColumnIndex(DataGridCell cell)
+        {
+            DependencyObject parent = VisualTreeHelper.GetParent(cell);
+            while (parent != null && !(parent is DataGrid))
+                parent = VisualTreeHelper.GetParent(parent);
+            var dataGrid = parent as DataGrid;
+            return dataGrid != null ? dataGrid.Columns.IndexOf(cell.Column) : cell.Column.DisplayIndex;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter,

@@ -29,9 +29,9 @@ namespace Valmebex.MicroPhocus.Presentation.ValueConverters
                     {
                         return DependencyProperty.UnsetValue;
                     }
-                    // Uses the display index as the row's item index, so reordering columns
-                    // changes which item is read.
-                    int columnIndex = cell.Column.DisplayIndex;
+                    // Uses the column's position in the grid's column collection as the row's item
+                    // index, which reordering columns does not change.
+                    int columnIndex = CellTemplateConverter.GetColumnIndex(cell);
                     DataRowView drv = (DataRowView)cell.DataContext;
                     if (drv == null)
                     {
