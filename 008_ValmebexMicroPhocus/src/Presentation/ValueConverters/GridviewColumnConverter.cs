@@ -34,7 +34,8 @@ namespace Valmebex.MicroPhocus.Presentation.ValueConverters
                 columnSerial.CellTemplate = SerialCellTemplate;
                 // "Item[n]" indexes the DataRowView by column position, not by name.
                 var bindingSerial = new Binding("Item[0]");
-                columnSerial.DisplayMemberBinding = bindingSerial;
+                if (SerialCellTemplate == null)
+                    columnSerial.DisplayMemberBinding = bindingSerial;
                 output.Add(columnSerial);
 
                 // address column
@@ -42,7 +43,8 @@ namespace Valmebex.MicroPhocus.Presentation.ValueConverters
                 columnAddress.Header = Resources.sAddress;
                 columnAddress.CellTemplate = AddressCellTemplate;
                 var bindingAddress = new Binding("Item[1]");
-                columnAddress.DisplayMemberBinding = bindingAddress;
+                if (AddressCellTemplate == null)
+                    columnAddress.DisplayMemberBinding = bindingAddress;
                 output.Add(columnAddress);
 
                 // dynamic columns based on data
@@ -54,10 +56,11 @@ namespace Valmebex.MicroPhocus.Presentation.ValueConverters
                     gridViewColumn.CellTemplate = this.CellTemplate;
                     gridViewColumn.HeaderTemplate = this.HeaderTemplate;
                     gridViewColumn.Header = dataColumnCollection[i].ColumnName;
-                    // Each generated column binds by index. Its header and values stay aligned
-                    // only while the DataTable keeps its column order.
+                    // Without a cell template each generated column binds by index. Its header and
+                    // values stay aligned only while the DataTable keeps its column order.
                     binding = new Binding("Item[" + i.ToString() + "]");
-                    gridViewColumn.DisplayMemberBinding = binding;
+                    if (this.CellTemplate == null)
+                        gridViewColumn.DisplayMemberBinding = binding;
                     output.Add(gridViewColumn);
                 }
 
