@@ -23,11 +23,11 @@ namespace Valmebex.MicroPhocus.Presentation.ValueConverters
             if (parameter is IEnumerable<SelectorPair>)
             {
                 // Duplicate keys collapse to the first pair with that key. The dictionary value is
-                // the whole SelectorPair, so the matching pair is what gets returned. A null Key
+                // the Selection of that pair, so the matching Selection is what gets returned. A null Key
                 // throws when the dictionary is built.
                 var selectionDictionary = (parameter as IEnumerable<SelectorPair>)
                     .GroupBy(p => p.Key)
-                    .ToDictionary(p => p.Key, p => p.FirstOrDefault());
+                    .ToDictionary(p => p.Key, p => p.First().Selection);
 
                 // Regex keys are tried in dictionary order and the first match wins. An unanchored
                 // pattern matches anywhere in the string, so "a" matches "bad".
