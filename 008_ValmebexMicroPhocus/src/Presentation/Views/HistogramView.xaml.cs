@@ -1,3 +1,4 @@
+using System;
 using HelixToolkit.Wpf;
 using OxyPlot.Wpf;
 using Valmebex.MicroPhocus.Application.ViewModels;
@@ -32,9 +33,9 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             var currentHeight = ((Panel)Content).ActualHeight;
             var currentWidth = ((Panel)Content).ActualWidth;
 
-            AltChart.Width = currentWidth - WIDTH2D;
-            AltChart.Height = currentHeight - HEIGHT2D;
-            ThreeD.Height = currentHeight - HEIGHT3D;
+            AltChart.Width = Math.Max(0, currentWidth - WIDTH2D);
+            AltChart.Height = Math.Max(0, currentHeight - HEIGHT2D);
+            ThreeD.Height = Math.Max(0, currentHeight - HEIGHT3D);
         }
 
         /// <summary>
@@ -45,9 +46,9 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             var currentHeight = ((Panel)Content).ActualHeight;
             var currentWidth = ((Panel)Content).ActualWidth;
 
-            AltChart.Width = currentWidth - WIDTH2D;
-            AltChart.Height = currentHeight - HEIGHT2D;
-            ThreeD.Height = currentHeight - HEIGHT3D;
+            AltChart.Width = Math.Max(0, currentWidth - WIDTH2D);
+            AltChart.Height = Math.Max(0, currentHeight - HEIGHT2D);
+            ThreeD.Height = Math.Max(0, currentHeight - HEIGHT3D);
         }
 
         /// <summary>
