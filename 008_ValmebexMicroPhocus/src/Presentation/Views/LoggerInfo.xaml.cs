@@ -27,6 +27,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         public MapView mapView { get; set; }
         Popup popup;
         System.Windows.Threading.DispatcherTimer timer;
+        private bool isTimerUpdate;
         internal static LoggerInfo lastRightClickedMarker;
 
         CustomPin customPin;
@@ -106,7 +107,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         }
         /// <summary>
         /// Runs every 100 ms and moves the slider to the play position. Setting the slider value
-        /// also fires TimelineSlider_ValueChanged, which writes that position back to the player.
+        /// also fires TimelineSlider_ValueChanged, which does not write that position back to the player.
         /// </summary>
         private void Timer_Tick(object sender, EventArgs e)
         {
@@ -115,7 +116,9 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                 double elapsedSeconds = mediaElement.Position.TotalSeconds;
                 double totalSeconds = mediaElement.NaturalDuration.TimeSpan.TotalSeconds;
 
+                isTimerUpdate = true;
                 timelineSlider.Value = elapsedSeconds;
+                isTimerUpdate = false;
                 currentTimeTextBlock.Text = string.Format("{0:mm\\:ss}", mediaElement.Position);
             }
         }
@@ -140,12 +143,12 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         }
 
         /// <summary>
-        /// Fires for user drags and for timer updates alike; it is ignored until the media has a
-        /// known duration.
+        /// Fires for user drags and for timer updates alike; timer updates are ignored, and so is
+        /// everything until the media has a known duration.
         /// </summary>
         private void TimelineSlider_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
-            if (mediaElement.NaturalDuration.HasTimeSpan)
+            if (!isTimerUpdate && mediaElement.NaturalDuration.HasTimeSpan)
             {
                 TimeSpan newPosition = TimeSpan.FromSeconds(e.NewValue);
                 mediaElement.Position = newPosition;
