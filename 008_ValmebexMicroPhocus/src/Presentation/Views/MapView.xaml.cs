@@ -49,6 +49,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         public static double HomeLon;
         private SynchronizationContext m_context;
         private DateTime lastSelectedDateChange = DateTime.MinValue;
+        private DateTime? lastLoadedDate;
 
         public MapView()
         {
@@ -325,10 +326,10 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             busySpinner.IsEnabled = true;
             this.IsEnabled = false;
 
-            // Check if the time since the last selection change is greater than a threshold
-            if ((DateTime.Now - lastSelectedDateChange).TotalMilliseconds > 400)
+            // Check if the selected date differs from the one last loaded by this handler
+            if (SelectedDate.SelectedDate != lastLoadedDate)
             {
-                lastSelectedDateChange = DateTime.Now;
+                lastLoadedDate = SelectedDate.SelectedDate;
 
                 // Update the map based on the selected date
                 LoadMapBasedOnSelectedDate();
@@ -771,15 +772,14 @@ namespace Valmebex.MicroPhocus.Presentation.Views
 
         private void MainMap_OnCurrentPositionChanged(PointLatLng point)
         {
-            // This timer shares lastSelectedDateChange with the date-change check. Saving a
-            // position also restarts the 400 ms window in which a date change is ignored. Saves
+            // This timer is kept in lastSelectedDateChange. Saves
             // happen at most once per 800 ms while panning.
             if ((DateTime.Now - lastSelectedDateChange).TotalMilliseconds > 800)
             {
                 lastSelectedDateChange = DateTime.Now;  
-                // The home fields are written as 20,20 on every position save, and the statics are
+                // The current home fields are written back on every position save, and the statics are
                 // reloaded from that file.
-                SaveMapConfig((int)MainMap.Zoom, point.Lat, point.Lng, 20, 20);
+                SaveMapConfig((int)MainMap.Zoom, point.Lat, point.Lng, HomeLat, HomeLon);
             }
         }
 
@@ -883,11 +883,11 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                                                     StartDateTime = bestEpoch.start_date_time,
                                                     BatteryPercentage = bestEpoch.battery_percent_remaining.ToString()
                                                 };
-                                                // Both bounds are exclusive, so a logger whose CNV
-                                                // equals the slider's lower or upper value is left
-                                                // off the map. With the default 0–100 range, CNV 0
-                                                // and CNV 100 are both hidden.
-                                                if (data.CNV > (int)SliderCNV.LowerValue && data.CNV < (int)SliderCNV.UpperValue)
+                                                // Both bounds are inclusive, so a logger whose CNV
+                                                // equals the slider's lower or upper value is kept
+                                                // on the map. With the default 0–100 range, CNV 0
+                                                // and CNV 100 are both shown.
+                                                if (data.CNV >= (int)SliderCNV.LowerValue && data.CNV <= (int)SliderCNV.UpperValue)
                                                 {
                                                     SCoordinateList.Add(data);
                                                     
@@ -1286,9 +1286,9 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                 if (result != null)
                 {
                     // Get the latitude and longitude from the record
-                    double latitude = (double)result.latitude;
-                    // A null latitude or longitude on the found epoch throws at these casts.
-                    double longitude = (double)result.longitude;
+                    double latitude = (double)result.latitude.GetValueOrDefault();
+                    // A null latitude or longitude on the found epoch is taken as 0, as for the map pins.
+                    double longitude = (double)result.longitude.GetValueOrDefault();
                     MainMap.Position = new PointLatLng(latitude, longitude);
                 }
                 else
