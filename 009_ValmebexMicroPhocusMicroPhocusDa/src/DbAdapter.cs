@@ -233,7 +233,7 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
                 if (current != v)
                 {
                     // Any difference, higher or lower, runs the update. True from UpdateDatabase
-                    // means the file swap succeeded; schema and copy errors are only logged there.
+                    // means the file swap succeeded; schema and copy errors make it return false.
                     if (UpdateDatabase())
                     {
                         // The live file now holds the blank copy's schema and version.
@@ -388,7 +388,7 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
             List<TableSchema> newTable = new List<TableSchema>();
             // Order matters: read the blank schema from the temp copy, add missing columns to the
             // live database, copy live rows into the temp copy, then swap the temp copy in. A
-            // failure in the first two steps is only logged, and the copy and swap still run.
+            // failure in any step before the swap is logged and stops the update.
             try
             {
                 //get the schema of the new table - original sqlite database without data
@@ -398,10 +398,14 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
             catch (Exception ex)
             {
                 Log.Error(TAG, "Failed to update database", ex);
+                return false;
             }
 
             //copy over any table data that exists in the new database too
-            CopyDataOverDB(newTable);
+            if (!CopyDataOverDB(newTable))
+            {
+                return false;
+            }
 
             //update MicroPhocusDB with new temporary database file
             return UpdateDatabaseFile();
@@ -734,21 +738,23 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
                     //this populates the database fields, which throws exception if database has incompatible or no table in backup
                     try
                     {
-                        // A failing table stays as it is in the blank copy, with none of its old
-                        // rows.
+                        // A failing table stops the copy, so the update keeps the live database
+                        // as it is.
                         using (SQLiteCommand cmd = new SQLiteCommand(String.Format(insertTableRows, item.TableName, item.ColumnNames), con))
                         {
                             cmd.ExecuteNonQuery();
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        /* do nothing - we will find out if the database schema mismatch is ok when we attempt to insert/retrieve data */
+                        /* a table that cannot be copied stops the update so the live database is kept */
+                        Log.Error(TAG, String.Format("Failed to copy table [{0}]", item.TableName), ex);
+                        return false;
                     }
 
                 }
             }
-            // Always true; failures of single tables are swallowed above.
+            // True only when every table was copied; a failing table returns false above.
             return true;
         }
 
