@@ -35,7 +35,7 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
         /// <summary>
         /// Parses <see cref="location"/> as a spatial string
         /// </summary>
-        public DbGeography locationString => DbGeography.FromText(location);
+        public DbGeography locationString => location == null ? null : DbGeography.FromText(location);
 
         /// <summary>
         /// Returns the common material name of the pipe
