@@ -123,10 +123,11 @@ namespace Valmebex.Commands.Fields
             }
             set
             {
-                // The setter does not put the value at index: it removes the old item and appends
-                // the new one, so the order changes.
+                // The setter removes the old item and puts the new one at index; a value already
+                // in the list, or an index at or past the end, falls back to Add.
                 RemoveAt(index);
-                Add(value);
+                if (index < m_Fields.Count && !m_Fields.Contains(value)) Insert(index, value);
+                else Add(value);
             }
         }
 

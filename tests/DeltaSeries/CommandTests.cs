@@ -192,5 +192,15 @@ namespace MicroPhocus.Tests.DeltaSeries
             Assert.True(log.Parse("dLOG=010126,00:00,311299,23:59,1048576"));
             Assert.True(log.CyclicLogging);
         }
+
+        [Fact]
+        public void Field_set_through_the_indexer_keeps_its_position()
+        {
+            var cmd = new DateAndTime();
+            cmd.LoggerDate = new FieldDateTime(FieldDateTime.DisplayType.Date);
+            cmd.LoggerDate.Value = new DateTime(2026, 6, 13);
+            cmd.LoggerTime.Value = new DateTime(2026, 6, 13, 10, 15, 0);
+            Assert.Equal("#DT=130626,10:15:00", cmd.ToString(CommandFormat.ForceAll));
+        }
     }
 }
