@@ -25,9 +25,10 @@ namespace Valmebex.Commands.Fields
 
         protected override string OnToString()
         {
-            // The value is formatted with the current culture, not DeviceCulture, while parsing
-            // uses DeviceCulture.
-            return Value.ToString();
+            // The value is formatted with DeviceCulture, the same culture used for parsing. The
+            // not-set value double.MinValue is written in round-trip form, as its shorter form
+            // overflows when parsed back.
+            return Value.ToString(Value == double.MinValue ? "R" : null, DeviceCulture.Instance.NumberFormat);
         }
 
         protected override bool OnParse(string strField)
@@ -35,8 +36,8 @@ namespace Valmebex.Commands.Fields
             bool blnSucceeded = false;
             double dblOutput = double.MinValue;
 
-            // AllowDecimalPoint only, so a sign or an exponent fails to parse, for example "-1.5".
-            if (double.TryParse(strField, NumberStyles.AllowDecimalPoint, DeviceCulture.Instance.NumberFormat, out dblOutput))
+            // A sign and an exponent are accepted, for example "-1.5".
+            if (double.TryParse(strField, NumberStyles.Float, DeviceCulture.Instance.NumberFormat, out dblOutput))
             {
                 Value = dblOutput;
                 blnSucceeded = true;
