@@ -897,9 +897,27 @@ namespace Valmebex.Phocus.PhocusComms
                             // starts at 3 * 264 = 792.
                             int page_offset = local_page_num * page_size;
                             //# Slurp the page
+                            Stopwatch page_timer = new Stopwatch();
+                            int bytes_seen = 0;
+                            page_timer.Start();
                             while (comport.BytesToRead < page_size)
                             {
                                 // wait for bytes to continue reading
+                                if (comport.BytesToRead > bytes_seen)
+                                {
+                                    bytes_seen = comport.BytesToRead;
+                                    page_timer.Restart();
+                                }
+                                else if (page_timer.ElapsedMilliseconds > 1000)
+                                {
+                                    NoMoreData = true;
+                                    break;
+                                }
+                                Thread.Sleep(1);
+                            }
+                            if (NoMoreData)
+                            {
+                                break;
                             }
 
                             comport.Read(page_data, page_offset, page_size);
