@@ -278,8 +278,8 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             }
 
             var path = folderPath + "/MapConfig1.txt";
-            string decimalLat = (string)Settings.Default["DefaultLat"].ToString().Replace(',', '.');
-            string decimalLon = (string)Settings.Default["DefaultLon"].ToString().Replace(',', '.');
+            string decimalLat = Settings.Default["DefaultLat"].ToString().Replace(',', '.');
+            string decimalLon = Settings.Default["DefaultLon"].ToString().Replace(',', '.');
             // MapConfig1.txt holds "zoom,lat,lon,homeLat,homeLon". Commas inside the numbers are
             // changed to dots because the comma is the field separator. For example, "51,5"
             // becomes "51.5".
@@ -1338,8 +1338,8 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             var path = System.IO.Path.Combine(LocationSettings.GetPhocusResourcesPath(), "MapConfig1.txt");
             if (!System.IO.File.Exists(path))
             {
-                string decimalLat = (string)Settings.Default["DefaultLat"].ToString().Replace(',', '.');
-                string decimalLon = (string)Settings.Default["DefaultLon"].ToString().Replace(',', '.');
+                string decimalLat = Settings.Default["DefaultLat"].ToString().Replace(',', '.');
+                string decimalLon = Settings.Default["DefaultLon"].ToString().Replace(',', '.');
                 String strDefault = "13," + decimalLat + "," + decimalLon + "," + decimalLat + "," + decimalLon;
                 System.IO.File.WriteAllText(path, strDefault);
             }
