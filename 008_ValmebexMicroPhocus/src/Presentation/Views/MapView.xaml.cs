@@ -1286,9 +1286,9 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                 if (result != null)
                 {
                     // Get the latitude and longitude from the record
-                    double latitude = (double)result.latitude.GetValueOrDefault();
+                    double latitude = result.latitude.GetValueOrDefault();
                     // A null latitude or longitude on the found epoch is taken as 0, as for the map pins.
-                    double longitude = (double)result.longitude.GetValueOrDefault();
+                    double longitude = result.longitude.GetValueOrDefault();
                     MainMap.Position = new PointLatLng(latitude, longitude);
                 }
                 else
