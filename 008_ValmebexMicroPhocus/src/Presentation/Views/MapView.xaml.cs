@@ -258,23 +258,20 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                 img.Save(imgPath + "ValmebexLogo.png", ImageFormat.Png);
             }
             var img1 = Images.Logger;
-            var imgPath1 = folderPath + "/";
             // The logger icon is rewritten on every start. The other images are written only when
             // the file is missing.
-            img1.Save(imgPath1 + "Logger.png", ImageFormat.Png);
+            img1.Save(imgPath + "Logger.png", ImageFormat.Png);
 
             var img2 = Images.HomeIcon;
-            var imgPath2 = folderPath + "/";
-            if (!System.IO.File.Exists(imgPath2 + "HomeIcon.png"))
+            if (!System.IO.File.Exists(imgPath + "HomeIcon.png"))
             {
-                img2.Save(imgPath2 + "HomeIcon.png", ImageFormat.Png);
+                img2.Save(imgPath + "HomeIcon.png", ImageFormat.Png);
             }
 
             var img3 = Images.Close;
-            var imgPath3 = folderPath + "/";
-            if (!System.IO.File.Exists(imgPath3 + "Close.png"))
+            if (!System.IO.File.Exists(imgPath + "Close.png"))
             {
-                img3.Save(imgPath3 + "Close.png", ImageFormat.Png);
+                img3.Save(imgPath + "Close.png", ImageFormat.Png);
             }
 
             var path = folderPath + "/MapConfig1.txt";
