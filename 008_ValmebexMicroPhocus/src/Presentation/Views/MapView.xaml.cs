@@ -48,7 +48,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         public static double HomeLat;
         public static double HomeLon;
         private SynchronizationContext m_context;
-        private DateTime lastSelectedDateChange = DateTime.MinValue;
+        private DateTime lastPositionSave = DateTime.MinValue;
         private DateTime? lastLoadedDate;
 
         public MapView()
@@ -769,11 +769,11 @@ namespace Valmebex.MicroPhocus.Presentation.Views
 
         private void MainMap_OnCurrentPositionChanged(PointLatLng point)
         {
-            // This timer is kept in lastSelectedDateChange. Saves
+            // The time of the last save is kept in lastPositionSave. Saves
             // happen at most once per 800 ms while panning.
-            if ((DateTime.Now - lastSelectedDateChange).TotalMilliseconds > 800)
+            if ((DateTime.Now - lastPositionSave).TotalMilliseconds > 800)
             {
-                lastSelectedDateChange = DateTime.Now;  
+                lastPositionSave = DateTime.Now;  
                 // The current home fields are written back on every position save, and the statics are
                 // reloaded from that file.
                 SaveMapConfig((int)MainMap.Zoom, point.Lat, point.Lng, HomeLat, HomeLon);
