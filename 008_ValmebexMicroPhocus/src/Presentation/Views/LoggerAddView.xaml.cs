@@ -28,10 +28,10 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             // The list offers only loggers that have no epoch at all. Both tables are loaded into
             // memory, and the epoch table is enumerated once for each logger.
             Serials = new ObservableCollection<string>();
-            using (var epcontext = DbAdapter.GetNewAdapter())
+            using (var context = DbAdapter.GetNewAdapter())
             {
-                var amalloggers = epcontext.Loggers.AsEnumerable().Where(logger => !epcontext.Epoches.AsEnumerable().Any(epoch => epoch.logger_serial == logger.serial));
-                foreach (long serial in amalloggers.Select(logger => logger.serial).ToList())
+                var loggersWithoutEpochs = context.Loggers.AsEnumerable().Where(logger => !context.Epoches.AsEnumerable().Any(epoch => epoch.logger_serial == logger.serial));
+                foreach (long serial in loggersWithoutEpochs.Select(logger => logger.serial).ToList())
                 {
                     Serials.Add(serial.ToString("X"));
                 }
