@@ -71,7 +71,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                             logger_serial = int.Parse(strloggerSerial, System.Globalization.NumberStyles.HexNumber),
                             id = GetNextEpochId(),
                             config_guid = 1,
-                            start_date_time = (DateTime)this.MapView.SelectedDate.SelectedDate.Value.Date,
+                            start_date_time = this.MapView.SelectedDate.SelectedDate.Value.Date,
                             cnv = 1,
                             lcf = 0,
                             battery_percent_remaining = (float)100
