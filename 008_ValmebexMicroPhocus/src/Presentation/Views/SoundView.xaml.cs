@@ -30,9 +30,9 @@ namespace Valmebex.MicroPhocus.Presentation.Views
             {
                 if (AudioEngine.Instance.ActiveStream.Position == 0)
                 {
-                    // SendKeys needs an STA thread; Join blocks the timer thread until DoStuff has
+                    // SendKeys needs an STA thread; Join blocks the timer thread until SendKeyAndStopWatching has
                     // queued its work.
-                    Thread play = new Thread(DoStuff);
+                    Thread play = new Thread(SendKeyAndStopWatching);
                     play.SetApartmentState(ApartmentState.STA);
                     play.Start();
                     play.Join();
@@ -44,7 +44,7 @@ namespace Valmebex.MicroPhocus.Presentation.Views
         /// The work is posted to the UI dispatcher, so the key press and unhook run on the UI
         /// thread after this method returns; any exception there is swallowed.
         /// </summary>
-        public void DoStuff()
+        public void SendKeyAndStopWatching()
         {
             Dispatcher.BeginInvoke(new System.Action(() =>
             {
