@@ -53,9 +53,8 @@ namespace Valmebex.MicroPhocus.Presentation.Views
                     System.Windows.Forms.SendKeys.SendWait("A");
                     myTimer.Elapsed -= new ElapsedEventHandler(CheckIfFinished);
                 }
-                catch (Exception anException)
+                catch (Exception)
                 {
-                    var message = anException.Message;
                 }
             }));
         }
