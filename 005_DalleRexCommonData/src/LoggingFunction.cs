@@ -1710,14 +1710,14 @@ namespace DalleRex.CommonData
 				//</LoggingFunction>
 				try
 				{
-					XmlElement lane0 = xmlResult.DocumentElement ;
-					if (lane0 == null)
-						lane0 = xmlResult.AppendChild(xmlResult.CreateElement(XML_HEADER)) as XmlElement ;
-					lane0.SetAttribute("xmlns", String.Format("{0}/{1:F2}", XML_NAMESPACE_PREFIX, XML_VERSION)) ;
+					XmlElement rootElement = xmlResult.DocumentElement ;
+					if (rootElement == null)
+						rootElement = xmlResult.AppendChild(xmlResult.CreateElement(XML_HEADER)) as XmlElement ;
+					rootElement.SetAttribute("xmlns", String.Format("{0}/{1:F2}", XML_NAMESPACE_PREFIX, XML_VERSION)) ;
 
 					XmlElement objSite = xmlResult.CreateElement("Site") ;
 					objSite.SetAttribute("ID", this.SiteName) ;
-					lane0.AppendChild(objSite) ;
+					rootElement.AppendChild(objSite) ;
 					{
 						XmlElement objLoggingFunction = xmlResult.CreateElement("LoggingFunction") ;
                         objLoggingFunction.SetAttribute("Name", Name);
