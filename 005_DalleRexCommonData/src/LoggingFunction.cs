@@ -1626,14 +1626,14 @@ namespace DalleRex.CommonData
 									try
 									{
 										ArrayList arItems = new ArrayList();
-										ArrayList fnl     = new ArrayList();
+										ArrayList filledList = new ArrayList();
 										foreach( XmlNode dataNode in dataNodeList)
 										{
 											// Array storing which values in the arrItems are filled
 											if ((dataNode as XmlElement).HasAttribute("filled"))
 											{
 												bool bFilled = (dataNode.Attributes["filled"].Value.ToString().ToUpper() == "TRUE") ;
-												fnl.Add(bFilled) ;
+												filledList.Add(bFilled) ;
 											}
 
 											double d = EventConfig.ParseDouble(dataNode.InnerText) ;
@@ -1651,12 +1651,12 @@ namespace DalleRex.CommonData
 											arItems.Add(NO_VALUE) ;
 										}
 										// Extract extra data into traditionnal bool array
-										bool [] fl = new bool[fnl.Count] ;
-										for (int i=0; i < fnl.Count ; i ++)
-											fl[i] = (bool) fnl[i] ;
+										bool [] filledFlags = new bool[filledList.Count] ;
+										for (int i=0; i < filledList.Count ; i ++)
+											filledFlags[i] = (bool) filledList[i] ;
 										
 										// Add the block of readings
-										LoggedDataBlock block = AddLoggedDataBlock(dtStartDate, arItems, this.DataUnits, fl) ;
+										LoggedDataBlock block = AddLoggedDataBlock(dtStartDate, arItems, this.DataUnits, filledFlags) ;
 									}
 									catch( FormatException )
 									{
