@@ -1642,7 +1642,7 @@ namespace DalleRex.CommonData
 											{
 												d = CommonData.LoggingFunction.NO_VALUE ;
 											}
-											arItems.Add( Convert.ToDouble( d ) );
+											arItems.Add( d );
 										}
 										// A LoggedData element with no children still gives a
 										// block holding a single gap reading.
