@@ -1591,7 +1591,7 @@ namespace DalleRex.CommonData
 							throw new LoggedDataException(String.Format("{0} {1} {2}", SiteName, resourceManager.GetString("srDataIntervalInvalid"), this.Name), exceptionThrown) ;
 						}
 						this.DataUnits = (DataUnitsType) DataUnitsType.Parse(GetXMLAttributeValue(loggingFunctionNodeList[0], "Units", String.Format("{0} {1} {2}", SiteName, resourceManager.GetString("srDataUnitsNotFound"), this.Name)), (this.Type.LoggingFunctionEnum == LoggingFunctionEnum.pH)) ;
-						this.IsDerived = ((loggingFunctionNodeList[0] as XmlElement).HasAttribute("Derived") && loggingFunctionNodeList[0].Attributes["Derived"].Value.ToString().ToUpper() == "TRUE") ;
+						this.IsDerived = ((loggingFunctionNodeList[0] as XmlElement).HasAttribute("Derived") && loggingFunctionNodeList[0].Attributes["Derived"].Value.ToUpper() == "TRUE") ;
 					
 						// Get a list of all the logged data nodes
 						System.Xml.XmlNodeList loggedDataNodeList = a_XMLDocument.GetElementsByTagName("LoggedData");
@@ -1632,7 +1632,7 @@ namespace DalleRex.CommonData
 											// Array storing which values in the arrItems are filled
 											if ((dataNode as XmlElement).HasAttribute("filled"))
 											{
-												bool bFilled = (dataNode.Attributes["filled"].Value.ToString().ToUpper() == "TRUE") ;
+												bool bFilled = (dataNode.Attributes["filled"].Value.ToUpper() == "TRUE") ;
 												filledList.Add(bFilled) ;
 											}
 
