@@ -537,8 +537,8 @@ namespace DalleRex.CommonLib
 			}
 
 			string displayText="";
-			Brush brusText=m_textBrush;
-			Font fostTxt=m_textFont;
+			Brush displayBrush=m_textBrush;
+			Font displayFont=m_textFont;
 			// While the position is exactly zero, the help text replaces the value caption in bold
 			// italic dark red.
 			if (HelpText.Length>0 && StatusPosition==0)
@@ -546,8 +546,8 @@ namespace DalleRex.CommonLib
 				displayText=HelpText;
 				ptCurrentPosition.X=ptStartPoint.X+4;
 				ptCurrentPosition.Y=bounds.Top/2+2;
-				brusText=new SolidBrush(System.Drawing.Color.DarkRed);
-				fostTxt=new Font(m_textFont.Name, m_textFont.Size, FontStyle.Bold | FontStyle.Italic);
+				displayBrush=new SolidBrush(System.Drawing.Color.DarkRed);
+				displayFont=new Font(m_textFont.Name, m_textFont.Size, FontStyle.Bold | FontStyle.Italic);
 			}
 			else
 			{
@@ -559,8 +559,8 @@ namespace DalleRex.CommonLib
 				displayText = CurrentPositionText;
 			}
 
-			g.DrawString(displayText, fostTxt, brusText,new RectangleF(ptCurrentPosition.X, ptCurrentPosition.Y, this.Width, capsule.Height));
-			if (brusText != m_textBrush) { brusText.Dispose(); fostTxt.Dispose(); }
+			g.DrawString(displayText, displayFont, displayBrush,new RectangleF(ptCurrentPosition.X, ptCurrentPosition.Y, this.Width, capsule.Height));
+			if (displayBrush != m_textBrush) { displayBrush.Dispose(); displayFont.Dispose(); }
 		}
 
 		public void DrawBitmaps(Graphics g)
