@@ -798,16 +798,16 @@ namespace Valmebex.Phocus.PhocusComms
         /// </summary>
         public CommsResult DownloadDFPage(int page, ref byte[] data)
         {
-            CommsResult ceresult;
+            CommsResult commandResult;
             int idx = 0;
 
-            ceresult = ExecuteCommand("dfread=" + page.ToString(), 5000);
+            commandResult = ExecuteCommand("dfread=" + page.ToString(), 5000);
             // When the reply does not have exactly one key/value line, data is left as is and the
             // device's result code is returned.
-            if (ceresult.result_code == ResultCodes.OK && ceresult.data.Count() == 1)
+            if (commandResult.result_code == ResultCodes.OK && commandResult.data.Count() == 1)
             {
                 int value;
-                char[] chars = ceresult.data[0].ToCharArray();
+                char[] chars = commandResult.data[0].ToCharArray();
                 for (int i = 0; i < DF_PAGE_SIZE; i++)
                 {
                     value = DecodeHexPair(chars[idx], chars[idx + 1]);
@@ -819,12 +819,12 @@ namespace Valmebex.Phocus.PhocusComms
                     else
                     {
                         // Bytes decoded before the bad pair have already been written to data.
-                        ceresult.result_code = ResultCodes.COM_BAD_DATA;
+                        commandResult.result_code = ResultCodes.COM_BAD_DATA;
                         break;
                     }
                 }
             }
-            return ceresult;
+            return commandResult;
         }
 
         /// <summary>
@@ -992,7 +992,7 @@ namespace Valmebex.Phocus.PhocusComms
         public CommsCorrelationData DownloadBulk(int start_page, int end_page, Action<double> UpdateProgress)
         {
             Int32 total_df_pages;
-            CommsResult ceresult;
+            CommsResult commandResult;
             int i;
             int samples_per_df_page_base;
             int samples_per_df_page_rover;
@@ -1032,10 +1032,10 @@ namespace Valmebex.Phocus.PhocusComms
 
             // Requests pages 0 through 280 as "cordatarange=0,280". Only base pages are
             // transferred.
-            ceresult = ExecuteCommand("cordatarange=0" + "," + total_df_pages.ToString(), 1000);
-            if (ceresult.result_code != ResultCodes.OK)
+            commandResult = ExecuteCommand("cordatarange=0" + "," + total_df_pages.ToString(), 1000);
+            if (commandResult.result_code != ResultCodes.OK)
             {
-                data.result_code = ceresult.result_code;
+                data.result_code = commandResult.result_code;
                 return data;
             }
 
