@@ -996,15 +996,12 @@ namespace Valmebex.Phocus.PhocusComms
             int i;
             int samples_per_df_page_base;
             int samples_per_df_page_rover;
-            int nD;
             int total_base_df_pages;
             int total_rover_df_pages;
             int total_radio_bytes;
             int total_noise_bytes;
 
             CommsCorrelationData data = new CommsCorrelationData();
-
-            nD = 264;
 
             samples_per_df_page_base = 10;
             samples_per_df_page_rover = 50;
@@ -1024,7 +1021,7 @@ namespace Valmebex.Phocus.PhocusComms
             total_df_pages = total_base_df_pages;
 
             bool[] page_ok_flags = new bool[total_df_pages];
-            byte[] page_data = new byte[total_df_pages * nD];
+            byte[] page_data = new byte[total_df_pages * DF_PAGE_SIZE];
             for (i = 0; i < total_df_pages; i++)
             {
                 page_ok_flags[i] = false;
@@ -1039,7 +1036,7 @@ namespace Valmebex.Phocus.PhocusComms
                 return data;
             }
 
-            data.result_code = BulkRX(ref page_data, ref page_ok_flags, total_df_pages, nD, UpdateProgress);
+            data.result_code = BulkRX(ref page_data, ref page_ok_flags, total_df_pages, DF_PAGE_SIZE, UpdateProgress);
 
             if (data.result_code == ResultCodes.OK)
             {
