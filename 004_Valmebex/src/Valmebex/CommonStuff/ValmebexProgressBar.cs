@@ -426,9 +426,6 @@ namespace Valmebex.CommonStuff
                 bottombrush = new LinearGradientBrush(bottomRectangle, Color.White, Color.DarkGray, LinearGradientMode.Horizontal);
             }
 
-            System.Drawing.SolidBrush blackPen = new SolidBrush(Color.Red);
-            System.Drawing.SolidBrush gradientBrush = new SolidBrush(Color.Aquamarine);
-
 			// Starts the lower band one pixel lower so the two gradients don't overlap on the seam
 			// row.
 			bottomRectangle.Y += 1;
