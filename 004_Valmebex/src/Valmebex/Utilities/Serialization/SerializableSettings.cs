@@ -43,11 +43,11 @@ namespace Valmebex.Utilities.Serialization
         public void AddSetting(string a_Key, string a_Value, bool a_ReplaceExisting)
         {
             SettingsItem toAdd = new SettingsItem(a_Key, a_Value);
-            SettingsItem inn   = null;
+            SettingsItem existingItem = null;
             bool contains      = false;
 
-            inn = m_StringSettings.Find((SettingsItem matchedSetting) => { return matchedSetting.Key == a_Key;});
-            contains = inn != null;
+            existingItem = m_StringSettings.Find((SettingsItem matchedSetting) => { return matchedSetting.Key == a_Key;});
+            contains = existingItem != null;
 
 
 
@@ -57,7 +57,7 @@ namespace Valmebex.Utilities.Serialization
               {
                     // Remove with null (no existing key) does nothing, so the same path handles
                     // add and replace.
-                    m_StringSettings.Remove(inn);
+                    m_StringSettings.Remove(existingItem);
                     m_StringSettings.Add(toAdd);
               }
         }
