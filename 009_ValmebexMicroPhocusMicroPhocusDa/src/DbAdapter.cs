@@ -454,16 +454,16 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
                         File.Delete(tempDBPath);
                     }
                 }
-                catch (Exception excep)
+                catch (Exception ex)
                 {
-                    Log.Error(TAG, "Failed to Copy/Delete Database", excep);
+                    Log.Error(TAG, "Failed to Copy/Delete Database", ex);
                     File.Delete(tempDBPath);
                     return false;
                 }
             }
-            catch (Exception exc)
+            catch (Exception ex)
             {
-                Log.Error(TAG, "An Error Occured", exc);
+                Log.Error(TAG, "An Error Occured", ex);
 
                 //Delete the temporary database
                 File.Delete(tempDBPath);
@@ -566,10 +566,10 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
                                     cmd.ExecuteNonQuery();
                                 }
                             }
-                            catch (Exception eerr)
+                            catch (Exception ex)
                             {
                                 // Any ALTER failure is taken to mean a missing table.
-                                Log.Error(String.Format("TableDoes Not Exists {0} attempting to create table...", table.TableName), eerr);
+                                Log.Error(String.Format("TableDoes Not Exists {0} attempting to create table...", table.TableName), ex);
 
                                 //create the table
                                 try
@@ -584,7 +584,7 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
                                 }
                                 catch
                                 {
-                                    Log.Error(String.Format("Failed Creating Table [{2}] and adding column [{0} - {1}] ", newColumn.Key, newColumn.Value, table.TableName), eerr);
+                                    Log.Error(String.Format("Failed Creating Table [{2}] and adding column [{0} - {1}] ", newColumn.Key, newColumn.Value, table.TableName), ex);
                                 }
 
                             }
@@ -695,9 +695,9 @@ namespace Valmebex.MicroPhocus.MicroPhocusDatabase
                 // catch.
                 return t;
             }
-            catch (Exception eeee)
+            catch (Exception ex)
             {
-                Log.Error(TAG, "ERROR", eeee);
+                Log.Error(TAG, "ERROR", ex);
                 return null;
             }
         }
