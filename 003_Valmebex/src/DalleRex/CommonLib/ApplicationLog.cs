@@ -291,7 +291,7 @@ namespace DalleRex.CommonLib
 				}
 				Error(Message);
 			}
-			catch (Exception dbgex) { Debug.WriteLine(dbgex.Message); }
+			catch (Exception loggingEx) { Debug.WriteLine(loggingEx.Message); }
 		}
 		/// <summary>
 		/// Records an error
