@@ -293,11 +293,11 @@ namespace DalleRex.CommonLib
                 System.IO.Stream file = thisExe.GetManifestResourceStream(str);
                 img = new Bitmap(file);
             }
-            catch(System.Exception exi)
+            catch(System.Exception ex)
             {
                 // Any failure, including a missing resource giving a null stream, ends in null
                 // rather than an exception.
-                Debug.WriteLine(exi.Message);
+                Debug.WriteLine(ex.Message);
             }
     
             if (img != null)
