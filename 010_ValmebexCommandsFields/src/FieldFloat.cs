@@ -41,13 +41,13 @@ namespace Valmebex.Commands.Fields
         /// </summary>
         public new float Value
         {
-            get { return (float)base.Value; }
+            get { return base.Value; }
             set { base.Value = value; }
         }
 
         public new float OriginalValue
         {
-            get { return (float)base.OriginalValue; }
+            get { return base.OriginalValue; }
         }
 
         protected override bool OnHasChanges()
