@@ -157,13 +157,13 @@ namespace Valmebex.Logger.DeltaSeries.Commands
         override public string ToString()
         {
             // Commas are stripped because the device format packs the values back to back.
-            string ret = base.ToString().Replace(','.ToString(), "");
+            string ret = base.ToString().Replace(",", "");
             return ret;
         }     
 
         override public string ToString(CommandFormat format)
         {
-            string ret = base.ToString(format).Replace(','.ToString(), "");
+            string ret = base.ToString(format).Replace(",", "");
             return ret;
         }
     }
