@@ -62,7 +62,7 @@ namespace DalleRex.CommonData
         /// not allow; GetXMLData checks for it.
         /// </summary>
         public EventConfig()
-            : this (EventSetupType.NotSet, (double)0.0, (double)0.0, (double)0.0, false )
+            : this (EventSetupType.NotSet, 0.0, 0.0, 0.0, false )
         {}
 
         public EventConfig(EventSetupType eEventType, double dHighThreshold, 
@@ -76,7 +76,7 @@ namespace DalleRex.CommonData
         }
 
         public EventConfig(LoggingFunctionConfig objLoggingFunctionConfig)
-            : this (objLoggingFunctionConfig, EventSetupType.NotSet, (double)0.0, (double)0.0, (double)0.0, false )
+            : this (objLoggingFunctionConfig, EventSetupType.NotSet, 0.0, 0.0, 0.0, false )
         {}
 
         public EventConfig(LoggingFunctionConfig objLoggingFunctionConfig, EventSetupType eEventType, double dHighThreshold, 
