@@ -76,11 +76,11 @@ namespace Valmebex.Utilities
 			// the UI thread, null is ignored.
 			if(InvokeRequired)
 			{
-				delAddMsg ama = new delAddMsg(AddMsgEx);
+				delAddMsg addMessage = new delAddMsg(AddMsgEx);
 				if (msg == null)
-					BeginInvoke(ama, new object[] {String.Empty});
+					BeginInvoke(addMessage, new object[] {String.Empty});
 				else
-					BeginInvoke(ama, new object[] {msg});
+					BeginInvoke(addMessage, new object[] {msg});
 			}
 			else
 			{
