@@ -18,7 +18,7 @@ namespace Valmebex.MicroPhocus.Foundation
       var driveby = config.DrivebyConfiguration;
       var broadcast = config.BroadcastConfiguration;
 
-      bool doMoam = false;
+      bool programModem = false;
       // Used only when a broadcast configuration exists; otherwise the device gets 5 and the
       // placeholder broadcast's own delay of 2 is not used.
       int commissionDelay = 5;
@@ -26,12 +26,12 @@ namespace Valmebex.MicroPhocus.Foundation
       //modem stuff 
       if (broadcast != null)
       {
-        doMoam = true;
+        programModem = true;
         commissionDelay = broadcast.commission_delay.Value;
       }
       else
       {
-        // Gives the config a filler broadcast block so it is never null, but doMoam stays false so
+        // Gives the config a filler broadcast block so it is never null, but programModem stays false so
         // it is never programmed into a modem.
         broadcast = new BroadcastConfiguration()
         {
@@ -66,7 +66,7 @@ namespace Valmebex.MicroPhocus.Foundation
       {
         var success = Application.Device.ProgramV1(config, driveby, config.name.Contains("E"), ref result, commissionDelay);
         // The modem result is combined with the programming result, so both steps must succeed.
-        if (doMoam)
+        if (programModem)
           success = Application.Device.ProgramModemConfigV1(broadcast, ref result) && success;
         return success;
       }
