@@ -360,16 +360,16 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             }
 
         }
-        bool m_DisplayModemo;
+        bool m_DisplayModem;
         public bool DisplayModem
         {
             get
             {
-                return m_DisplayModemo;
+                return m_DisplayModem;
             }
             set
             {
-                m_DisplayModemo = value;
+                m_DisplayModem = value;
                 OnPropertyChanged(() => DisplayModem);
             }
         }
