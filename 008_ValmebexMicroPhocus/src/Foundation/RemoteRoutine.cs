@@ -203,10 +203,10 @@ namespace Valmebex.MicroPhocus.Foundation
                 // changes.
                 using (MicroPhocusEntities _db = DbAdapter.GetNewAdapter())
                 {
-                    var loggerer = _db.Loggers.Where(l => l.serial == item.serial).FirstOrDefault();
+                    var localLogger = _db.Loggers.Where(l => l.serial == item.serial).FirstOrDefault();
 
                     // A new logger is inserted whole, with all its epochs and histograms.
-                    if (loggerer == null) // no logger local
+                    if (localLogger == null) // no logger local
                     {
                         _db.Loggers.Add(item);
                     }
@@ -219,7 +219,7 @@ namespace Valmebex.MicroPhocus.Foundation
                             var exists = _db.Epoches.Where(e => e.logger_serial == item.serial && e.start_date_time == epoch.start_date_time).FirstOrDefault();
                             if (exists == null)
                             {
-                                loggerer.Epoches.Add(epoch);
+                                localLogger.Epoches.Add(epoch);
                             }
                             else
                             {
@@ -236,10 +236,10 @@ namespace Valmebex.MicroPhocus.Foundation
                         {
                             // Deployment records are matched by timestamp alone, within this
                             // logger.
-                            if (loggerer.DeploymentRecords.Where(d => d.timestamp == deploy.timestamp).FirstOrDefault() == null)
+                            if (localLogger.DeploymentRecords.Where(d => d.timestamp == deploy.timestamp).FirstOrDefault() == null)
                             {
                                 // Re-points the record at the stored logger before adding it.
-                                deploy.logger = loggerer.serial;
+                                deploy.logger = localLogger.serial;
                                 _db.DeploymentRecords.Add(deploy);
                             }
                         }
