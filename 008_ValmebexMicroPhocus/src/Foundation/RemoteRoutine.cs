@@ -103,8 +103,7 @@ namespace Valmebex.MicroPhocus.Foundation
             // catch below logs as a connection failure.
             var task = Task.Run(async () =>
             {
-                var _key = await ServiceHelper.CheckUsername(Username, Password).ConfigureAwait(false);
-                return _key;
+                return await ServiceHelper.CheckUsername(Username, Password).ConfigureAwait(false);
             });
             // If this throws, auth stays an empty AuthModel and valid stays 0, so the download
             // branch still runs with no user.
@@ -133,9 +132,7 @@ namespace Valmebex.MicroPhocus.Foundation
                     {
                         var task = Task.Run(async () =>
                         {
-                            var sel = await ServiceHelper.DownloadLogger(auth, item, From, To).ConfigureAwait(false);
-                    
-                            return sel;
+                            return await ServiceHelper.DownloadLogger(auth, item, From, To).ConfigureAwait(false);
                         });
                         var logger = task.Result;
                         loggersdata.Add(ServiceHelper.Convert(logger));
@@ -276,8 +273,7 @@ namespace Valmebex.MicroPhocus.Foundation
             // the auth model.
             var task = Task.Run(() =>
             {
-                var _key = ServiceHelper.CheckUsername(Username, Password);
-                return _key;
+                return ServiceHelper.CheckUsername(Username, Password);
             });
             auth = task.Result;
             if(auth.User == null)
@@ -347,8 +343,7 @@ namespace Valmebex.MicroPhocus.Foundation
                                 {
                                     var task = Task.Run(async () =>
                                     {
-                                        var sel = await ServiceHelper.Upload(auth, item).ConfigureAwait(false);
-                                        return sel;
+                                        return await ServiceHelper.Upload(auth, item).ConfigureAwait(false);
                                     });
                                     var resultMessage = task.Result;
                                     // A non-blank reply counts as success and is also shown as
