@@ -299,7 +299,7 @@ namespace Valmebex.MicroPhocus.Application
             {
                 FSDir Response = new FSDir("/");
                 CommsResult comms = connectedDevice.QueryCommand(Response);
-                string ww = "";
+                string loggerTitle = "";
 
                 if (comms.Success)
                 {
@@ -311,10 +311,10 @@ namespace Valmebex.MicroPhocus.Application
                         {
                             using (var context = DbAdapter.GetNewAdapter())
                             {
-                                // ww keeps the serial title so the catch below can log which
+                                // loggerTitle keeps the serial title so the catch below can log which
                                 // logger's file failed. If Find returns null, this line throws and
                                 // the file is skipped.
-                                ww = context.Loggers.Find(item.Id.Value).SerialTitle;
+                                loggerTitle = context.Loggers.Find(item.Id.Value).SerialTitle;
                                 IEnumerable<Epoch> Check;
 
                                 DateTime epochCompareDate = item.RecTime.Value.AddDays(1);
@@ -388,7 +388,7 @@ namespace Valmebex.MicroPhocus.Application
                         }
                         catch (Exception ex)
                         {
-                            Log.Message("SOUND FILE", ww);
+                            Log.Message("SOUND FILE", loggerTitle);
                             Log.Error(TAG, ex);
                         }
                     }
