@@ -439,25 +439,25 @@ namespace Valmebex.MicroPhocus.Application
                 CommsResult cRes = connectedDevice.QueryCommand(recReset);
                 if (cRes.Success)
                 {
-                    CommsResult log = new CommsResult();
+                    CommsResult readResult;
                     // This is preset to END_LOG. It becomes NO_DATA only if that code is seen, and
                     // any other error code leaves it unchanged.
                     ReadBackResultsCode = ResultCodes.PHSCMD_ERR_END_LOG;
                     while (true)
                     {
                         RecRead readback = new RecRead();
-                        log = connectedDevice.QueryCommand(readback);
+                        readResult = connectedDevice.QueryCommand(readback);
 
-                        switch (log.result_code)
+                        switch (readResult.result_code)
                         {
                             case ResultCodes.PHSCMD_ERR_NO_DATA:
-                                ReadBackResultsCode = log.result_code;
+                                ReadBackResultsCode = readResult.result_code;
                                 break;
                             case ResultCodes.PHSCMD_ERR_OK:
                             case ResultCodes.PHSCMD_ERR_END_LOG:
                                 break;
                             default:
-                                Log.Error(TAG, log.ResultDescription());
+                                Log.Error(TAG, readResult.ResultDescription());
                                 success = false;
                                 break;
 
@@ -473,7 +473,7 @@ namespace Valmebex.MicroPhocus.Application
                         // The loop stops on the first unsuccessful result, whatever its code. A
                         // record that came back with that last result is still handed to Save
                         // above.
-                        if (!log.Success)
+                        if (!readResult.Success)
                             break;
                         if (!m_IsRunningReadback)
                             break;
