@@ -398,13 +398,13 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 {
                     // The group is looked up by description, so two groups with the same
                     // description resolve to the first match.
-                    BatchDetail acc = adapter.BatchDetails.Where(g => g.description == SelectedGroupName).FirstOrDefault();
+                    BatchDetail group = adapter.BatchDetails.Where(g => g.description == SelectedGroupName).FirstOrDefault();
                     // Other pages receive the numeric batch id of the chosen group; -1 below means
                     // all loggers.
-                    if (acc != null)
+                    if (group != null)
                     {
-                        Loggers = acc.Loggers.ToList();
-                        Mediator.PostMessage(MessageKeys.SelectedGroupChanged, (int)acc.batch_id);
+                        Loggers = group.Loggers.ToList();
+                        Mediator.PostMessage(MessageKeys.SelectedGroupChanged, (int)group.batch_id);
                     }
                     else
                     {
