@@ -56,7 +56,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 		private string m_RemoteMessage;
 		private bool m_ShowRemoteMessage;
 		private bool m_DeleteData;
-		private ContextCollection<LoggerViewModel> m_LC1;
+		private ContextCollection<LoggerViewModel> m_LocalLoggers;
 		private string m_DMA;
 		private bool m_HasDMA;
 
@@ -327,16 +327,16 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 			}
 		}
 
-		public ContextCollection<LoggerViewModel> LC1
+		public ContextCollection<LoggerViewModel> LocalLoggers
 		{
 			get
 			{
-				return this.m_LC1;
+				return this.m_LocalLoggers;
 			}
 			set
 			{
-				this.m_LC1 = value;
-				OnPropertyChanged(() => LC1);
+				this.m_LocalLoggers = value;
+				OnPropertyChanged(() => LocalLoggers);
 			}
 		}
 
@@ -429,7 +429,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 			// The collections must exist before AddGroups runs, because AddGroups sets
 			// SelectedGroup, which fills SelectedGroupLoggers.
 			SelectedGroupLoggers = new ContextCollection<LoggerViewModel>(context);
-			LC1 = new ContextCollection<LoggerViewModel>(context);
+			LocalLoggers = new ContextCollection<LoggerViewModel>(context);
 			if (IsRestricted)
 			{
 				GetDatabaseLoggers();
@@ -510,11 +510,11 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 				IPhocusRoutine phocusRoutine = new RemoteRoutine();
 				List<int> loggers = new List<int>();
 
-				// Restricted mode uploads every logger in the local database (LC1); otherwise only
+				// Restricted mode uploads every logger in the local database (LocalLoggers); otherwise only
 				// the serials of the selected group are sent.
 				if (IsRestricted)
 				{
-					foreach (var logger in LC1)
+					foreach (var logger in LocalLoggers)
 					{
 						loggers.Add((int)logger.Serial);
 					}
@@ -557,7 +557,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 						List<LoggerViewModel> tmpLoggers = new List<LoggerViewModel>();
 						if (IsRestricted)
 						{
-							tmpLoggers = LC1.ToList();
+							tmpLoggers = LocalLoggers.ToList();
 						}
 						else
 						{
@@ -590,11 +590,11 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 							Log.Error(TAG, e);
 						}
 					}
-					// In restricted mode LC1 is cleared before reloading, because
-					// GetDatabaseLoggers appends to LC1 rather than replacing it.
+					// In restricted mode LocalLoggers is cleared before reloading, because
+					// GetDatabaseLoggers appends to LocalLoggers rather than replacing it.
 					if (IsRestricted)
 					{
-						LC1.Clear();
+						LocalLoggers.Clear();
 					}
 					GetDatabaseLoggers();
 					Device.ClearComms();
@@ -674,8 +674,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 		}
 
 		/// <summary>
-		/// LC1 is rebuilt only when the distinct local serial count changes; a change of serials
-		/// that keeps the same count leaves LC1 unchanged.
+		/// LocalLoggers is rebuilt only when the distinct local serial count changes; a change of serials
+		/// that keeps the same count leaves LocalLoggers unchanged.
 		/// </summary>
 		private void RefreshLoggers()
 		{
@@ -689,17 +689,17 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 						tmp.Add(new LoggerViewModel { Serial = val.serial });
 					}
 				}
-				if (LC1.Count() != tmp.Count())
+				if (LocalLoggers.Count() != tmp.Count())
 				{
-					LC1.Clear();
+					LocalLoggers.Clear();
 					GetDatabaseLoggers();
 				}
 			}
 		}
 
 		/// <summary>
-		/// Builds a list of distinct serials in ascending order and appends it to LC1; callers
-		/// clear LC1 first when they want a full replacement.
+		/// Builds a list of distinct serials in ascending order and appends it to LocalLoggers; callers
+		/// clear LocalLoggers first when they want a full replacement.
 		/// </summary>
 		private void GetDatabaseLoggers()
 		{
@@ -715,7 +715,7 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
 					}
 				}
 				tmp = tmp.OrderBy(i => i.Serial).ToList();
-				LC1.AddRange(tmp);
+				LocalLoggers.AddRange(tmp);
 			}
 
 		}
