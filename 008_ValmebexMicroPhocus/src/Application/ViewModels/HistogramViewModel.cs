@@ -129,17 +129,17 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 // DURATION.
                 if (EpochList.Count() > 7)
                 {
-                    GeometryModel3D FullModal = TextCreator.CreateTextLabelModel3D(MinVal.ToString(), Brushes.Black, true, 1, new Point3D(5, currentY, 0), FacingX, UP);
-                    GeometryModel3D FullModal2 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MaxVal, 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(100, 20)), FacingX, UP);
-                    GeometryModel3D FullModal25 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[0], 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(50, 20)), FacingX, UP);
-                    GeometryModel3D FullModal50 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[1], 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(25, 20)), FacingX, UP);
-                    GeometryModel3D FullModalE = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[2], 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(75, 20)), FacingX, UP);
+                    GeometryModel3D minLabel = TextCreator.CreateTextLabelModel3D(MinVal.ToString(), Brushes.Black, true, 1, new Point3D(5, currentY, 0), FacingX, UP);
+                    GeometryModel3D label100 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MaxVal, 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(100, 20)), FacingX, UP);
+                    GeometryModel3D label50 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[0], 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(50, 20)), FacingX, UP);
+                    GeometryModel3D label25 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[1], 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(25, 20)), FacingX, UP);
+                    GeometryModel3D label75 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[2], 900)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, currentY, findPercentage(75, 20)), FacingX, UP);
 
-                    modelGroup.Children.Add(FullModal);
-                    modelGroup.Children.Add(FullModal2);
-                    modelGroup.Children.Add(FullModal25);
-                    modelGroup.Children.Add(FullModal50);
-                    modelGroup.Children.Add(FullModalE);
+                    modelGroup.Children.Add(minLabel);
+                    modelGroup.Children.Add(label100);
+                    modelGroup.Children.Add(label50);
+                    modelGroup.Children.Add(label25);
+                    modelGroup.Children.Add(label75);
                 }
 
                 // Runs after all 3D labels and lines are added, because it publishes modelGroup as
@@ -695,17 +695,17 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
             FacingX = new Vector3D(1, 0, 0);
 
 
-            GeometryModel3D FullModal = TextCreator.CreateTextLabelModel3D(MinVal.ToString(), Brushes.Black, true, 1, new Point3D(5, 3, 0), FacingX, UP);
-            GeometryModel3D FullModal2 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MaxVal, DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(100, 20)), FacingX, UP);
-            GeometryModel3D FullModal25 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[0], DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(50, 20)), FacingX, UP);
-            GeometryModel3D FullModal50 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[1], DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(25, 20)), FacingX, UP);
-            GeometryModel3D FullModalE = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[2], DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(75, 20)), FacingX, UP);
+            GeometryModel3D minLabel = TextCreator.CreateTextLabelModel3D(MinVal.ToString(), Brushes.Black, true, 1, new Point3D(5, 3, 0), FacingX, UP);
+            GeometryModel3D label100 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MaxVal, DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(100, 20)), FacingX, UP);
+            GeometryModel3D label50 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[0], DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(50, 20)), FacingX, UP);
+            GeometryModel3D label25 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[1], DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(25, 20)), FacingX, UP);
+            GeometryModel3D label75 = TextCreator.CreateTextLabelModel3D(Convert.ToInt32(getPercentage(MidVal[2], DURATION)).ToString() + "%", Brushes.Black, true, 1, new Point3D(5, 3, findPercentage(75, 20)), FacingX, UP);
 
-            modelGroup.Children.Add(FullModal);
-            modelGroup.Children.Add(FullModal2);
-            modelGroup.Children.Add(FullModal25);
-            modelGroup.Children.Add(FullModal50);
-            modelGroup.Children.Add(FullModalE);
+            modelGroup.Children.Add(minLabel);
+            modelGroup.Children.Add(label100);
+            modelGroup.Children.Add(label50);
+            modelGroup.Children.Add(label25);
+            modelGroup.Children.Add(label75);
         }
 
         /// <summary>
