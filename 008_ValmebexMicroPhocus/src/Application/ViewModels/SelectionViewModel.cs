@@ -85,8 +85,8 @@ namespace Valmebex.MicroPhocus.Application.ViewModels {
 		private void LoadLoggers() {
 
 			using (MicroPhocusEntities context = DbAdapter.GetNewAdapter()) {
-				List<DateTime> mmin = new List<DateTime>();
-				List<DateTime> mmax = new List<DateTime>();
+				List<DateTime> earliestStarts = new List<DateTime>();
+				List<DateTime> latestStarts = new List<DateTime>();
 
 				foreach (MicroPhocusDatabase.Logger l in context.Loggers) {
 					LoggerViewModel lvm = new LoggerViewModel {
@@ -102,17 +102,17 @@ namespace Valmebex.MicroPhocus.Application.ViewModels {
 						// Range uses epoch start times only, so EndDate is the latest epoch start,
 						// not when its recording ended. Example: epochs starting at 08:00 and
 						// 14:00 give 08:00 to 14:00.
-						mmin.Add(epoches.Min(t => t.start_date_time));
-						mmax.Add(epoches.Max(t => t.start_date_time));
+						earliestStarts.Add(epoches.Min(t => t.start_date_time));
+						latestStarts.Add(epoches.Max(t => t.start_date_time));
 					}
 				}
 
 				// StartDate and EndDate are set here without change notification, so they must be
 				// assigned before the view binds to them.
-				StartDate = mmin.Count() > 0 ? mmin.Min() : DateTime.Now;
+				StartDate = earliestStarts.Count() > 0 ? earliestStarts.Min() : DateTime.Now;
 				// Both bounds fall back to now when no logger has any epoch, since the test is on
 				// the mins list and the maxes list always has the same count.
-				EndDate = mmin.Count() > 0 ? mmax.Max() : DateTime.Now;
+				EndDate = earliestStarts.Count() > 0 ? latestStarts.Max() : DateTime.Now;
 			}
 		}
 
