@@ -20,14 +20,14 @@ namespace DalleRex.CommonData
             {
                 return m_Parent;
             }
-            // Throws when the current parent is null. The move relies on m_Children directly, so
-            // the old and new parents must have their child lists already created (for example by
-            // reading Children).
+            // Moves this node from its current parent's children, if it has a parent, to the new
+            // parent's.
             set
             {
-                m_Parent.m_Children.Remove(this);
+                if (m_Parent != null)
+                    m_Parent.Children.Remove(this);
                 m_Parent = value;
-                m_Parent.m_Children.Add(this);
+                m_Parent.Children.Add(this);
             }
         }
         public ObjectType DataObjectType

@@ -155,7 +155,7 @@ namespace DalleRex.CommonData
             lst.Add(new UnitGroup(DataUnitsEnum.MilliGramsPerLitre, LoggingFunctionEnum.DissolvedOxygen));
             lst.Add(new UnitGroup(DataUnitsEnum.Volts, LoggingFunctionEnum.REDOX));
             lst.Add(new UnitGroup(DataUnitsEnum.MicroSiemens, LoggingFunctionEnum.Conductivity, 
-                new UnitPair(DataUnitsEnum.MilliSiemens, 1000)));
+                new UnitPair(DataUnitsEnum.MilliSiemens, 0.001m)));
             // Temperature offsets cannot be one multiplier, so each pair carries a forward and a
             // reverse function. 100 °C gives 100 * 9 / 5 + 32 = 212 °F, and the reverse takes 212
             // back to 100.
@@ -457,7 +457,18 @@ namespace DalleRex.CommonData
         {
             decimal mNewDataUnits = new decimal();
 
-            if (TryConvertUnits((decimal)dReading, eCurrentUnits, eNewUnits, out mNewDataUnits) == true)
+            // NaN, infinity and readings beyond the decimal range cannot be converted.
+            try
+            {
+                mNewDataUnits = (decimal)dReading;
+            }
+            catch (OverflowException)
+            {
+                mResult = dReading;
+                return false;
+            }
+
+            if (TryConvertUnits(mNewDataUnits, eCurrentUnits, eNewUnits, out mNewDataUnits) == true)
             {
                 mResult = (double)mNewDataUnits;
                 return true;

@@ -27,7 +27,8 @@ namespace DalleRex.CommonData
 
     /// <summary>
     /// Parses "dd/MM/yy" or "dd/MM/yyyy" into seconds at midnight of that day. A two-digit year of
-    /// 76 or above is read as 19xx; any lower value is read again as four digits.
+    /// 76 or above is read as 19xx; any lower value is read again as four digits where there are
+    /// four, and as 20xx where there are two.
     /// </summary>
     public int StrToJulSecsShort(string a_strDataTime)
     {
@@ -39,7 +40,7 @@ namespace DalleRex.CommonData
       
       // Two-digit years below 76 mean a four-digit year is present, for example "01/02/2004" reads
       // "20" and then 2004.
-      if (intYear < 76)
+      if (intYear < 76 && a_strDataTime.Length >= 10)
         intYear = System.Convert.ToInt32(a_strDataTime.Substring(6,4));
 
         if (intYear < 1900) 
@@ -289,10 +290,6 @@ namespace DalleRex.CommonData
       //format = "00:00";
       int intHour = System.Convert.ToInt32(a_strDateTime.Substring(0, 2));
       int intMinute = System.Convert.ToInt32(a_strDateTime.Substring(3, 2));
-
-      // A zero hour or zero minute is rejected, so midnight and on-the-hour times fail.
-      if ((intHour == 0) || (intMinute == 0))
-        return false;
 
       if ((intHour > 23) || (intHour < 0))
         return false;

@@ -36,7 +36,7 @@ namespace DalleRex.CommonData
 			if (parent != null)
 			{
 				// The child adds itself to its parent here, with no sort, unlike PWObject.Create.
-				parent.m_Children.Add(this);
+				parent.Children.Add(this);
 			}
 
 		}

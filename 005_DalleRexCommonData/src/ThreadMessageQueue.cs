@@ -120,9 +120,10 @@ namespace DalleRex.CommonData
         /// <returns> a message or null if bBlock is false and no messages available </returns>
         public T Get(bool bBlock)
         {
-            // For value types, default(T) is never null, so the empty-queue tests below never
-            // succeed and Get returns default(T) at once even when bBlock is true.
+            // Whether a message was taken: a value type's default(T) is never null, so the result
+            // alone cannot tell an empty queue.
             T result = default(T);
+            bool received = false;
             // Check if the queue still exists
             if (m_bDisposed)
             {
@@ -140,14 +141,15 @@ namespace DalleRex.CommonData
                 {
                     // There is a message in the queue, return this to the client
                     result = m_Queue.Dequeue();
+                    received = result != null;
                 }
 
                 // A queued null message is taken out but looks the same as an empty queue, so a
                 // blocking reader keeps waiting.
                 Monitor.Exit(m_Queue);
 
-                // If the result is still null that means that there were no messages in the queue
-                if (result == null)
+                // If nothing was received that means that there were no messages in the queue
+                if (!received)
                 {
                     // The client wants to wait for the queue to receive a message
                     // Otherwise it will return immediatly.
@@ -155,7 +157,7 @@ namespace DalleRex.CommonData
                     m_AutoResetEvent.WaitOne(bBlock ? 100 : 0, false);
                 }
             }
-            while (bBlock && result == null && !m_bDisposed);
+            while (bBlock && !received && !m_bDisposed);
 
             // After disposal a blocking call ends with default(T), even if messages are still
             // queued.
@@ -175,6 +177,7 @@ namespace DalleRex.CommonData
             // Peek does not remove the message, so a blocking Peek returns at once while anything
             // is queued.
             T result = default(T);
+            bool received = false;
 
             // Check if the queue still exists
             if (m_bDisposed)
@@ -191,14 +194,15 @@ namespace DalleRex.CommonData
                 {
                     // There is a message in the queue, return this to the client
                     result = m_Queue.Peek();
+                    received = result != null;
                 }
 
                 // The AutoResetEvent is shared with Get, so a wait here can consume the signal a
                 // Get caller was waiting for; the 100 ms poll bounds that delay.
                 Monitor.Exit(m_Queue);
 
-                // If the result is still null that means that there were no messages in the queue
-                if (result == null)
+                // If nothing was received that means that there were no messages in the queue
+                if (!received)
                 {
                     // The client wants to wait for the queue to receive a message
                     // Otherwise it will return immediatly.
@@ -206,7 +210,7 @@ namespace DalleRex.CommonData
                     m_AutoResetEvent.WaitOne(bBlock ? 100 : 0, false);
                 }
             }
-            while (bBlock && result == null && !m_bDisposed);
+            while (bBlock && !received && !m_bDisposed);
 
             return result;
         }

@@ -119,5 +119,79 @@ namespace MicroPhocus.Tests.Common
 			}
 			Assert.Null(objError);
 		}
+
+		[Fact]
+		public void ValmebexProgressBar_ClosingWithoutAHandler_StopsAtItsPosition()
+		{
+			System.Exception objError = null;
+			ThreadExceptionEventHandler objHandler = (sender, e) => objError = e.Exception;
+			System.Windows.Forms.Application.ThreadException += objHandler;
+			try
+			{
+				using (ValmebexProgressBar objBar = new ValmebexProgressBar())
+				{
+					objBar.CreateControl();
+					objBar.Size = new System.Drawing.Size(20, 20);
+					objBar.CurrentValue = 100;
+					objBar.TimerStart();
+					// A bar this small reaches its end well within the time given.
+					System.Diagnostics.Stopwatch objWatch = System.Diagnostics.Stopwatch.StartNew();
+					while (objWatch.ElapsedMilliseconds < 1500)
+					{
+						System.Windows.Forms.Application.DoEvents();
+						Thread.Sleep(10);
+					}
+					// Resizing redraws the bar at its end, now that it is closing.
+					objBar.IsClosing = true;
+					objBar.Size = new System.Drawing.Size(20, 30);
+					System.Windows.Forms.Application.DoEvents();
+				}
+			}
+			finally
+			{
+				System.Windows.Forms.Application.ThreadException -= objHandler;
+			}
+			Assert.Null(objError);
+		}
+
+		[Fact]
+		public void SelectionControl_SelectionFromCode_RepaintsTheItems()
+		{
+			using (SelectionControl objSelection = new SelectionControl())
+			{
+				objSelection.Add("one", new Panel());
+				objSelection.Add("two", new Panel());
+				objSelection.CreateControl();
+				Control objBox = objSelection.Controls[0];
+				int iRepaints = 0;
+				foreach (Control objItem in objBox.Controls)
+					objItem.Invalidated += (sender, e) => iRepaints++;
+
+				objSelection.SelectedIndex = 1;
+				Assert.Equal(2, iRepaints);
+				objSelection.Selected = null;
+				Assert.Equal(4, iRepaints);
+			}
+		}
+
+		[Fact]
+		public void ListViewEx_PopulatedAgain_HoldsOnlyTheNewRows()
+		{
+			using (ListViewEx objList = new ListViewEx())
+			{
+				System.Data.DataSet dsFirst = new System.Data.DataSet();
+				dsFirst.Tables.Add().Columns.Add("Site");
+				dsFirst.Tables[0].Rows.Add("old");
+				objList.PopulateFromDataSet(dsFirst, new System.Collections.ArrayList { 1 });
+
+				System.Data.DataSet dsSecond = new System.Data.DataSet();
+				dsSecond.Tables.Add().Columns.Add("Logger");
+				dsSecond.Tables[0].Rows.Add("new");
+				objList.PopulateFromDataSet(dsSecond, new System.Collections.ArrayList { 2 });
+
+				Assert.Equal(new[] { "new" }, objList.Items.Cast<ListViewItem>().Select(i => i.Text));
+				Assert.Equal("Logger", objList.Columns.Cast<ColumnHeader>().Single().Text);
+			}
+		}
 	}
 }

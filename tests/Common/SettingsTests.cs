@@ -109,6 +109,52 @@ namespace MicroPhocus.Tests.Common
 		}
 
 		[Fact]
+		public void SiteTree_MovingASite_MovesItUnderTheNewGroup()
+		{
+			PWObject objRoot = PWObject.Create(ObjectType.Root, "Root", null);
+			PWObject objNorth = PWObject.Create(ObjectType.Group, "North", objRoot);
+			PWObject objSouth = PWObject.Create(ObjectType.Group, "South", objRoot);
+			PWObject objSite = PWObject.Create(ObjectType.Site, "Pump 1", objNorth);
+
+			objSite.Parent = objSouth;
+			Assert.Empty(objNorth.Children);
+			Assert.Same(objSite, objSouth.Children[0]);
+		}
+
+		private class Dictionary : WinCEDictionaryBase
+		{
+		}
+
+		[Fact]
+		public void WinCEDictionary_IndexerAddsAMissingKey()
+		{
+			System.Collections.IDictionary objDictionary = new Dictionary();
+			objDictionary["Port"] = "COM3";
+			objDictionary["Port"] = "COM4";
+			Assert.Equal(1, objDictionary.Count);
+			Assert.Equal("COM4", objDictionary["Port"]);
+		}
+
+		[Fact]
+		public void ThreadMessageQueue_OfValues_WaitsForAMessage()
+		{
+			ThreadMessageQueue<int> objQueue = new ThreadMessageQueue<int>();
+			Valmebex.CommonStuff.ThreadMessageQueue<int> objOtherQueue = new Valmebex.CommonStuff.ThreadMessageQueue<int>();
+			System.Threading.Thread objSender = new System.Threading.Thread(() =>
+			{
+				System.Threading.Thread.Sleep(300);
+				objQueue.Put(7);
+				System.Threading.Thread.Sleep(300);
+				objOtherQueue.Put(8);
+			});
+			objSender.IsBackground = true;
+			objSender.Start();
+			Assert.Equal(7, objQueue.Peek(true));
+			Assert.Equal(7, objQueue.Get(true));
+			Assert.Equal(8, objOtherQueue.Get(true));
+		}
+
+		[Fact]
 		public void ConfigFile_DatesRoundTrip_UnderADotCulture()
 		{
 			System.Globalization.CultureInfo objBefore = System.Threading.Thread.CurrentThread.CurrentCulture;

@@ -24,6 +24,15 @@ namespace MicroPhocus.Tests.Common
 		}
 
 		[Fact]
+		public void JulianConversion_TwoDigitYearsAndWholeHours()
+		{
+			JulianConversion objJulian = new JulianConversion();
+			Assert.Equal(objJulian.DateTimeToJulSecs(new DateTime(2004, 1, 30)), objJulian.StrToJulSecsShort("30/01/04"));
+			Assert.True(objJulian.ValidateTime("00:00"));
+			Assert.True(objJulian.ValidateTime("14:00"));
+		}
+
+		[Fact]
 		public void JulianConversion_LoggerWordRoundTrip()
 		{
 			JulianConversion objJulian = new JulianConversion();

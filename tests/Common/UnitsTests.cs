@@ -13,6 +13,7 @@ namespace MicroPhocus.Tests.Common
 		[InlineData(DataUnitsEnum.Metres, DataUnitsEnum.MilliBar, 10, 980.584)]
 		[InlineData(DataUnitsEnum.DegreesCentigrade, DataUnitsEnum.DegreesFarenheit, 100, 212)]
 		[InlineData(DataUnitsEnum.DegreesCentigrade, DataUnitsEnum.DegreesKelvin, 0, 273.15)]
+		[InlineData(DataUnitsEnum.MicroSiemens, DataUnitsEnum.MilliSiemens, 1500, 1.5)]
 		public void ConvertUnits_GoesBothWays(DataUnitsEnum eFrom, DataUnitsEnum eTo, double dValue, double dExpected)
 		{
 			decimal mThere = DataUnitsType.ConvertUnits((decimal)dValue, eFrom, eTo);
@@ -25,6 +26,14 @@ namespace MicroPhocus.Tests.Common
 		{
 			decimal mResult;
 			Assert.False(DataUnitsType.TryConvertUnits(1m, DataUnitsEnum.LitresPerSecond, DataUnitsEnum.Metres, out mResult));
+		}
+
+		[Fact]
+		public void TryConvertUnits_OfANonNumber_IsRefused()
+		{
+			double dResult;
+			Assert.False(DataUnitsType.TryConvertUnits(double.NaN, DataUnitsEnum.Metres, DataUnitsEnum.MilliMetres, out dResult));
+			Assert.True(double.IsNaN(dResult));
 		}
 
 		[Fact]

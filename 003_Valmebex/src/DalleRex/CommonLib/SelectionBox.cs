@@ -107,6 +107,8 @@ namespace DalleRex.CommonLib
                         m_Items[i].Selected = false;
                     }
                 }
+                this.Invalidate();
+                this.Refresh();
             }
         }
 
@@ -143,6 +145,8 @@ namespace DalleRex.CommonLib
                         m_Items[i].Selected = false;
                     }
                 }
+                this.Invalidate();
+                this.Refresh();
             }
         }
 

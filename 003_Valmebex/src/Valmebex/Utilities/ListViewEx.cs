@@ -195,9 +195,8 @@ namespace Valmebex.Utilities
 		/// <param name="arDataItems"></param>
 		public void PopulateFromDataSet(DataSet dsData, ArrayList arDataItems)
 		{
-			// Only the columns are cleared; existing items stay, and the new rows are appended
-			// after them.
-			Columns.Clear();
+			// The old items and columns are cleared before the new rows are added.
+			Clear();
 
 			// Only the first table is used.
 			DataTable dtData = dsData.Tables[0];

@@ -126,9 +126,9 @@ namespace Valmebex.Utilities
 			 */
 			set
 			{
-				// Only an existing key is replaced; setting a missing key adds nothing. The break
-				// right after changing the list is required, because ArrayList's enumerator throws
-				// if it moves on after the list is modified.
+				// An existing key is replaced; a missing key is added. The return right after
+				// changing the list is required, because ArrayList's enumerator throws if it moves
+				// on after the list is modified.
 				foreach (DictionaryEntry entry in m_lstEntries) 
 				{
 					if (entry.Key.Equals(key))
@@ -143,9 +143,10 @@ namespace Valmebex.Utilities
 						m_lstEntries.Add(new DictionaryEntry(key, value));
 						// entry is a struct copy, so entry.Value here is still the old value.
 						OnSetComplete(key, entry.Value, value);
-						break;
+						return;
 					}
 				}
+				((IDictionary)this).Add(key, value);
 			}
 		}
 

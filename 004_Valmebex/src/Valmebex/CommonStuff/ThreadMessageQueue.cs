@@ -96,6 +96,7 @@ namespace Valmebex.CommonStuff
         public T Get(bool bBlock)
         {
             T message = default(T);
+            bool received = false;
 
             if (m_bDisposed)
                 return message;
@@ -106,18 +107,18 @@ namespace Valmebex.CommonStuff
                 if (m_Queue.Count > 0)
                 {
                     message = m_Queue.Dequeue();
+                    received = message != null;
                 }
 
                 Monitor.Exit(m_Queue);
-                // A null message is treated as empty, so for value types the default value counts
-                // as a real message.
-                if (message == null)
+                // A null message is treated as empty; a value type's message always counts.
+                if (!received)
                 {
                     // Blocking reads wait 100 ms per round and then check again, so they also end
                     // soon after disposal.
                     m_AutoResetEvent.WaitOne(bBlock ? 100 : 0, false);
                 }
-            } while (bBlock && message == null && !m_bDisposed);
+            } while (bBlock && !received && !m_bDisposed);
 
             return message;
         }
@@ -125,6 +126,7 @@ namespace Valmebex.CommonStuff
         public T Peek(bool bBlock)
         {
             T message = default(T);
+            bool received = false;
             if (m_bDisposed)
                 return message;
 
@@ -134,14 +136,15 @@ namespace Valmebex.CommonStuff
                 if (m_Queue.Count > 0)
                 {
                     message = m_Queue.Peek();
+                    received = message != null;
                 }
 
                 Monitor.Exit(m_Queue);
-                if (message == null)
+                if (!received)
                 {
                     m_AutoResetEvent.WaitOne(bBlock ? 100 : 0, false);
                 }
-            } while (bBlock && message == null && !m_bDisposed);
+            } while (bBlock && !received && !m_bDisposed);
 
             return message;
         }

@@ -279,12 +279,12 @@ namespace Valmebex.CommonStuff
         private void Draw()
         {
             // Exact float equality: this holds only once the animation has snapped to the target,
-            // which the boundary clamps do at 0 and at full width. Closing is raised without a
-            // null check, so a subscriber must exist before IsClosing is set.
+            // which the boundary clamps do at 0 and at full width.
             if (m_AnimatedPosition == CurrentPosition && m_IsClosing)// Kill the dang thread since we are in our final resting position and the caller wants us out of here. 
             {
                 TimerStop();
-                Closing();
+                if (Closing != null)
+                    Closing();
             }
             else
             {
