@@ -129,11 +129,11 @@ namespace Valmebex.Commands.Fields
         protected override bool OnParse(string strField)
         {
             // Each character goes to the flag at the same position; text longer than the flag
-            // count throws, and shorter text leaves the remaining flags unchanged.
+            // count fails, and shorter text leaves the remaining flags unchanged.
             for (int intIndex = 0; intIndex < strField.Length; intIndex++)
             {
                 // An earlier flag may already have been updated when a later character fails.
-                if (!flags[intIndex].Parse(strField.Substring(intIndex, 1))) return false;
+                if (intIndex >= flags.Count || !flags[intIndex].Parse(strField.Substring(intIndex, 1))) return false;
             }
 
             //Copy new flags to the value array

@@ -107,6 +107,24 @@ namespace MicroPhocus.Tests.DeltaSeries
         }
 
         [Fact]
+        public void Typed_field_keeps_the_original_value_it_is_given()
+        {
+            var field = new Valmebex.Logger.DeltaSeries.Fields.FieldEventTypeEnum();
+            field.Value = DalleRex.CommonData.EventDataBlockTypes.Pump;
+            field.OriginalValue = DalleRex.CommonData.EventDataBlockTypes.Overflow;
+            Assert.Equal(DalleRex.CommonData.EventDataBlockTypes.Overflow, field.OriginalValue);
+            Assert.Equal(DalleRex.CommonData.EventDataBlockTypes.Pump, field.Value);
+        }
+
+        [Fact]
+        public void Flags_reply_longer_than_the_field_is_refused()
+        {
+            var field = new FieldMultiFlag(2);
+            Assert.True(field.Parse("10"));
+            Assert.False(field.Parse("101"));
+        }
+
+        [Fact]
         public void Channel_index_round_trips_through_its_text()
         {
             var index = ChannelIndex.FromString("D1a");

@@ -1,4 +1,5 @@
 using DalleRex.CommonData;
+using Valmebex.Phocus.PhocusCore.Fields;
 
 namespace Valmebex.Logger.DeltaSeries.Fields
 {
@@ -26,11 +27,9 @@ namespace Valmebex.Logger.DeltaSeries.Fields
 			{ 
 				return (EventDataBlockTypes)base.OriginalValue; 
 			}
-			// This setter writes the current OriginalValue into Value and ignores the assigned
-			// value.
 			set 
 			{ 
-				base.Value = (byte)OriginalValue; 
+				((FieldBase)this).OriginalValue = (byte)value; 
 			}
 		}
 	}
