@@ -280,5 +280,34 @@ namespace MicroPhocus.Tests.DeviceLayer
             Assert.True(epoch.Location.Latitude < -51.4f && epoch.Location.Longitude < -0.1f);
             Assert.Equal(100, epoch.Histograms.Single().Value.Count);
         }
+
+        [Fact]
+        public void RecRead_KeepsTheSignAndDecimalsOfBatteryTemperatureAndPosition()
+        {
+            Connect(Logger(First, true, Record("01/03/26 02:00:00", 12, 34)
+                .Replace("\"BATTERY\":\"36\"", "\"BATTERY\":\"3.6\"").Replace("\"TEMPERATURE\":\"14\"", "\"TEMPERATURE\":\"-2.5\"")));
+            PhocusDevice device = Device.Manager.ConnectedDevices.Single();
+            device.SendCommand(new Target(First));
+            device.SendCommand(new Wake());
+            device.QueryCommand(new RecDL());
+            device.QueryCommand(new RecReset());
+
+            RecRead read = new RecRead();
+            device.QueryCommand(read);
+
+            var epoch = read.LoggerData.Epochs.Values.Single();
+            Assert.Equal(3.6f, epoch.BatteryVoltage);
+            Assert.Equal(-2.5f, epoch.Temperature);
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(-(51 + 30 / 60f + 15.5f / 3600), read.ConvertDegreesAngleToCoordinates("-5130.1550", false), 4);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
     }
 }

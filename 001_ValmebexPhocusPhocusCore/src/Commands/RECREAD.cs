@@ -84,6 +84,10 @@ namespace Valmebex.Phocus.PhocusCore.Commands
         /// </summary>
         private static Regex DigitsRegex = new Regex(@"\d+");
         /// <summary>
+        /// Matches a number with its sign and decimal part: "-3.7" yields "-3.7".
+        /// </summary>
+        private static Regex NumberRegex = new Regex(@"-?\d+(\.\d+)?");
+        /// <summary>
         /// Hex digits follow the 0x prefix, so a value such as "0x1A" matches whole.
         /// </summary>
         private static Regex HexRegex = new Regex(@"0[Xx][0-9A-Fa-f]+");
@@ -235,7 +239,7 @@ namespace Valmebex.Phocus.PhocusCore.Commands
 
                     if (commandResult.TryGetValue(BATTERY_VOLTAGE_PARAMETER, out value))
                     {
-                        var regMatch = DigitsRegex.Match(value);
+                        var regMatch = NumberRegex.Match(value);
 
                         if (regMatch.Success)
                         {
@@ -262,7 +266,7 @@ namespace Valmebex.Phocus.PhocusCore.Commands
 
                     if (commandResult.TryGetValue(TEMPERATURE_PARAMETER, out value))
                     {
-                        var regMatch = DigitsRegex.Match(value);
+                        var regMatch = NumberRegex.Match(value);
 
                         if (regMatch.Success)
                         {
@@ -449,7 +453,7 @@ namespace Valmebex.Phocus.PhocusCore.Commands
                             // BATTERY VOLTAGE.
                             if (commandResult.TryGetValue(BATTERY_VOLTAGE_PARAMETER, out value))
                             {
-                                var regMatch = DigitsRegex.Match(value);
+                                var regMatch = NumberRegex.Match(value);
 
                                 if (regMatch.Success)
                                 {
@@ -478,7 +482,7 @@ namespace Valmebex.Phocus.PhocusCore.Commands
                             // TEMPERATURE
                             if (commandResult.TryGetValue(TEMPERATURE_PARAMETER, out value))
                             {
-                                var regMatch = DigitsRegex.Match(value);
+                                var regMatch = NumberRegex.Match(value);
 
                                 if (regMatch.Success)
                                 {
@@ -791,7 +795,7 @@ namespace Valmebex.Phocus.PhocusCore.Commands
                             // BATTERY VOLTAGE.
                             if (commandResult.TryGetValue(BATTERY_VOLTAGE_PARAMETER, out value))
                             {
-                                var regMatch = DigitsRegex.Match(value);
+                                var regMatch = NumberRegex.Match(value);
 
                                 if (regMatch.Success)
                                 {
@@ -1076,8 +1080,7 @@ namespace Valmebex.Phocus.PhocusCore.Commands
         /// <summary>
         /// Expects [±]DDMM.SS… for latitude or [±]DDDMM.SS… for longitude. The first two digits
         /// after the point are whole seconds and the rest are decimals. For example, "-5130.1550"
-        /// gives -51 + 30/60 + 15.5/3600. The sign is applied to degrees only, so minutes and
-        /// seconds are still added.
+        /// gives -(51 + 30/60 + 15.5/3600). The sign applies to the whole coordinate.
         /// </summary>
         public float ConvertDegreesAngleToCoordinates(string location, bool isLongitude)
         {
@@ -1097,23 +1100,21 @@ namespace Valmebex.Phocus.PhocusCore.Commands
 
             if (isLongitude)
             {
-                degrees = float.Parse(new string(degree.Take(3).ToArray()));
-                // Parsed with the current culture, unlike the other overload.
-                minutes = float.Parse(new string(degree.Skip(3).ToArray()));
+                degrees = float.Parse(new string(degree.Take(3).ToArray()), NumberFormatInfo.InvariantInfo);
+                minutes = float.Parse(new string(degree.Skip(3).ToArray()), NumberFormatInfo.InvariantInfo);
             }
             else
             {
-                degrees = float.Parse(new string(degree.Take(2).ToArray()));
-                minutes = float.Parse(new string(degree.Skip(2).ToArray()));
+                degrees = float.Parse(new string(degree.Take(2).ToArray()), NumberFormatInfo.InvariantInfo);
+                minutes = float.Parse(new string(degree.Skip(2).ToArray()), NumberFormatInfo.InvariantInfo);
             }
 
             seconds =
                 float.Parse(new string(minutesSeconds.Take(2).ToArray()) + "." +
-                                     (new string(minutesSeconds.Skip(2).ToArray())));
+                                     (new string(minutesSeconds.Skip(2).ToArray())), NumberFormatInfo.InvariantInfo);
 
-            if (isnegative)
-                degrees *= -1;
-            return degrees + (minutes / 60.0f) + (seconds / 3600.0f);
+            float coordinate = degrees + (minutes / 60.0f) + (seconds / 3600.0f);
+            return isnegative ? -coordinate : coordinate;
         }
         #endregion
 
