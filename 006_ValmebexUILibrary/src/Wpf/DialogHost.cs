@@ -148,10 +148,7 @@ namespace Valmebex.UILibrary.Wpf
             // Add the dialog if it doesn't already exist.
             if (!hasDialog)
             {
-                lock (dialogsLock)
-                {
-                    AddDialog(dialog);
-                }
+                AddDialog(dialog);
 
                 // Released when RemoveDialog sets the dialog's wait handle after it closes.
                 if (!showAsync)
@@ -191,15 +188,19 @@ namespace Valmebex.UILibrary.Wpf
         #region Internal Methods
         internal void AddDialog(Dialog dialog)
         {
-            // AddDialog may be reached from a worker thread inside the lock, so it runs
-            // synchronously on the dispatcher.
+            // AddDialog may be reached from a worker thread, so it runs synchronously on the
+            // dispatcher, and takes the lock only there: a worker holding it while it waits on the
+            // dispatcher would block RemoveDialog on the user interface thread.
             if (!Dispatcher.CheckAccess())
             {
                 Dispatcher.Invoke(new AddDelegate<Dialog>(AddDialog), dialog);
                 return;
             }
 
-            m_Dialogs.Add(dialog);
+            lock (dialogsLock)
+            {
+                m_Dialogs.Add(dialog);
+            }
 
             HostList.Add(dialog, this);
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Windows;
 using System.Windows.Data;
 using System.Globalization;
 
@@ -45,8 +46,7 @@ namespace Valmebex.UILibrary.Wpf
                 {
                     // The comparison is strict, so a value equal to a bound falls into the next
                     // band. With bounds 10 and 50, 9.9 matches the first, 10 matches the second,
-                    // and 50 or more matches none, leaving thresh null. The highest bound must lie
-                    // above any expected value.
+                    // and 50 or more matches none, leaving thresh null.
                     if (obj.UpperBound > sourceValue)
                     {
                         thresh = obj;
@@ -54,7 +54,10 @@ namespace Valmebex.UILibrary.Wpf
                     }
                 }
 
-                // Convert the matched value to a UI type.  Generally a Color.
+                // Convert the matched value to a UI type.  Generally a Color. A value that no
+                // threshold matches gives no value, so the binding falls back.
+                if (thresh == null)
+                    return DependencyProperty.UnsetValue;
                 return thresh.Value;
             }
             else
