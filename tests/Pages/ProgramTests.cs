@@ -62,6 +62,30 @@ namespace MicroPhocus.Tests.Pages
             }
         }
 
+        [CommsFact]
+        public void ProgramWithLoggersProgramsThemThroughEachModule()
+        {
+            AddLoggers(null, 0x3C4D, 0x5E6F);
+            // Each module reaches one of the two loggers.
+            using (var first = new CommsModule(State))
+            using (var second = new CommsModule(@"{""loggers"": [{""serial"": ""5E6F""}]}", first.Folder, "0B-2C-3D"))
+            {
+                first.Connect();
+                CommsModule.Assert(() => Device.Manager.ConnectedDevices.Count() == 2, "the second module was not found");
+                var page = new ProgramCommsViewModel(null, null, new List<LoggerViewModel> { new LoggerViewModel { Serial = 0x3C4D }, new LoggerViewModel { Serial = 0x5E6F } });
+                page.PermanentMode = true;
+                // The readback that the connection started has targeted the logger already.
+                int[] before = { first.Trace.Length, second.Trace.Length };
+
+                page.ProgramCommand.Command.Execute(null);
+                WaitForStatus(page);
+                Assert.Contains("< /TARGET=3C4D", first.Trace.Substring(before[0]));
+                Assert.Contains("< /TARGET=5E6F", second.Trace.Substring(before[1]));
+                // Each logger is out of the other module's range.
+                Assert.Contains(Resources.sLoggersLabel + " - " + Resources.sConfigProgrammingFailed, page.ProgramStatusMessage);
+            }
+        }
+
         [Fact]
         public void ProgrammingDoesNotOpenWithoutAModule()
         {

@@ -115,6 +115,7 @@ namespace Valmebex.MicroPhocus.Application
         {
             connectedDevice.DeviceLock.EnterWriteLock();
             Mode savedMode = new Mode();
+            bool modeSaved = false;
 
             try
             {
@@ -141,6 +142,7 @@ namespace Valmebex.MicroPhocus.Application
                     // was not cancelled. After a cancel, the module is left in the drive-by mode.
                     connectedDevice.SendCommand(new CHG(0));
                     connectedDevice.QueryCommand(savedMode);
+                    modeSaved = true;
                     
                     Mode drivebyMode = new Mode(ModeEnum.Active_Newtime);
 
@@ -250,7 +252,7 @@ namespace Valmebex.MicroPhocus.Application
             }
             finally
             {
-                if (m_IsRunningReadback)
+                if (m_IsRunningReadback && modeSaved)
                 {
                     connectedDevice.SendCommand(new CHG(1));
                     connectedDevice.SendCommand(savedMode);
@@ -1128,12 +1130,11 @@ namespace Valmebex.MicroPhocus.Application
 
         public static bool ProgramLoggers(List<int> Serials, ref RoutineResult result)
         {
-            // The flag doubles as the cancel signal here. CancelReadback stops the loop between
-            // loggers.
-            m_IsRunningReadback = true;
-
+            // The flag doubles as the cancel signal here, set again for each module as in
+            // ProgramV1. CancelReadback stops the loop between loggers.
             foreach (PhocusDevice connectedDevice in Device.Manager.ConnectedDevices)
             {
+                m_IsRunningReadback = true;
                 connectedDevice.DeviceLock.EnterWriteLock();
 
                 Mode savedMode = new Mode();
@@ -1162,11 +1163,6 @@ namespace Valmebex.MicroPhocus.Application
 
                     }
                     connectedDevice.SendCommand(new AutoWake(true));
-
-                    // Any message, from any logger, makes the result false. The finally block
-                    // still restores the module first.
-                    if (result.HasMessages)
-                        return false;
                 }
                 catch (Exception ex)
                 {
@@ -1185,7 +1181,9 @@ namespace Valmebex.MicroPhocus.Application
                     m_IsRunningReadback = false;
                 }
             }
-            return true;
+            // Any message, from any logger on any module, makes the result false, once every
+            // module has programmed its loggers.
+            return !result.HasMessages;
         }
 
         private static void ProgramLogger(ref RoutineResult result, PhocusDevice connectedDevice, int item)
@@ -1238,8 +1236,19 @@ namespace Valmebex.MicroPhocus.Application
 
                 var resetCommand = new CFGMDMReset();
                 // If the modem reset fails, nothing else is sent to this module. The lock is
-                // released in the else branch, since the finally only covers the try.
-                if (connectedDevice.SendCommand(resetCommand).Success)
+                // released in the else branch, or here if the reset throws, since the finally
+                // only covers the try.
+                bool resetDone;
+                try
+                {
+                    resetDone = connectedDevice.SendCommand(resetCommand).Success;
+                }
+                catch
+                {
+                    connectedDevice.DeviceLock.ExitWriteLock();
+                    throw;
+                }
+                if (resetDone)
                 {
                     try
                     {
