@@ -137,6 +137,19 @@ namespace MicroPhocus.Tests.Reports
         }
 
         [Fact]
+        public void UpdateFiltersTheTableOnTheThreadThatClickedIt()
+        {
+            var report = new DataViewModel(null, "");
+            var threads = new List<int>();
+            report.SelectedGroup = "North";
+            report.PropertyChanged += (s, e) => { if (e.PropertyName == "IsBusy") threads.Add(Thread.CurrentThread.ManagedThreadId); };
+            report.UpdateCommand.Execute(null);
+            int self = Thread.CurrentThread.ManagedThreadId;
+            Assert.Equal(new[] { self, self }, threads);
+            Assert.Single(report.LoggerCollection.Rows.Cast<DataRow>());
+        }
+
+        [Fact]
         public void SerialCellOpensTheChartWhoseThresholdUpdateAndResetRegradeTheEpochs()
         {
             var report = new DataViewModel(null, "");

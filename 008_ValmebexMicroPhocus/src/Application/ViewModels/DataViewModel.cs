@@ -504,9 +504,9 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 Command = new RelayCommand(p => {
                     var spinner = new BusySpinner();
                     spinner.IsEnabled = true;
-                    // Runs the update off the UI thread. The spinner is switched off at once,
-                    // without waiting for the task.
-                    Task.Run(() => UpdateTableWithFilters());
+                    // Runs the update on the UI thread, which the grid and the selection
+                    // handlers share the context and the table with.
+                    UpdateTableWithFilters();
                     spinner.IsEnabled = false;
                 })
             };
