@@ -264,7 +264,8 @@ namespace MicroPhocus.Tests.DeviceLayer
         [Fact]
         public void RecRead_ParsesARecord_WithTheHemisphereThatTheConfidenceGives()
         {
-            Connect(Logger(First, true, Record("01/03/26 02:00:00", 12, 34, "N5130.0000,W00007.3000,126")));
+            Connect(Logger(First, true, Record("01/03/26 02:00:00", 12, 34, "N5130.0000,W00007.3000,126")
+                .Replace("\"BATTERY\":\"36\"", "\"BATTERY\":\"3.6\"").Replace("\"TEMPERATURE\":\"14\"", "\"TEMPERATURE\":\"-2.5\"")));
             PhocusDevice device = Device.Manager.ConnectedDevices.Single();
             device.SendCommand(new Target(First));
             device.SendCommand(new Wake());
@@ -279,25 +280,10 @@ namespace MicroPhocus.Tests.DeviceLayer
             Assert.Equal(12, epoch.CNV);
             Assert.True(epoch.Location.Latitude < -51.4f && epoch.Location.Longitude < -0.1f);
             Assert.Equal(100, epoch.Histograms.Single().Value.Count);
-        }
-
-        [Fact]
-        public void RecRead_KeepsTheSignAndDecimalsOfBatteryTemperatureAndPosition()
-        {
-            Connect(Logger(First, true, Record("01/03/26 02:00:00", 12, 34)
-                .Replace("\"BATTERY\":\"36\"", "\"BATTERY\":\"3.6\"").Replace("\"TEMPERATURE\":\"14\"", "\"TEMPERATURE\":\"-2.5\"")));
-            PhocusDevice device = Device.Manager.ConnectedDevices.Single();
-            device.SendCommand(new Target(First));
-            device.SendCommand(new Wake());
-            device.QueryCommand(new RecDL());
-            device.QueryCommand(new RecReset());
-
-            RecRead read = new RecRead();
-            device.QueryCommand(read);
-
-            var epoch = read.LoggerData.Epochs.Values.Single();
+            // Battery and temperature keep their decimals and sign.
             Assert.Equal(3.6f, epoch.BatteryVoltage);
             Assert.Equal(-2.5f, epoch.Temperature);
+            // The two-argument conversion signs the whole coordinate, whatever the culture.
             var culture = Thread.CurrentThread.CurrentCulture;
             Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
             try
