@@ -486,6 +486,7 @@ namespace Valmebex.MicroPhocus.Application
                     Log.Message("readback log data", cRes.ResultDescription());
                     if (cRes.result_code == ResultCodes.PHSCMD_ERR_ROP_RKEY)
                         return false;
+                    success = false;
                 }
 
                 Log.Message(TAG, "Readback has finished");
@@ -1695,8 +1696,8 @@ namespace Valmebex.MicroPhocus.Application
                 config.BroadcastConfiguration.host_phone = modemConfig.ResultData["HOST NUMBER"];
                 config.BroadcastConfiguration.commission_number = modemConfig.ResultData["COMM NUMBER"];
                 config.BroadcastConfiguration.commission_delay = int.Parse(commsConfig.ResultData["COMMISSIONING DELAY"].Split(' ').First());
-                // The start date is parsed as dd/MM/yy under the current culture.
-                config.BroadcastConfiguration.first_transmission = DateTime.ParseExact(modemConfig.ResultData["TX START DATE"], "dd/MM/yy", CultureInfo.CurrentCulture);
+                // The module sends the start date as dd/MM/yy with slashes, whatever the PC's culture.
+                config.BroadcastConfiguration.first_transmission = DateTime.ParseExact(modemConfig.ResultData["TX START DATE"], "dd/MM/yy", CultureInfo.InvariantCulture);
                 config.BroadcastConfiguration.http_checked = modemConfig.ResultData["TX FLAGS"].Contains("HTTP");
 
                 try
