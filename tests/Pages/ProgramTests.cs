@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Valmebex.MicroPhocus.Application;
 using Valmebex.MicroPhocus.Application.ViewModels;
+using Valmebex.MicroPhocus.MicroPhocusDatabase;
 using Xunit;
 using Resources = Valmebex.MicroPhocus.Properties.Resources;
 
@@ -84,6 +85,20 @@ namespace MicroPhocus.Tests.Pages
                 // Each logger is out of the other module's range.
                 Assert.Contains(Resources.sLoggersLabel + " - " + Resources.sConfigProgrammingFailed, page.ProgramStatusMessage);
             }
+        }
+
+        [Fact]
+        public void ProgrammingOpensWithoutADefaultConfiguration()
+        {
+            using (var db = DbAdapter.GetNewAdapter())
+            {
+                db.Configurations.Remove(db.Configurations.Single(c => c.guid == 0));
+                db.SaveChanges();
+            }
+
+            var page = new ProgramCommsViewModel(null);
+            Assert.True(page.ModemMode);
+            Assert.False(page.PermanentMode);
         }
 
         [Fact]

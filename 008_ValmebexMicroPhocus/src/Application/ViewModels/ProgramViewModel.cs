@@ -769,6 +769,14 @@ namespace Valmebex.MicroPhocus.Application.ViewModels
                 // The SelectedConfig setter runs while the context is open, so the loading of
                 // EpochConfigurations inside it still has a live context.
                 this.SelectedConfig = dbContext.Configurations.Include("EpochConfigurations").FirstOrDefault(p => p.guid == 0);
+                // Without a default configuration a blank one is kept, and the modem and drive-by
+                // view models that the mode setters below write into are made from it.
+                if (SelectedConfig == null)
+                {
+                    m_SelectedConfig = new Configuration();
+                    ModemVM = new ModemViewModel(SelectedConfig);
+                    DriveByVM = new DriveByViewModel(SelectedConfig);
+                }
             }
             ProgramSuccess = false;
             CommsProgramSuccess = 
