@@ -1397,9 +1397,9 @@ namespace DalleRex.CommonData
 				}
 				else
 				{
-					// Is there any more data left to retrieve ?
-					if (m_arLoggedDataBlock.Count == 0 || m_dtLoggedDataRetrievalReadingPosition >= m_arLoggedDataBlock[m_arLoggedDataBlock.Count - 1].DataFinish)
-						m_dtLoggedDataRetrievalReadingPosition = new DateTime(0) ;
+					// The pass has reached its finish, early or at the end of the data, so the
+					// position is reset and data can be added again.
+					m_dtLoggedDataRetrievalReadingPosition = new DateTime(0) ;
 					m_iLoggedDataRetrievalIndex = -1 ;
 					m_iDataReadingRetrievalIndex = -1 ;
 				}

@@ -180,5 +180,22 @@ namespace MicroPhocus.Tests.Common
 			Assert.Equal(1.0, (double)arReadings[0]);
 			Assert.Equal(2.0, (double)arReadings[1]);
 		}
+
+		[Fact]
+		public void LoggingFunction_ReadingUpToAnEarlierFinish_LetsDataBeAddedAfter()
+		{
+			DateTime dtStart = new DateTime(2020, 3, 4, 8, 0, 0);
+			LoggingFunction objLF = new LoggingFunction("1 Pressure", "Site A", LoggingFunctionEnum.Pressure, ReadingsTypeEnum.Average, DataUnitsEnum.Metres, TimeSpan.FromMinutes(15));
+			objLF.AddLoggedDataBlock(dtStart, new ArrayList { 1.0, 2.0, 3.0 }, DataUnitsEnum.Metres, new bool[0]);
+
+			double dReading;
+			DateTime dtReading;
+			Assert.True(objLF.GetFirstReading(out dReading, out dtReading));
+			while (objLF.GetNextReading(out dReading, out dtReading, dtStart.AddMinutes(15))) { }
+			objLF.AddLoggedDataBlock(dtStart.AddHours(1), new ArrayList { 4.0 }, DataUnitsEnum.Metres, new bool[0]);
+
+			Assert.True(objLF.GetReadingContaining(dtStart.AddHours(1), out dReading));
+			Assert.Equal(4.0, dReading);
+		}
 	}
 }
