@@ -159,7 +159,7 @@ namespace MicroPhocus.Tests.Common
 		}
 
 		[Fact]
-		public void LoggingFunction_ReadingOnABoundary_IsTheOneStartingThere()
+		public void LoggingFunction_ReadingOnABoundary_IsTheOneStartingThere_AndAPartialReadLetsDataBeAdded()
 		{
 			DateTime dtStart = new DateTime(2020, 3, 4, 8, 0, 0);
 			LoggingFunction objLF = new LoggingFunction("1 Pressure", "Site A", LoggingFunctionEnum.Pressure, ReadingsTypeEnum.Average, DataUnitsEnum.Metres, TimeSpan.FromMinutes(15));
@@ -168,6 +168,14 @@ namespace MicroPhocus.Tests.Common
 			double dReading;
 			Assert.True(objLF.GetReadingContaining(dtStart.AddMinutes(15), out dReading));
 			Assert.Equal(2.0, dReading);
+
+			// A pass read up to an earlier finish ends there, so a later block can be added.
+			DateTime dtReading;
+			Assert.True(objLF.GetFirstReading(out dReading, out dtReading));
+			while (objLF.GetNextReading(out dReading, out dtReading, dtStart.AddMinutes(15))) { }
+			objLF.AddLoggedDataBlock(dtStart.AddHours(1), new ArrayList { 4.0 }, DataUnitsEnum.Metres, new bool[0]);
+			Assert.True(objLF.GetReadingContaining(dtStart.AddHours(1), out dReading));
+			Assert.Equal(4.0, dReading);
 		}
 
 		[Fact]
@@ -179,23 +187,6 @@ namespace MicroPhocus.Tests.Common
 
 			Assert.Equal(1.0, (double)arReadings[0]);
 			Assert.Equal(2.0, (double)arReadings[1]);
-		}
-
-		[Fact]
-		public void LoggingFunction_ReadingUpToAnEarlierFinish_LetsDataBeAddedAfter()
-		{
-			DateTime dtStart = new DateTime(2020, 3, 4, 8, 0, 0);
-			LoggingFunction objLF = new LoggingFunction("1 Pressure", "Site A", LoggingFunctionEnum.Pressure, ReadingsTypeEnum.Average, DataUnitsEnum.Metres, TimeSpan.FromMinutes(15));
-			objLF.AddLoggedDataBlock(dtStart, new ArrayList { 1.0, 2.0, 3.0 }, DataUnitsEnum.Metres, new bool[0]);
-
-			double dReading;
-			DateTime dtReading;
-			Assert.True(objLF.GetFirstReading(out dReading, out dtReading));
-			while (objLF.GetNextReading(out dReading, out dtReading, dtStart.AddMinutes(15))) { }
-			objLF.AddLoggedDataBlock(dtStart.AddHours(1), new ArrayList { 4.0 }, DataUnitsEnum.Metres, new bool[0]);
-
-			Assert.True(objLF.GetReadingContaining(dtStart.AddHours(1), out dReading));
-			Assert.Equal(4.0, dReading);
 		}
 	}
 }
